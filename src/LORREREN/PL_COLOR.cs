@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public enum PL_COLOR
+{
+	MAIN,
+	BLEND,
+	SPECULAR
+}

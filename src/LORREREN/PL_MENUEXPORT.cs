@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public enum PL_MENUEXPORT
+{
+	FACEBOOK,
+	TWITTER,
+	SAVEPHOTO,
+	ICON,
+	INFORMATION
+}

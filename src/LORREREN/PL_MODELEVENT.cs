@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public enum PL_MODELEVENT
+{
+	NONE,
+	ONESHOT,
+	REPEAT,
+	SWITCH,
+	HIDE
+}

@@ -1,0 +1,401 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+using Array = UnityScript.Lang.Array;
+
+	[Serializable]
+	public class PLRunner
+	{
+		[NonSerialized]
+		public static int RUNNER_MAX_PARTS = 6;
+
+		[NonSerialized]
+		public static int WIDTHMAPRUNNER = 60;
+
+		[NonSerialized]
+		public static int WIDTHMAX = 900;
+
+		[NonSerialized]
+		public static int HEIGHTVISIBLE = 695;
+
+		[NonSerialized]
+		public static int HEIGHTINVISIBLE = -100;
+
+		[NonSerialized]
+		public static Color COLOR_COMMON = new Color(0.47058824f, 0.47058824f, 0.47058824f, 1);
+
+		[NonSerialized]
+		public static Color COLOR_UNFOCUSEDRUNNER = new Color(0.05f, 0.05f, 0.05f, 0.3f);
+
+		[NonSerialized]
+		public static Color COLOR_SELECTFACTOR = new Color(0.39215687f, 0.7058824f, 1, 1);
+
+		[NonSerialized]
+		public static Color COLOR_DISABLEDFACTOR = new Color(0.3137255f, 0.3137255f, 0.3137255f, 1);
+
+		[NonSerialized]
+		public static Color SPECULAR_COMMON = new Color(0.47058824f, 0.47058824f, 0.47058824f, 1);
+
+		[NonSerialized]
+		public static Color SPECULAR_UNFOCUSEDRUNNER = new Color(0.47f, 0.47f, 0.47f, 1);
+
+		[NonSerialized]
+		public static Color SPECULAR_SELECTFACTOR = new Color(0, 0, 0, 1);
+
+		[NonSerialized]
+		public static Color SPECULAR_DISABLEDFACTOR = new Color(0.5882353f, 0.5882353f, 0.5882353f, 1);
+
+		public string id;
+
+		public int index;
+
+		public GameObject @object;
+
+		public GameObject objectMap;
+
+		public float objectMap_y;
+
+		public PLObjRef reference;
+
+		public Array listParts;
+
+		public MainFrm mainFrm;
+
+		public PLSceneWorkbench workbench;
+
+		public Texture2D texShortcut;
+
+		public Array listRunner;
+
+		public float ratioColor0;
+
+		public float ratioColor1;
+
+		public int countOfParts;
+
+		public PLRunner(Array _listRunner, bool setData, bool visible, MainFrm _mainFrm)
+		{
+			bool a = true;
+			id = string.Empty;
+			this.mainFrm = _mainFrm;
+			workbench = this.mainFrm.p_sceneWorkbench;
+			listRunner = _listRunner;
+			index = listRunner.length;
+			listParts = null;
+			countOfParts = 0;
+			listRunner.Push((PLRunner)this);
+			@object = (GameObject)null;
+			texShortcut = (Texture2D)null;
+			if (setData == a)
+			{
+				Set(visible);
+			}
+		}
+
+		public virtual void Set(bool visible)
+		{
+			PLContent p_content = mainFrm.p_content;
+			if (index < p_content.p_countOfRunnerDefault)
+			{
+				id = RuntimeServices.op_Addition("R", (index + 1).ToString("d2"));
+				@object = GameObject.Find(id).gameObject;
+				string text = RuntimeServices.op_Addition("Reflect", (index + 1).ToString("d2"));
+				GameObject gameObject = @object.transform.Find(text).gameObject;
+				gameObject.transform.localScale = Vector3.zero;
+			}
+			int width = mainFrm.texRenderRunner.width;
+			int height = mainFrm.texRenderRunner.height;
+			texShortcut = new Texture2D(width, height, TextureFormat.ARGB32, true);
+			((Texture)texShortcut).mipMapBias = 0f;
+			Transform transform = @object.transform;
+			reference = new PLObjRef(transform.position, transform.rotation, transform.localScale, @object.renderer.material.color, (GameObject)null);
+		}
+
+		public virtual void AddMap(bool visible)
+		{
+			bool a = true;
+			int num = default(int);
+			int num2 = default(int);
+			if (visible == a)
+			{
+				num2 = HEIGHTVISIBLE;
+			}
+			else
+			{
+				num2 = HEIGHTINVISIBLE;
+			}
+			float num4 = WIDTHMAPRUNNER * 1.3f * (float)listRunner.length;
+			if (num4 <= (float)WIDTHMAX)
+			{
+				num = (int)((MainFrm.s_deviceWidth - num4) / 2);
+			}
+			else
+			{
+				num = (MainFrm.s_deviceWidth - WIDTHMAX) / 2;
+			}
+			CreateMap(new Rect((float)num + num4 + (float)(WIDTHMAPRUNNER / 2), (float)num2, (float)WIDTHMAPRUNNER, 52f));
+			RelocateListMap();
+		}
+
+		public virtual void CreateMap(Rect rc)
+		{
+			objectMap = mainFrm.CreatePlane(RuntimeServices.op_Addition("Map#", index.ToString("d2")), rc, (Texture)(object)texShortcut, mainFrm.p_camRunnerUI, "Hide", 100);
+			mainFrm.StartAnimationObject((object)objectMap, Color.clear, Color.white, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+			float num = PLScene.s_depthRunnerMap - PLScene.s_depthCamRunner;
+			Vector3 position = objectMap.transform.position;
+			position.z = num;
+			objectMap.transform.position = position;
+			objectMap_y = mainFrm.p_camRunnerUI.ScreenToWorldPoint((Vector3)mainFrm.UI_Vector2OriginToScreen(0f, HEIGHTVISIBLE + 26)).y;
+			MeshFilter meshFilter = (MeshFilter)objectMap.GetComponent(typeof(MeshFilter));
+			Mesh mesh = meshFilter.mesh;
+			mesh.uv = (Vector2[])new Vector2[4]
+			{
+				new Vector2(0.06f, 0.235f),
+				new Vector2(0.94f, 0.235f),
+				new Vector2(0.06f, 0.76f),
+				new Vector2(0.94f, 0.76f)
+			};
+			float num5 = 0.5f;
+			Color color = objectMap.renderer.material.color;
+			color.a = num5;
+			objectMap.renderer.material.color = color;
+		}
+
+		public virtual void AddSubparts(PLParts addSubparts)
+		{
+			int num;
+			if (RuntimeServices.EqualityOperator((object)listParts, (object)null))
+			{
+				listParts = new Array(RUNNER_MAX_PARTS);
+				num = 0;
+				for (; num < RUNNER_MAX_PARTS; num++)
+				{
+					listParts[num] = null;
+				}
+			}
+			num = 0;
+			for (; num < listParts.length; num++)
+			{
+				if (RuntimeServices.EqualityOperator((object)listParts[num], (object)null))
+				{
+					break;
+				}
+			}
+			if (num != listParts.length)
+			{
+				AddSubparts(addSubparts, num);
+			}
+		}
+
+		public virtual void AddSubparts(PLParts addSubparts, int addIndex)
+		{
+			int num;
+			if (RuntimeServices.EqualityOperator((object)listParts, (object)null))
+			{
+				listParts = new Array(RUNNER_MAX_PARTS);
+				for (num = 0; num < RUNNER_MAX_PARTS; num++)
+				{
+					listParts[num] = null;
+				}
+			}
+			PLPart assembledPart = addSubparts.assembledPart;
+			Transform transform = assembledPart.@object.transform;
+			string text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(((UnityEngine.Object)@object).name, "pivot"), addIndex.ToString());
+			GameObject gameObject = @object.transform.Find(text).gameObject;
+			Vector3 position = transform.position;
+			Quaternion rotation = transform.rotation;
+			Vector3 localScale = transform.localScale;
+			transform.position = Vector3.zero;
+			transform.rotation = Quaternion.identity;
+			transform.localScale = Vector3.one;
+			workbench.UpdatePartBounds(assembledPart);
+			assembledPart.reference = new PLObjRef(gameObject.transform.position, Quaternion.identity, Vector3.one * 2 / assembledPart.bounds.size.magnitude);
+			transform.position = position;
+			transform.rotation = rotation;
+			transform.localScale = localScale;
+			workbench.UpdatePartBounds(assembledPart);
+			assembledPart.runner = (PLRunner)this;
+			assembledPart.detached = false;
+			transform.parent = gameObject.transform.parent;
+			listParts[addIndex] = (PLParts)addSubparts;
+			countOfParts++;
+		}
+
+		public virtual void DeleteSubparts(PLParts delSubparts)
+		{
+			DeleteSubparts(delSubparts.assembledPart);
+		}
+
+		public virtual void DeleteSubparts(PLPart assembledPart)
+		{
+			PLPart pLPart = assembledPart;
+			pLPart.@object.transform.parent = (Transform)null;
+			int num = FindPartIndexInTray(pLPart);
+			if (num >= 0)
+			{
+				listParts[FindPartIndexInTray(pLPart)] = null;
+				countOfParts--;
+			}
+		}
+
+		public virtual void RelocateListMap()
+		{
+			object obj = listRunner[0];
+			if (!(obj is PLRunner))
+			{
+				obj = RuntimeServices.Coerce(obj, typeof(PLRunner));
+			}
+			PLRunner pLRunner = (PLRunner)obj;
+			float y = pLRunner.objectMap.transform.localPosition.y;
+			int length = listRunner.length;
+			float num = WIDTHMAPRUNNER * 1.3f * (float)length;
+			int num4 = default(int);
+			if (num <= (float)WIDTHMAX)
+			{
+				num4 = (int)((MainFrm.s_deviceWidth - num) / 2);
+			}
+			else
+			{
+				num4 = (MainFrm.s_deviceWidth - WIDTHMAX) / 2;
+			}
+			Camera p_camRunner = mainFrm.p_camRunner;
+			Vector3 position = ((Component)p_camRunner).transform.position;
+			PL_ANIPARAM pL_ANIPARAM = (PL_ANIPARAM)40;
+			for (int i = 0; i < length; i++)
+			{
+				object obj2 = listRunner[i];
+				if (!(obj2 is PLRunner))
+				{
+					obj2 = RuntimeServices.Coerce(obj2, typeof(PLRunner));
+				}
+				PLRunner pLRunner2 = (PLRunner)obj2;
+				if ((UnityEngine.Object)pLRunner2.objectMap != (UnityEngine.Object)null)
+				{
+					Vector2 vector = mainFrm.UI_Vector2OriginToScreen(num4 + WIDTHMAPRUNNER / 2, MainFrm.s_deviceHeight - (HEIGHTVISIBLE + 26));
+					Vector3 vector2 = p_camRunner.ScreenToWorldPoint((Vector3)vector) - position;
+					Vector3 localPosition = objectMap.transform.localPosition;
+					vector2.y = y;
+					vector2.z = localPosition.z;
+					mainFrm.StartAnimationObject((object)pLRunner2.objectMap, localPosition, vector2, (float)i * 0.05f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, pL_ANIPARAM);
+				}
+				num4 = (int)((float)num4 + WIDTHMAPRUNNER * 1.3f);
+			}
+		}
+
+		public virtual void ShowMap(bool show, float begin, float sec)
+		{
+			bool b = true;
+			Vector3 localPosition = objectMap.transform.localPosition;
+			if (show == b)
+			{
+				localPosition.y = objectMap_y;
+			}
+			else
+			{
+				localPosition.y = objectMap_y - objectMap.renderer.bounds.size.y * 4;
+			}
+			if (begin == 0 && sec == 0)
+			{
+				objectMap.transform.localPosition = localPosition;
+			}
+			else
+			{
+				mainFrm.StartAnimationObject((object)objectMap, objectMap.transform.localPosition, localPosition, begin, sec, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.LOCALPOS);
+			}
+		}
+
+		public virtual bool ExistPartInTray(PLPart part)
+		{
+			int num = 0;
+			for (; num < listParts.length; num++)
+			{
+				object obj = listParts[num];
+				if (!(obj is PLParts))
+				{
+					obj = RuntimeServices.Coerce(obj, typeof(PLParts));
+				}
+				PLParts pLParts = (PLParts)obj;
+				if (RuntimeServices.EqualityOperator((object)pLParts, (object)null))
+				{
+					continue;
+				}
+				if (RuntimeServices.EqualityOperator((object)part, (object)pLParts.assembledPart))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public virtual int FindPartIndexInTray(PLPart assembledPart)
+		{
+			int num = 0;
+			for (; num < listParts.length; num++)
+			{
+				object obj = listParts[num];
+				if (!(obj is PLParts))
+				{
+					obj = RuntimeServices.Coerce(obj, typeof(PLParts));
+				}
+				PLParts pLParts = (PLParts)obj;
+				if (RuntimeServices.EqualityOperator((object)pLParts, (object)null))
+				{
+					continue;
+				}
+				if (RuntimeServices.EqualityOperator((object)assembledPart, (object)pLParts.assembledPart))
+				{
+					return num;
+				}
+			}
+			return -1;
+		}
+
+		public virtual void Destroy(bool immediate)
+		{
+			bool a = true;
+			if (immediate == a)
+			{
+				if ((UnityEngine.Object)@object != (UnityEngine.Object)null)
+				{
+					UnityEngine.Object.DestroyImmediate((UnityEngine.Object)@object);
+					@object = (GameObject)null;
+				}
+				if ((UnityEngine.Object)objectMap != (UnityEngine.Object)null)
+				{
+					UnityEngine.Object.DestroyImmediate((UnityEngine.Object)objectMap);
+					objectMap = (GameObject)null;
+				}
+				if ((UnityEngine.Object)texShortcut != (UnityEngine.Object)null)
+				{
+					UnityEngine.Object.DestroyImmediate((UnityEngine.Object)texShortcut);
+					texShortcut = (Texture2D)null;
+				}
+			}
+			else
+			{
+				mainFrm.StartAnimationObject((object)@object, Color.clear, new Color(1, 1, 1, 0), 0f, 0.15f, PL_ANICTRLTYPE.TRIGONAL, (PL_ANIPARAM)36);
+				mainFrm.StartAnimationObject((object)objectMap, 1f, 0.1f, 0f, 0.15f, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.DESTROY);
+				int num = listRunner.length - 1;
+				if (num >= 0)
+				{
+					workbench.StartNavigationRunner(num, true);
+				}
+				if (!RuntimeServices.EqualityOperator((object)listParts, (object)null))
+				{
+					listParts.Clear();
+					listParts = null;
+				}
+				if ((UnityEngine.Object)texShortcut != (UnityEngine.Object)null)
+				{
+					UnityEngine.Object.Destroy((UnityEngine.Object)texShortcut, 0.3f);
+					texShortcut = (Texture2D)null;
+				}
+			}
+		}
+
+		public virtual void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}

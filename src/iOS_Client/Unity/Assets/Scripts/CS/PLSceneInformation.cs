@@ -1,0 +1,818 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+[Serializable]
+public class PLSceneInformation : PLScene
+{
+	public GameObject p_objectInformation = null;
+	
+	private bool p_onSwitch0 = true;
+	private Texture[] p_texRestart = null;
+	public bool p_enableTouch = true;
+	public GameObject[] p_objects = null;
+	
+	public int p_selectedRunnerIndex = -1;
+	public UnityScript.Lang.Array p_texInstruction = null;
+	public UnityScript.Lang.Array p_camRunnerPositionDefault = null;
+	
+	public bool p_gotoWorkbench = false;
+	
+	override public void Start()
+	{
+	this.First();
+	p_timeFadeIn = 0.8f;
+	p_timeFadeOut = 0.4f;
+	p_objectInformation = null;
+	p_onSwitch0 = true;
+	p_texRestart = null;
+	p_enableTouch = true;
+	p_objects = null;
+	p_selectedRunnerIndex = -1;
+	p_texInstruction = null;
+	p_camRunnerPositionDefault = null;
+	}
+	
+	override public void LoadScene()
+	{
+	if (p_objectInformation)
+	{
+	return;
+	}
+	PLContent content = p_mainFrm.p_content;
+	if ((p_mainFrm.p_scene == p_mainFrm.p_sceneWorkbench) || ((content.p_progress == true) || (content.p_completeAssemble != true)))
+	{
+	p_gotoWorkbench = true;
+	}
+	else
+	{
+	p_gotoWorkbench = false;
+	}
+	if (p_texRestart == null)
+	{
+	p_texRestart = new Texture[3];
+	p_texRestart[0] = ((Texture2D)Resources.Load("UI/Information/button_tryagain_af", typeof(Texture2D)));
+	p_texRestart[1] = ((Texture2D)Resources.Load("UI/Information/button_tryagain_bf", typeof(Texture2D)));
+	p_texRestart[2] = ((Texture2D)Resources.Load("UI/Information/button_tryagain_disable", typeof(Texture2D)));
+	}
+	int[] materialIndexes = null;
+	object[] objectNames = null;
+	if (p_objectInformation == null)
+	{
+	materialIndexes = new int[] { 8, 3, 3, 10, 7, 6, 5, 1, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 3, 2, 4 };
+	objectNames = new object[] { "sticker", "slot", "info", "goal", "instruction03", "instruction02", "instruction01", "background", "runner01", "runner02", "runner03", "runner04", "runner05", "runner06", "runner07", "runner08", "runner09", "runner10", "runner11", "runner12", "gray_layer", "illust_board", "instruction04" };
+	p_objectInformation = UnityEngine.Object.Instantiate(((GameObject)Resources.Load("UI/Information/frame", typeof(GameObject)))) as GameObject;
+	p_objectInformation.transform.parent = p_mainFrm.p_camMain.transform;
+	float z = 6.656f;
+	Vector3 localPosition = p_objectInformation.transform.localPosition;
+	float num5 = localPosition.z = z;
+	Vector3 local;
+	 p_objectInformation.transform.localPosition = local = localPosition;
+	}
+	if (p_objects == null)
+	{
+	p_objects = new GameObject[23];
+	for (int i = 0; i < 23; i++)
+	{
+	GameObject obj3 = p_mainFrm.FindObjectByName(p_objectInformation, (string) objectNames[i]);
+	obj3.renderer.material = p_mainFrm.GenerateUIMaterial(materialIndexes[i]);
+	p_objects[i] = obj3;
+	}
+	Shader sh = Shader.Find("Shaders/UI/Multi texture");
+	p_objects[4].renderer.material.shader = sh;
+	p_objects[5].renderer.material.shader = sh;
+	p_objects[6].renderer.material.shader = sh;
+	p_objects[20].renderer.material.mainTexture = ((Texture2D)Resources.Load("UI/Information/gray_layer", typeof(Texture2D)));
+	}
+	if (p_texInstruction == null)
+	{
+	string str = ("Contents/" + content.p_name) + "/";
+	p_texInstruction = new UnityScript.Lang.Array();
+	p_texInstruction.Push((Texture2D)Resources.Load(str + "instruction01", typeof(Texture2D)));
+	p_texInstruction.Push((Texture2D)Resources.Load(str + "instruction02", typeof(Texture2D)));
+	for (int j = 0; j < content.p_countOfRunner; j++)
+	{
+	p_texInstruction.Push((Texture2D)Resources.Load(str + "index" + (j + 1).ToString("d2"), typeof(Texture2D)));
+	}
+	p_objects[4].renderer.material.mainTexture = (Texture)p_texInstruction[0];
+	p_objects[5].renderer.material.mainTexture = (Texture)p_texInstruction[0];
+	p_objects[6].renderer.material.mainTexture = (Texture)p_texInstruction[0];
+	p_objects[3].renderer.material.mainTexture = ((Texture2D)Resources.Load(str + "goal", typeof(Texture2D)));
+	p_objects[2].renderer.material.mainTexture = ((Texture2D)Resources.Load(str + "description", typeof(Texture2D)));
+	p_objects[21].renderer.material.mainTexture = ((Texture2D)Resources.Load(str + "illust", typeof(Texture2D)));
+	p_objects[22].renderer.material.mainTexture = (Texture)p_texInstruction[1];
+	p_objects[0].renderer.material.mainTexture = ((Texture2D)Resources.Load(str + "sticker", typeof(Texture2D)));
+	}
+	this.MakeShortcut(false);
+	INFORMATION_COMPONENT information_component = INFORMATION_COMPONENT.RUNNER01;
+	if (p_gotoWorkbench == true)
+	{
+	information_component += content.p_countOfRunner;
+	}
+	else
+	{
+	information_component++;
+	}
+	int num6 = LayerMask.NameToLayer("UI");
+	for (int k = 0; k < 23; k++)
+	{
+	if (((k >= ((int) information_component)) && (k < 19)) || (k == 7))
+	{
+	p_objects[k].layer = 0;
+	}
+	else
+	{
+	p_objects[k].layer = num6;
+	}
+	float num7 = 0f;
+	Color color = p_objects[k].renderer.material.color;
+	float num8 = color.a = num7;
+	Color color2;
+	p_objects[k].renderer.material.color = color2 = color;
+	}
+	p_objectInformation.animation.Play();
+	if ((p_mainFrm.p_scenePrev != p_mainFrm.p_sceneCollection) || (p_gotoWorkbench != true))
+	{
+	Animation anim = p_objectInformation.animation;
+	AnimationState state = anim[anim.clip.name];
+	state.normalizedTime = 1f;
+	state.enabled = true;
+	anim.Sample();
+	state.enabled = false;
+	}
+	if (((content.p_progress == true) && (p_gotoWorkbench == true)) || (((content.p_completeAssemble == true) && (content.p_progress != true)) && (p_gotoWorkbench != true)))
+	{
+	p_objects[1].renderer.material.mainTexture = p_texRestart[0];
+	}
+	else
+	{
+	p_objects[1].renderer.material.mainTexture = p_texRestart[2];
+	}
+	 p_onSwitch0 = true;
+	}
+	
+	override public void DropScene()
+	{
+	for (int i = 0; i < p_texInstruction.length; i++)
+	{
+	p_texInstruction[i] = null;
+	}
+	p_texInstruction.Clear();
+	p_texInstruction = null;
+	p_texRestart[0] = null;
+	p_texRestart[1] = null;
+	p_texRestart[2] = null;
+	p_texRestart = null;
+	for (int j = 0; j < p_objects.Length; j++)
+	{
+	p_objects[j] = null;
+	}
+	p_objects = null;
+	UnityEngine.Object.DestroyImmediate(p_objectInformation);
+	p_objectInformation = null;
+	}
+	
+	override public void LoadScene2()
+	{
+	if (p_objectInformation)
+	{
+	return;
+	}
+	PLContent content = p_mainFrm.p_content;
+	if (p_objectInformation == null)
+	{
+	int[] materialIndexes = new int[] { 8, 3, 3, 10, 7, 6, 5, 1, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 3, 2, 4 };
+	object[] objectNames = new object[] { "sticker", "slot", "info", "goal", "instruction03", "instruction02", "instruction01", "background", "runner01", "runner02", "runner03", "runner04", "runner05", "runner06", "runner07", "runner08", "runner09", "runner10", "runner11", "runner12", "gray_layer", "illust_board", "instruction04" };
+	p_objectInformation = UnityEngine.Object.Instantiate(((GameObject)Resources.Load("UI/Information/frame", typeof(GameObject)))) as GameObject;
+	p_objectInformation.transform.parent = p_mainFrm.p_camMain.transform;
+	float z = 6.656f;
+	Vector3 localPosition = p_objectInformation.transform.localPosition;
+	float num5 = localPosition.z = z;
+	Vector3 local;
+	 p_objectInformation.transform.localPosition = local = localPosition;
+	}
+	}
+	
+	override public void Prepare()
+	{
+	}
+	
+	override public IEnumerator Go()
+	{
+	if (p_mainFrm.p_scenePrev != p_mainFrm.p_sceneWorkbench)
+	{
+	if (Application.platform == RuntimePlatform.IPhonePlayer)
+	{
+	InternalAPI.iOSShowSpinner(true);
+	yield return new WaitForSeconds(0.3f);
+	}
+	this.LoadScene();
+	if (Application.platform == RuntimePlatform.IPhonePlayer)
+	{
+	InternalAPI.iOSShowSpinner(false);
+	}
+	}
+	yield return new WaitForSeconds(0.3f);
+	if (p_mainFrm.p_scenePrev == p_mainFrm.p_sceneWorkbench)
+	{
+	p_mainFrm.p_content.Drop();
+	}
+	this.FadeIO(PLScene.PL_SCENE.INFORMATION);
+	this.StartCoroutine_Auto(base.Go());
+	}
+	
+	override public void Drop()
+	{
+	this.DropScene();
+	base.Drop();
+	}
+	
+	override public void FadeIO(PLScene.PL_SCENE scene)
+	{
+	int num;
+	PLObjRef objRef = null;
+	PLObjRef ref3 = null;
+	PLContent content = p_mainFrm.p_content;
+	UnityScript.Lang.Array listRunner = content.p_listRunner;
+	PLRunner selectedRunner = content.p_selectedRunner;
+	object obj2 = null;
+	GameObject item = null;
+	if (scene == PLScene.PL_SCENE.INFORMATION)
+	{
+	if (p_mainFrm.p_scenePrev == p_mainFrm.p_sceneCollection)
+	{
+	if (p_gotoWorkbench == true)
+	{
+	p_timeButtonEnabled = 2.5f;
+	p_mainFrm.StartAnimationObject(p_objects[20], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[3], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	for (num = 0; num < 3; num++)
+	{
+	item = p_objects[4 + num];
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 1.7f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	p_mainFrm.StartAnimationObject(p_objects[0], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0.8f, 1.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[21], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0.9f, 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[2], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 1.3f, 0.8f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[1], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 1.6f, 0.8f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	for (num = 0; num < content.p_countOfRunner; num++)
+	{
+	item = p_objects[num + 8];
+	if (num != p_selectedRunnerIndex)
+	{
+	p_mainFrm.StartAnimationObject(item, new Color(0.6f, 0.6f, 0.6f, 0f), new Color(0.6f, 0.6f, 0.6f, 1f), 0.3f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	else
+	{
+	p_mainFrm.StartAnimationObject(item, new Color(0.6f, 0.6f, 0.6f, 0f), Color.white, 0.3f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	continue;
+	}
+	}
+	}
+	else
+	{
+	p_timeButtonEnabled = p_timeFadeIn;
+	for (num = 0; num < 0x17; num++)
+	{
+	item = p_objects[num];
+	if (num == 0x16)
+	{
+	item.renderer.material.color = new Color(1f, 1f, 1f, 0f);
+	}
+	else
+	{
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	continue;
+	}
+	}
+	}
+	}
+	else if (p_mainFrm.p_scenePrev == p_mainFrm.p_sceneWorkbench)
+	{
+	p_timeButtonEnabled = p_timeFadeIn + 0.1f;
+	p_mainFrm.StartAnimationObject(p_objects[20], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[3], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[0], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[21], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[2], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[1], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	for (num = 0; num < content.p_countOfRunner; num++)
+	{
+	item = p_objects[num + 8];
+	item.renderer.material.color = new Color(0.6f, 0.6f, 0.6f, 1f);
+	}
+	}
+	else
+	{
+	p_timeButtonEnabled = p_timeFadeIn;
+	for (num = 0; num < 0x17; num++)
+	{
+	item = p_objects[num];
+	if (num == 0x16)
+	{
+	item.renderer.material.color = new Color(1f, 1f, 1f, 0f);
+	}
+	else
+	{
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	continue;
+	}
+	}
+	}
+	if (p_mainFrm.p_scenePrev == p_mainFrm.p_sceneWorkbench)
+	{
+	int idx = p_selectedRunnerIndex;
+	p_selectedRunnerIndex = -1;
+	this.StartCoroutine_Auto(this.SwitchOnRunner(idx, true));
+	if (p_onSwitch0 == true)
+	{
+	if (p_selectedRunnerIndex >= 0)
+	{
+	for (num = 0; num < 3; num++)
+	{
+	item = p_objects[4 + num];
+	if (p_selectedRunnerIndex < content.p_countOfRunnerDefault)
+	{
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn * 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
+	}
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	}
+	else
+	{
+	for (num = 0; num < 3; num++)
+	{
+	item = p_objects[4 + num];
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	}
+	}
+	else
+	{
+	p_mainFrm.StartAnimationObject(p_objects[22], new Color(1f, 1f, 1f, 0f), Color.white, 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	}
+	}
+	else if (scene == PLScene.PL_SCENE.SHOWROOM)
+	{
+	p_timeButtonEnabled = 0f;
+	for (num = 0; num < 0x17; num++)
+	{
+	if (num == 0x16)
+	{
+	continue;
+	}
+	if ((num >= 4) && (num <= 6))
+	{
+	continue;
+	}
+	p_mainFrm.StartAnimationObject(p_objects[num], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	item = p_objects[0x16];
+	if (item.renderer.material.color.a > 0.9f)
+	{
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	else
+	{
+	for (num = 0; num < 3; num++)
+	{
+	item = p_objects[4 + num];
+	Color color = item.renderer.material.GetColor("_BlendColor");
+	if (color.a > 0.9f)
+	{
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
+	}
+	if (item.renderer.material.color.a > 0.9f)
+	{
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	continue;
+	}
+	}
+	}
+	}
+	else
+	{
+	p_timeButtonEnabled = 0f;
+	if (p_onSwitch0 == true)
+	{
+	if (p_selectedRunnerIndex >= 0)
+	{
+	for (num = 0; num < 3; num++)
+	{
+	item = p_objects[4 + num];
+	if (p_selectedRunnerIndex < content.p_countOfRunnerDefault)
+	{
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut * 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
+	}
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), p_timeFadeOut * 0.5f, p_timeFadeOut * 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	}
+	else
+	{
+	for (num = 0; num < 3; num++)
+	{
+	item = p_objects[4 + num];
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	}
+	}
+	else
+	{
+	p_mainFrm.StartAnimationObject(p_objects[22], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	p_mainFrm.StartAnimationObject(p_objects[20], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[3], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[0], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[21], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[2], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[1], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	if (p_gotoWorkbench == true)
+	{
+	for (num = 0; num < content.p_countOfRunner; num++)
+	{
+	if ((num != p_selectedRunnerIndex) || (scene != PLScene.PL_SCENE.WORKBENCH))
+	{
+	item = p_objects[num + 8];
+	Color color2 = item.renderer.material.color;
+	p_mainFrm.StartAnimationObject(item, color2, new Color(color2.r, color2.g, color2.b, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	}
+	}
+	else
+	{
+	for (num = 0; num < content.p_countOfRunner; num++)
+	{
+	int alpha = 0;
+	Color a = p_objects[num + 8].renderer.material.color;
+	float num6 = a.a = alpha;
+	Color color;
+	p_objects[num + 8].renderer.material.color = color = a;
+	}
+	}
+	}
+	}
+
+	override public PLScene.PL_EVENT UpdateTouchEvent()
+	{
+	if (p_enableUpdate && p_enableTouch)
+	{
+	int num2;
+	GameObject obj2 = null;
+	Color white;
+	Color color2;
+	PLContent content = p_mainFrm.p_content;
+	switch (base.UpdateTouchEvent())
+	{
+	case PLScene.PL_EVENT.TOUCH:
+	if (p_mainFrm.p_timeScene > 1.7f)
+	{
+	for (num2 = 0; num2 < 3; num2++)
+	{
+	obj2 = p_objects[4 + num2];
+	if (p_mainFrm.PLButton(obj2, p_touchPoint, false))
+	{
+	break;
+	}
+	}
+	if ((num2 < 3) || p_mainFrm.PLButton(p_objects[0x16], p_touchPoint))
+	{
+	this.ShowInstruction();
+	}
+	}
+	if (p_mainFrm.p_timeScene > 0.9f)
+	{
+	if (p_gotoWorkbench == true)
+	{
+	for (num2 = 0; num2 < content.p_countOfRunner; num2++)
+	{
+	if (p_mainFrm.PLButton(p_objects[num2 + 8], p_touchPoint))
+	{
+	if (p_selectedRunnerIndex == num2)
+	{
+	this.StartCoroutine_Auto(this.GotoScene(PLScene.PL_SCENE.WORKBENCH));
+	}
+	else
+	{
+	this.StartCoroutine_Auto(this.SwitchOnRunner(num2, false));
+	}
+	}
+	}
+	}
+	else if (p_mainFrm.PLButton(p_objects[8], p_touchPoint))
+	{
+	this.FadeIO(PLScene.PL_SCENE.SHOWROOM);
+	p_mainFrm.IntoScene("PLSceneShowroom");
+	}
+	}
+	obj2 = p_objects[1];
+	Material material = obj2.renderer.material;
+	if (((material.color.a > 0.5f) && (material.mainTexture == p_texRestart[0])) && p_mainFrm.PLButton(obj2, p_touchPoint))
+	{
+	obj2.renderer.material.mainTexture = p_texRestart[1];
+	this.StartCoroutine_Auto(this.RestartContent());
+	}
+	break;
+	
+	default:
+	return 0;
+	}
+	return 0;
+	}
+	return 0;
+	}
+	
+	override public void MakeShortcut(bool reset)
+	{
+	PLContent content = p_mainFrm.p_content;
+	Texture2D textured = null;
+	string str = null;
+	if (Application.isEditor)
+	{
+	str = content.p_name;
+	}
+	else
+	{
+	str = Application.persistentDataPath + "/" + content.p_name;
+	}
+	if (reset == true)
+	{
+	if (!p_gotoWorkbench)
+	{
+	try
+	{
+	File.Delete(str + "_Model.png");
+	}
+	catch (Exception)
+	{
+	}
+	}
+	else
+	{
+	for (int j = 0; j < content.p_countOfRunner; j++)
+	{
+	try
+	{
+	File.Delete(str + "_Runner" + j.ToString("d2") + ".png");
+	}
+	catch (Exception)
+	{
+	}
+	}
+	}
+	}
+	string path;
+	if (p_gotoWorkbench == false)
+	{
+	path = str + "_Model.png";
+	if (File.Exists(path) == true)
+	{
+	textured = new Texture2D(0x100, 0x100);
+	textured.LoadImage(File.ReadAllBytes(path));
+	}
+	else
+	{
+	textured = (Texture2D)Resources.Load("UI/Information/default", typeof(Texture2D));
+	}
+	p_objects[8].renderer.material.mainTexture = textured;
+	}
+	else
+	{
+	Texture2D textured2 = (Texture2D)Resources.Load("UI/Information/default", typeof(Texture2D));
+	for (int i = 0; i < content.p_countOfRunner; i++)
+	{
+	string str4 = "_Runner" + i.ToString("d2") + ".png";
+	path = str + str4;
+	if (!File.Exists(path))
+	{
+	textured = (Texture2D)Resources.Load("Contents/" + content.p_name + "/shortcut" + i.ToString("d2"), typeof(Texture2D));
+	if (textured == null)
+	{
+	textured = textured2;
+	}
+	}
+	else
+	{
+	textured = new Texture2D(0x100, 0x100);
+	textured.LoadImage(File.ReadAllBytes(path));
+	}
+	p_objects[i + 8].renderer.material.mainTexture = textured;
+	}
+	}
+	}
+	
+	override public IEnumerator RestartContent()
+	{
+	yield return this.StartCoroutine_Auto(p_mainFrm.RequestPopup(PL_POPUP.RESTARTCONTENT));
+	if (p_mainFrm.p_popupAnswer == PL_POPUP.OK)
+	{
+	p_enableTouch = false;
+	GameObject r = null;
+	PLContent content = p_mainFrm.p_content;
+	int outCount = 1;
+	if (p_gotoWorkbench == true)
+	{
+	outCount = content.p_countOfRunner;
+	}
+	for (int i = 0; i < outCount; i++)
+	{
+	p_mainFrm.StartAnimationObject(p_objects[i + 8], 1f, 0f, i * 0.05f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.ALPHAONLY);
+	}
+	yield return new WaitForSeconds(((outCount - 1) * 0.05f) + 0.3f);
+	for (int j = 8; j < (8 + outCount); j++)
+	{
+	p_objects[j].layer = 0;
+	}
+	p_gotoWorkbench = true;
+	this.MakeShortcut(true);
+	content.p_countOfRunner = content.p_countOfRunnerDefault;
+	int layerUI = LayerMask.NameToLayer("UI");
+	for (int k = 0; k < content.p_countOfRunner; k++)
+	{
+	r = p_objects[k + 8];
+	r.layer = layerUI;
+	r.renderer.material.color = new Color(0.6f, 0.6f, 0.6f, 0f);
+	if (k != p_selectedRunnerIndex)
+	{
+	p_mainFrm.StartAnimationObject(r, new Color(0.6f, 0.6f, 0.6f, 0f), new Color(0.6f, 0.6f, 0.6f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	else
+	{
+	p_mainFrm.StartAnimationObject(r, new Color(0.6f, 0.6f, 0.6f, 0f), Color.white, 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	}
+	yield return new WaitForSeconds(0.3f);
+	r = p_objects[1];
+	Material mat = r.renderer.material;
+	mat.mainTexture = p_texRestart[2];
+	int a = 0;
+	Color color = mat.color;
+	float num7 = color.a = a;
+	Color color2;
+	mat.color = color2 = color;
+	p_mainFrm.StartAnimationObject(r, 0f, 1f, 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.ALPHAONLY);
+	yield return new WaitForSeconds(0.3f);
+	p_enableTouch = true;
+	p_gotoWorkbench = true;
+	content.p_progress = false;
+	content.DeleteAssemble();
+	}
+	else
+	{
+	p_objects[1].renderer.material.mainTexture = p_texRestart[0];
+	}
+	}
+	
+	override public IEnumerator SwitchOnRunner(int idx, bool immediate)
+	{
+	GameObject runnerUI = p_objects[idx + 8];
+	if (immediate == true)
+	{
+	p_mainFrm.SetMaterialColorRecursively(runnerUI, Color.white);
+	}
+	else
+	{
+	p_mainFrm.StartAnimationObject(runnerUI, runnerUI.renderer.material.color, Color.white, 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	if (p_selectedRunnerIndex != -1)
+	{
+	runnerUI = p_objects[p_selectedRunnerIndex + 8];
+	if (immediate == true)
+	{
+	p_mainFrm.SetMaterialColorRecursively(runnerUI, new Color(0.6f, 0.6f, 0.6f, 1f));
+	}
+	else
+	{
+	p_mainFrm.StartAnimationObject(runnerUI, runnerUI.renderer.material.color, new Color(0.6f, 0.6f, 0.6f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	}
+	for (int i = 0; i < 3; i++)
+	{
+	GameObject obj3 = p_objects[4 + i];
+	Material material = obj3.renderer.material;
+	if (idx < p_mainFrm.p_content.p_countOfRunnerDefault)
+	{
+	material.SetTexture("_SubTex", p_texInstruction[2 + idx] as Texture2D);
+	if (p_onSwitch0 == true)
+	{
+	p_mainFrm.StartAnimationObject(obj3, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
+	}
+	continue;
+	}
+	if (immediate == true)
+	{
+	material.SetTexture("_SubTex", null);
+	material.SetColor("_BlendColor", new Color(1f, 1f, 1f, 0f));
+	continue;
+	}
+	if (material.GetTexture("_SubTex") != null)
+	{
+	p_mainFrm.StartAnimationObject(obj3, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
+	yield return new WaitForSeconds(0.1f);
+	material.SetTexture("_SubTex", null);
+	continue;
+	}
+	}
+	p_selectedRunnerIndex = idx;
+	if (p_onSwitch0 != true)
+	{
+	this.ShowInstruction();
+	}
+	}
+	
+	override public void ShowInstruction()
+	{
+	this.ShowInstruction(!p_onSwitch0);
+	}
+	
+	override public void ShowInstruction(bool onSwitch)
+	{
+	p_onSwitch0 = onSwitch;
+	GameObject obj2 = null;
+	Color w1 = new Color(1f, 1f, 1f, 1f);
+	Color w2 = new Color(1f, 1f, 1f, 0f);
+	Color w3 = new Color(1f, 1f, 1f, 0f);
+	Color w4 = new Color(1f, 1f, 1f, 1f);
+	if (p_onSwitch0 == true)
+	{
+	w1.a = w4.a = 0f;
+	w2.a = w3.a = 1f;
+	}
+	PLContent content = p_mainFrm.p_content;
+	for (int i = 0; i < 3; i++)
+	{
+	obj2 = p_objects[4 + i];
+	p_mainFrm.StartAnimationObject(obj2, w1, w2, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	if ((p_selectedRunnerIndex >= 0) && (p_selectedRunnerIndex < content.p_countOfRunnerDefault))
+	{
+	p_mainFrm.StartAnimationObject(obj2, w1, w2, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
+	}
+	}
+	p_mainFrm.StartAnimationObject(p_objects[0x16], w3, w4, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	}
+	
+	override public void UpdateGUI()
+	{
+	if (p_enableUpdate)
+	{
+	GameObject r = null;
+	PLContent content = p_mainFrm.p_content;
+	float alpha = p_mainFrm.UI_SetFadeIO(p_mainFrm.p_timeScene, 0f, p_timeFadeIn, (GameObject)null, true);
+	Color col = new Color(1f, 1f, 1f, alpha);
+	if (p_mainFrm.UI_Button(15f, 14f, p_mainFrm.p_texCollection[0], p_mainFrm.p_texCollection[1], col))
+	{
+	this.FadeIO(PLScene.PL_SCENE.COLLECTION);
+	p_mainFrm.IntoScene("PLSceneCollection");
+	}
+	Color c1 = col;
+	Color c2 = col;
+	if (p_gotoWorkbench != true)
+	{
+	c1.a *= 0.3f;
+	}
+	if (content.p_completeAssemble != true)
+	{
+	c2.a *= 0.3f;
+	}
+	if (p_mainFrm.UI_Button(77f, 13f, p_mainFrm.p_texWorkbench[0], p_mainFrm.p_texWorkbench[1], c1))
+	{
+	content = p_mainFrm.p_content;
+	if (p_selectedRunnerIndex == -1)
+	{
+	this.StartCoroutine_Auto(this.SwitchOnRunner(0, false));
+	}
+	r = p_objects[p_selectedRunnerIndex + 8];
+	p_mainFrm.StartAnimationObject(r, r.renderer.material.color, Color.white, 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	this.StartCoroutine_Auto(this.GotoScene(PLScene.PL_SCENE.WORKBENCH));
+	}
+	if (p_mainFrm.UI_Button(141f, 10f, p_mainFrm.p_texShowroom[0], p_mainFrm.p_texShowroom[1], c2))
+	{
+	this.FadeIO(PLScene.PL_SCENE.SHOWROOM);
+	p_mainFrm.IntoScene("PLSceneShowroom");
+	}
+	}
+	}
+	
+	override public IEnumerator GotoScene(PLScene.PL_SCENE scene)
+	{
+	p_enableTouch = false;
+	PLContent content = p_mainFrm.p_content;
+	PLScene.PL_SCENE pl_scene = scene;
+	if (pl_scene == PLScene.PL_SCENE.WORKBENCH)
+	{
+	if (Application.platform == RuntimePlatform.IPhonePlayer)
+	{
+	InternalAPI.iOSShowSpinner(true);
+	yield return new WaitForSeconds(0.3f);
+	}
+	content.LoadAssembles();
+	object obj3 = content.p_listRunner[p_selectedRunnerIndex];
+	PLRunner runner = content.p_selectedRunner = (PLRunner)obj3;
+	this.FadeIO(PLScene.PL_SCENE.WORKBENCH);
+	p_mainFrm.IntoScene("PLSceneWorkbench");
+	}
+	p_enableTouch = true;
+	}
+}
