@@ -4,6 +4,10 @@ using System.Collections;
 public partial class PLSceneWorkbench : PLScene {
 	internal sealed partial class bo : Boo.Lang.GenericGenerator<WaitForSeconds> {
 		internal sealed partial class bp : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator {
+			internal PLSceneWorkbench ns;
+			internal Transform np;
+			internal PLParts nq;
+			internal Vector3 nr;
 			public override bool MoveNext() {
 				switch (_state) {
 				case 1:
@@ -18,7 +22,7 @@ public partial class PLSceneWorkbench : PLScene {
 					nq = ns.p_content.p_selectedParts;
 					nr = np.localPosition;
 					nr.y = ns.p_leverLow;
-					ns.p_mainFrm.StartAnimationObject(ns.p_objLeverSwitch, np.localPosition, nr, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.LOCAL | PL_ANIPARAM.POSITION);
+					ns.p_mainFrm.StartAnimationObject(ns.p_objLeverSwitch, np.localPosition, nr, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS);
 					ns.p_mainFrm.StartAnimationObject(nq.handlingPart0.@object, (PLObjRef)null, nq.handlingSrc0, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
 					ns.p_mainFrm.StartAnimationObject(nq.handlingPart1.@object, (PLObjRef)null, nq.handlingSrc1, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
 					ns.AnimationLinkLine(0f, 0.2f);
@@ -474,8 +478,8 @@ public partial class PLSceneWorkbench : PLScene {
 		}
 	}
 	[System.Serializable]
-	internal sealed partial class bu : Boo.Lang.GenericGenerator<WaitForSeconds> {
+	internal sealed partial class AssembleGenerator : Boo.Lang.GenericGenerator<WaitForSeconds> {
 		internal PLSceneWorkbench qd;
-		public bu(PLSceneWorkbench self_) => qd = self_;
+		public AssembleGenerator(PLSceneWorkbench self_) => qd = self_;
 	}
 }

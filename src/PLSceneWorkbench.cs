@@ -260,7 +260,7 @@ public partial class PLSceneWorkbench : PLScene
             position            = lever.localPosition;
             position.y          = p_leverHigh;
             lever.localPosition = position;
-            p_status&=~PL_WORKBENCHSTATUS.HANDLINGLEVER;
+            p_status&=~PL_WORKBENCHSTATUS.LEVERENABLE;
             UpdateHandlingAssembleFactor(1);
             StartCoroutine_Auto(AssembleFactor());
             yield return new WaitForSeconds(0.6f);

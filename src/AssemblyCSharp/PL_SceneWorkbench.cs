@@ -9,7 +9,7 @@ using Array = UnityScript.Lang.Array;
 
 public partial class PLSceneWorkbench : PLScene
 {
-    public override IEnumerator AssembleFactor()
+    public virtual IEnumerator AssembleFactor()
     {
         PLLink link = default(PLLink);
         bool yh = true;
@@ -192,7 +192,7 @@ public partial class PLSceneWorkbench : PLScene
                     parts.handlingSrc0 = new PLObjRef(tr_part0.position, tr_part0.rotation);
                     parts.handlingSrc1 = new PLObjRef(tr_part1.position, tr_part1.rotation);
                     GetAssembleTransform(point0, point1, parts.handlingDst0, parts.handlingDst1);
-                    PL_ANIPARAM param = PL_ANIPARAM.EXCEPTCOLORPOINT | PL_ANIPARAM.SRCBEGIN;
+                    PL_ANIPARAM param = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH | PL_ANIPARAM.SRCBEGIN;
                     p_mainFrm.StartAnimationObject(part0.@object, null, parts.handlingDst0, (float)0, t0, 
 					                               PL_ANICTRLTYPE.TRIGONALHALF, param);
                     p_mainFrm.StartAnimationObject(part1.@object, null, parts.handlingDst1, (float)0, t0, 
@@ -342,7 +342,7 @@ public partial class PLSceneWorkbench : PLScene
         yield break;
     }
 
-    public override bool DestroyLinkFalse()
+    public virtual bool DestroyLinkFalse()
     {
         Array lisLinkForTest = p_content.p_selectedSlot.parts.listAvailableAssemble;
         Array listLinkDestroy = new Array();
@@ -380,7 +380,7 @@ public partial class PLSceneWorkbench : PLScene
         return false;
     }
 
-    public override void RefreshTransformPart(PLPart part, Quaternion rotate)
+    public virtual void RefreshTransformPart(PLPart part, Quaternion rotate)
     {
         PLParts parts = p_content.p_selectedParts;
         if (RuntimeServices.EqualityOperator(part, parts.assembledPart))
@@ -422,7 +422,7 @@ public partial class PLSceneWorkbench : PLScene
         UpdatePartBounds(parts.assembledPart);
     }
 
-    public override bool IsLinkingComplete(Array links)
+    public virtual bool IsLinkingComplete(Array links)
     {
         for (int j = 0; j < links.length; j++)
         {
@@ -435,7 +435,7 @@ public partial class PLSceneWorkbench : PLScene
         return true;
     }
 
-    public override bool IsLinkingCorrect(Array links)
+    public virtual bool IsLinkingCorrect(Array links)
     {
         for (int j = 0; j < links.length; j++)
         {
@@ -449,7 +449,7 @@ public partial class PLSceneWorkbench : PLScene
         return true;
     }
 
-    public override void UpdateCompleteAssemble(PLAssemble assemble)
+    public virtual void UpdateCompleteAssemble(PLAssemble assemble)
     {
         Array listLink = assemble.listLink;
         for (int i = 0; i < listLink.length; i++)
@@ -487,7 +487,7 @@ public partial class PLSceneWorkbench : PLScene
         }
     }
 
-    public override void UpdateAssembledList(PLPart part)
+    public virtual void UpdateAssembledList(PLPart part)
     {
         PLParts parts = p_content.p_selectedSlot.parts;
         PLPart assembledPart = parts.assembledPart;
@@ -519,7 +519,7 @@ public partial class PLSceneWorkbench : PLScene
         }
     }
 
-    public override void ShowPartInAssembling(float timeReserved, float duration, bool show, bool exceptPoint)
+    public virtual void ShowPartInAssembling(float timeReserved, float duration, bool show, bool exceptPoint)
     {
         bool yh = true;
         float alpha = 0;
@@ -567,7 +567,7 @@ public partial class PLSceneWorkbench : PLScene
         }
     }
 
-    public override void ShowPartInAssemblingIterative(GameObject @object, float timeReserved, float duration, float alpha)
+    public virtual void ShowPartInAssemblingIterative(GameObject @object, float timeReserved, float duration, float alpha)
     {
         bool yh = true;
         Renderer renderer = @object.renderer;
@@ -575,7 +575,7 @@ public partial class PLSceneWorkbench : PLScene
         {
             Color color = renderer.material.color;
             Color dst = new Color(color.r, color.g, color.b, alpha);
-            p_mainFrm.StartAnimationObject(@object, Color.clear, dst, timeReserved, duration, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.NONRECURSIVE);
+            p_mainFrm.StartAnimationObject(@object, Color.clear, dst, timeReserved, duration, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.COLORONLYSELF);
         }
         IEnumerator temp_iterator = UnityRuntimeServices.GetEnumerator(@object.transform);
         while (temp_iterator.MoveNext())
@@ -586,7 +586,12 @@ public partial class PLSceneWorkbench : PLScene
         }
     }
 
-    public override void AddUniqueLinkByPointName(Array list, PLLink addLink)
+    public virtual bool IsPartObject(GameObject @object)
+    {
+        return !@object.name.StartsWith("SHAPE_");
+    }
+
+    public virtual void AddUniqueLinkByPointName(Array list, PLLink addLink)
     {
         string str0 = addLink.point0.name;
         string str1 = addLink.point1.name;
@@ -604,7 +609,7 @@ public partial class PLSceneWorkbench : PLScene
         list.Push(addLink);
     }
 
-    public override void AddUniqueLinkForTest(Array list, PLLink addLink)
+    public virtual void AddUniqueLinkForTest(Array list, PLLink addLink)
     {
         PLPart part4point0 = FindPartByPoint0(addLink.point0);
         PLPart part4point1 = FindPartByPoint0(addLink.point1);
@@ -624,7 +629,7 @@ public partial class PLSceneWorkbench : PLScene
         list.Push(addLink);
     }
     
-    public override void AddUniqueLinkForSendup(Array list, PLLink addLink)
+    public virtual void AddUniqueLinkForSendup(Array list, PLLink addLink)
     {
         PLPart part4point0 = FindPartByPoint0(addLink.point0);
         PLPart part4counter = FindPartByPoint0(addLink.counter);
@@ -644,7 +649,7 @@ public partial class PLSceneWorkbench : PLScene
         list.Push(addLink);
     }
 
-    public override void AddUniquePart(Array list, PLLink addLink)
+    public virtual void AddUniquePart(Array list, PLLink addLink)
     {
         PLPart part = FindPartByPoint0(addLink.point0);
         int i = 0;
@@ -670,7 +675,7 @@ public partial class PLSceneWorkbench : PLScene
         list.Push(part);
     }
 
-    public override void AddUniquePart(Array list, PLPart addPart)
+    public virtual void AddUniquePart(Array list, PLPart addPart)
     {
         int i = 0;
         for (; i < list.length; i++)
@@ -686,7 +691,7 @@ public partial class PLSceneWorkbench : PLScene
         }
     }
 
-    public override bool ExistPartInParts(PLPart part, PLParts parts)
+    public virtual bool ExistPartInParts(PLPart part, PLParts parts)
     {
         Array listUnassemblePart = parts.listPart;
         for (int i = 0; i < listUnassemblePart.length; i++)

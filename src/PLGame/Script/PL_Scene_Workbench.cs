@@ -4,7 +4,7 @@ using System.Collections;
 
 public partial class PLSceneWorkbench : PLScene {
 	
-	public override GameObject AddAttachedShape(GameObject _object) {
+	public virtual GameObject AddAttachedShape(GameObject _object) {
 		GameObject shape = new GameObject("SHAPE_" + _object.name);
 		Vector3 pos = _object.transform.position;
 		shape.transform.position = pos;
@@ -87,7 +87,7 @@ public partial class PLSceneWorkbench : PLScene {
 		base.UpdateScene();
 	}
 	
-	public override IEnumerator UpdatLever() {
+	public virtual IEnumerator UpdatLever() {
 		Transform tr = p_objLeverSwitch.transform;
 		{
 			float _ = p_mainFrm.p_camRunnerUI.ScreenToWorldPoint(p_touchPoint).y;
@@ -118,14 +118,14 @@ public partial class PLSceneWorkbench : PLScene {
 		else UpdateHandlingAssembleFactor((tr.localPosition.y - p_leverLow) / (p_leverHigh - p_leverLow));
 	}
 	
-	public override IEnumerator ResetLever() {
+	public virtual IEnumerator ResetLever() {
 		Transform tr = p_objLeverSwitch.transform;
 		if(tr.localPosition.y != p_leverHigh && tr.localPosition.y != p_leverLow) {
 			PLParts parts = p_content.p_selectedParts;
 			{
 				Vector3 _ = tr.localPosition;
 				_.y = p_leverLow;
-				p_mainFrm.StartAnimationObject(p_objLeverSwitch, tr.localPosition, _, 0, 0.2F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCAL);
+				p_mainFrm.StartAnimationObject(p_objLeverSwitch, tr.localPosition, _, 0, 0.2F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS);
 			}
 			p_mainFrm.StartAnimationObject(parts.handlingPart0.@object, null, parts.handlingSrc0, 0, 0.2F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
 			p_mainFrm.StartAnimationObject(parts.handlingPart1.@object, null, parts.handlingSrc1, 0, 0.2F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
@@ -135,7 +135,7 @@ public partial class PLSceneWorkbench : PLScene {
 		}
 	}
 	
-	public override IEnumerator UpdateSlotTouchEvent(PLScene.PL_EVENT _event) {
+	public virtual IEnumerator UpdateSlotTouchEvent(PLScene.PL_EVENT _event) {
 		PLPart curPart = null;
 		bool _enable = true;
 		int i, j;
@@ -487,7 +487,7 @@ public partial class PLSceneWorkbench : PLScene {
 		}
 	}
 
-	public override void UpdatePartBounds(PLPart part) {
+	public virtual void UpdatePartBounds(PLPart part) {
 		var obj = part.@object;
 		part.bounds = UpdatePartBoundsIterative(obj, new Bounds(obj.transform.position, Vector3.zero));
 	}

@@ -119,6 +119,126 @@ public partial class PLContent
 		return true;
 	}
 	
+	public virtual void LoadAssembleEssence()
+	{
+		PLParts parts = null;
+		string goalName = null;
+		p_listRunner = new Array();
+		p_listParts = new Array();
+		TextAsset textAsset = (TextAsset)Resources.Load(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Contents/", p_name), "/AssembleEssence"));
+		StringReader input = new StringReader(textAsset.text);
+		XmlTextReader xmlTextReader = new XmlTextReader(input);
+		xmlTextReader.XmlResolver = null;
+		xmlTextReader.WhitespaceHandling = WhitespaceHandling.Significant;
+		while (xmlTextReader.Read())
+		{
+			if (xmlTextReader.NodeType != XmlNodeType.Element)
+			{
+				continue;
+			}
+			if (xmlTextReader.Name == "AssembleEssence")
+			{
+				goalName = xmlTextReader.GetAttribute("goalParts");
+			}
+			else if (xmlTextReader.Name == "Runner")
+			{
+				PLRunner runner = new PLRunner(p_listRunner, false, false, p_mainFrm);
+				runner.id = xmlTextReader.GetAttribute("id");
+			}
+			else if (xmlTextReader.Name == "Parts")
+			{
+				parts = new PLParts(xmlTextReader.GetAttribute("id"), xmlTextReader.GetAttribute("desc"), xmlTextReader.GetAttribute("mapName"));
+				parts.listPart = new Array();
+				parts.listAssemble = new Array();
+				string[] names = xmlTextReader.GetAttribute("listPart").Split(',');
+				for (int i = 0; i < names.Length; i++)
+				{
+					PLParts subParts = FindPartsByName(names[i]);
+					PLPart part = null;
+					if (subParts != null)
+					{
+						part = subParts.assembledPart;
+					}
+					else
+					{
+						part = new PLPart();
+						part.id = names[i];
+					}
+					parts.listPart.Push(part);
+				}
+				parts.countOfFactor = parts.listPart.length;
+				p_listParts.Push(parts);
+			}
+			else if (xmlTextReader.Name == "Assemble")
+			{
+				PLAssemble assemble = new PLAssemble();
+				assemble.order = UnityBuiltins.parseInt(xmlTextReader.GetAttribute("order"));
+				assemble.type = UnityBuiltins.parseInt(xmlTextReader.GetAttribute("type"));
+				assemble.nameFactor0 = xmlTextReader.GetAttribute("nameFactor0");
+				assemble.nameFactor1 = xmlTextReader.GetAttribute("nameFactor1");
+				parts.listAssemble.Push(assemble);
+				if (assemble.order > parts.maximumAssembleOrder)
+				{
+					parts.maximumAssembleOrder = assemble.order;
+				}
+			}
+		}
+		xmlTextReader.Close();
+		p_goalParts = FindPartsByName(goalName);
+	}
+	
+	public virtual void AnalysisRunner()
+	{
+		for (int i = 0; i < p_listParts.length; i++)
+		{
+			Array partList = ((PLParts)p_listParts[i]).listPart;
+			for (int j = 0; j < partList.length; j++)
+			{
+				PLPart part = (PLPart)partList[j];
+				if (!IsBasicPart(part))
+				{
+					continue;
+				}
+				part.@object = FindPartObjectByName(part.id);
+				part.runner = (PLRunner)p_listRunner[UnityBuiltins.parseInt(part.id.Substring(1, 2)) - 1];
+				Transform transform = part.@object.transform;
+				part.reference = new PLObjRef(transform.position, transform.rotation, transform.localScale, part.@object.renderer.material.color, part.runner.@object);
+				part.pointsAttached = new Array();
+				part.counterPointsAttached = new Array();
+				part.links = new Array();
+				part.pointsDetached = new Array();
+				part.enableControl = true;
+				part.detached = false;
+				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(transform);
+				while (enumerator.MoveNext())
+				{
+					Transform point = (Transform)enumerator.Current;
+					string name = point.name;
+					GameObject counter = p_mainFrm.FindObjectByName(p_objectMaster, RuntimeServices.op_Addition(name.Substring(0, name.Length - 1), name.EndsWith("0") ? "1" : "0"));
+					if (counter != null)
+					{
+						part.pointsAttached.Push(point.gameObject);
+						part.counterPointsAttached.Push(counter);
+					}
+					UnityRuntimeServices.Update(enumerator, point);
+				}
+			}
+		}
+		PLRunner firstRunner = (PLRunner)p_listRunner[0];
+		PLRunner lastRunner = (PLRunner)p_listRunner[p_listRunner.length - 1];
+		p_boundRunnerBegin = firstRunner.@object.transform.position.x;
+		p_boundRunnerEnd = lastRunner.@object.transform.position.x;
+		p_intervalRunner = firstRunner.@object.renderer.bounds.size.x;
+		if (p_listRunner.length > 1)
+		{
+			p_intervalRunner = (p_boundRunnerEnd - p_boundRunnerBegin) / (p_listRunner.length - 1);
+		}
+		for (int k = 0; k < p_listRunner.length; k++)
+		{
+			((PLRunner)p_listRunner[k]).AddMap(true);
+		}
+	}
+	
 	public virtual bool LoadModeling()
 	{
 		p_sceneWorkbench.p_content = p_mainFrm.p_content;

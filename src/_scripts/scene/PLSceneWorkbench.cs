@@ -52,7 +52,7 @@ public partial class PLSceneWorkbench : PLScene
     public Vector3 saveCamPosition;
     float p_levelRatio;
 
-    override public void Start()
+    virtual public void Start()
     {
         First();
         
@@ -135,7 +135,7 @@ public partial class PLSceneWorkbench : PLScene
         trayPos[5] = p_mainFrm.UI_Vector2OriginToScreen( 600, height - 506);
         p_trayPosition = new Array( (IEnumerable)trayPos );
     }
-    public override void LoadScene()
+    public virtual void LoadScene()
     {
         int[] materials = new int[]{
              8,   // sticker
@@ -360,7 +360,7 @@ public partial class PLSceneWorkbench : PLScene
         
         p_selectedRunnerIndex = 0; // view first
     }
-    public override void DropScene()
+    public virtual void DropScene()
     {
         DestroyImmediate( p_objectInformation );
         p_objectInformation = null;
@@ -545,9 +545,9 @@ public partial class PLSceneWorkbench : PLScene
         }
     }
     
-    public override IEnumerator GotoScene( PL_SCENE scene )
+    public virtual IEnumerator GotoScene( PL_SCENE scene )
     {
-        p_status &= ~PL_WORKBENCHSTATUS.VIEWACTION;
+        p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
         
         // if current status represents slot view, animated to runner view
         if ( ( p_status & PL_WORKBENCHSTATUS.VIEWSLOT ) != 0)

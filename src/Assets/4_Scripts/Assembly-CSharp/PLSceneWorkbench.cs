@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public partial class PLSceneWorkbench : PLScene {
-	protected override System.Collections.IEnumerator OnTouch(PL_EVENT @event) { // from IEnumerable<WaitForSeconds>
+	protected virtual System.Collections.IEnumerator OnTouch(PL_EVENT @event) { // from IEnumerable<WaitForSeconds>
 		var p_listSlot = p_content.p_listSlot;
 		var p_selectedParts = p_content.p_selectedParts;
 		var p_detachedPart = p_content.p_detachedPart;
@@ -81,7 +81,7 @@ public partial class PLSceneWorkbench : PLScene {
 				if (p_detachedPart != null) {
 					p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
 					StartCoroutine_Auto(DetachFactorEnd(p_detachedPart));
-					p_status &= ~PL_WORKBENCHSTATUS.VIEWSHOWREMAIN;
+					p_status &= ~PL_WORKBENCHSTATUS.DETACHEDMOVING;
 					if (p_selectedSlot.countOfFactor == p_selectedSlot.parts.countOfFactor)
 						StartCoroutine_Auto(ChangeSlotType(p_selectedSlot));
 					p_status &= ~PL_WORKBENCHSTATUS.SELECTPARTS;
@@ -141,7 +141,7 @@ public partial class PLSceneWorkbench : PLScene {
 
 						GoAssemble(true);
 
-						p_status &= ~PL_WORKBENCHSTATUS.WAITING;
+						p_status &= ~PL_WORKBENCHSTATUS.VIEWRUNNER;
 						p_status |= PL_WORKBENCHSTATUS.VIEWSLOT;
 					}
 					else {
@@ -166,7 +166,7 @@ public partial class PLSceneWorkbench : PLScene {
 		yield return null;
 	}
 
-	protected override System.Collections.IEnumerator OnAutoSetZElement(PLParts assembledParts) { // from IEnumerable<WaitForSeconds>
+	protected virtual System.Collections.IEnumerator OnAutoSetZElement(PLParts assembledParts) { // from IEnumerable<WaitForSeconds>
 		p_status = PL_WORKBENCHSTATUS.ALLINPUT_REJECT;
 		p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
 		StartCoroutine_Auto(AddSubpartsByDirect(assembledParts));
@@ -202,34 +202,13 @@ public partial class PLSceneWorkbench : PLScene {
 		yield return new WaitForSeconds(0.5f);
 
 		p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
-		p_status &= ~PL_WORKBENCHSTATUS.VIEWINFORM;
+		p_status &= ~PL_WORKBENCHSTATUS.ALLINPUT_REJECT;
 		p_mainFrm.SaveDataByContent();
 
 		yield return null;
 	}
 
-	public System.Collections.IEnumerator SelectParts(PLParts selectedParts) { // from IEnumerable<WaitForSeconds>
-		int tp;
-		var listSlot = p_content.p_listSlot;
-		for (tp = 0; tp < listSlot.length; tp++) {
-			var slot = (PLSlot)listSlot[tp];
-			if (slot.parts == selectedParts) {
-				p_content.p_selectedSlot = slot;
-				p_content.p_selectedParts = selectedParts;
-				break;
-			}
-		}
-		if (tp == listSlot.length)
-			StartCoroutine_Auto(OpenInterimSlot(selectedParts, true));
-
-		ShowParts(selectedParts, true);
-
-		yield return new WaitForSeconds(0.3f);
-
-		yield return null;
-	}
-
-	protected override System.Collections.IEnumerator ArrangeSlots(int moveToSlotIndex, bool invalidTouch, bool immediately) { // from IEnumerable<WaitForSeconds>
+	protected virtual System.Collections.IEnumerator ArrangeSlots(int moveToSlotIndex, bool invalidTouch, bool immediately) { // from IEnumerable<WaitForSeconds>
 		var listSlot = p_content.p_listSlot;
 
 		if (listSlot.length == 0)
@@ -314,7 +293,7 @@ public partial class PLSceneWorkbench : PLScene {
 
 		yield return null;
 	}
-	protected override System.Collections.IEnumerator ShowSubparts(PLPart part) { // from IEnumerable<WaitForSeconds>
+	protected virtual System.Collections.IEnumerator ShowSubparts(PLPart part) { // from IEnumerable<WaitForSeconds>
 		var selectedSlot = p_content.p_selectedSlot;
 		var obj = part.@object;
 		// 기존에 장착되어 있지 않았다고 판단&처리

@@ -7,7 +7,7 @@ using Boo.Lang;
 
 public partial class PLSceneWorkbench : PLScene {
 
-	public override IEnumerator AddSubparts(PLParts parts) {
+	public virtual IEnumerator AddSubparts(PLParts parts) {
 		p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
 
 		/* detach slot of parts */
@@ -82,7 +82,7 @@ public partial class PLSceneWorkbench : PLScene {
 		p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
 	}
 
-	public override IEnumerator OpenInterimSlot(PLParts parts, bool visible) {
+	public virtual IEnumerator OpenInterimSlot(PLParts parts, bool visible) {
 		var listSlot = p_content.p_listSlot;
 		var newSlot = new PLSlot(parts, listSlot.length, true/*animationFlag*/, visible, p_mainFrm);
 		var size = listSlot.length;
@@ -101,7 +101,7 @@ public partial class PLSceneWorkbench : PLScene {
 		StartCoroutine(MoveSlotAutoSet(listSlot.length-1, false, false));
 	}
 
-	public override IEnumerator ChangeSlotType(PLSlot slot) {
+	public virtual IEnumerator ChangeSlotType(PLSlot slot) {
 		p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
 		p_objSlotCursor.transform.parent = p_mainFrm.p_camRunnerUI.transform;
 		slot.ChangeSlotType();
@@ -117,7 +117,7 @@ public partial class PLSceneWorkbench : PLScene {
 		p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
 	}
 
-	public override float ArrangeListSlotDirect() {
+	public virtual float ArrangeListSlotDirect() {
 		var listSlot = p_content.p_listSlot;
 		if(listSlot.length == 0)	return 0;
 
@@ -147,7 +147,7 @@ public partial class PLSceneWorkbench : PLScene {
 		return second;
 	}
 
-	public override float ArrangeListSlot() {
+	public virtual float ArrangeListSlot() {
 		var listSlot = p_content.p_listSlot;
 		if(listSlot.length == 0)	return 0;
 
@@ -165,7 +165,7 @@ public partial class PLSceneWorkbench : PLScene {
 				var localPos = tr.localPosition;
 				var destPos = localPos;
 				destPos.x = posx;
-				p_mainFrm.StartAnimationObject(shape, destPos, destPos, (float)leads, 0.2f, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, PL_ANIPARAM.LOCALPOSITION|PL_ANIPARAM.EXTEND);
+				p_mainFrm.StartAnimationObject(shape, destPos, destPos, (float)leads, 0.2f, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, PL_ANIPARAM.SRCBEGIN|PL_ANIPARAM.LOCALPOS);
 				if(leads == 0) {
 					second = 0.2f;
 				} else {
@@ -179,7 +179,7 @@ public partial class PLSceneWorkbench : PLScene {
 		return second;
 	}
 
-	public override PLPart FindPartByScreenPoint(GameObject runner, Vector2 position) {
+	public virtual PLPart FindPartByScreenPoint(GameObject runner, Vector2 position) {
 		var camRunner = p_mainFrm.p_camRunner;
 		var distZ = runner.transform.position.z - camRunner.transform.position.z;
 		var posWorld = camRunner.ScreenToWorldPoint(new Vector3(position.x, position.y, distZ));
@@ -206,7 +206,7 @@ public partial class PLSceneWorkbench : PLScene {
 		return null;
 	}
 
-	public override PLPart FindPartByScreenPoint(PLParts parts, Vector2 position) {
+	public virtual PLPart FindPartByScreenPoint(PLParts parts, Vector2 position) {
 		var camRunner = p_mainFrm.p_camRunner;
 		var posWorld = camRunner.ScreenToWorldPoint(new Vector3(position.x, position.y, 0));
 
@@ -218,7 +218,7 @@ public partial class PLSceneWorkbench : PLScene {
 		return null;
 	}
 
-	public override PLSlot FindSlotByScreenPoint(Vector2 position) {
+	public virtual PLSlot FindSlotByScreenPoint(Vector2 position) {
 		var camSlot = p_mainFrm.p_camRunnerUI;
 		var posWorld = camSlot.ScreenToWorldPoint(new Vector3(position.x, position.y, 0));
 
@@ -230,7 +230,7 @@ public partial class PLSceneWorkbench : PLScene {
 		return null;
 	}
 
-	public override PLParts FindPartsByPoint(GameObject runner, Vector2 position) {
+	public virtual PLParts FindPartsByPoint(GameObject runner, Vector2 position) {
 		var camRunner = p_mainFrm.p_camRunner;
 		var distZ = runner.transform.position.z - camRunner.transform.position.z;
 		var posWorld = camRunner.ScreenToWorldPoint(new Vector3(position.x, position.y, distZ));
@@ -256,7 +256,7 @@ public partial class PLSceneWorkbench : PLScene {
 		return null;
 	}
 
-	public override PLPart FindPartByName(PLParts parts, string name) {
+	public virtual PLPart FindPartByName(PLParts parts, string name) {
 		var listPart = parts.listPart;
 		for(var index=0;index<listPart.length;index++) {
 			var part = (PLPart)listPart[index];
@@ -265,7 +265,7 @@ public partial class PLSceneWorkbench : PLScene {
 		return null;
 	}
 
-	public override PLParts FindPartsByName(string name) {
+	public virtual PLParts FindPartsByName(string name) {
 		var listParts = p_content.p_listParts;
 		for(var index=0;index<listParts.length;index++) {
 			var parts = (PLParts)listParts[index];
@@ -274,7 +274,7 @@ public partial class PLSceneWorkbench : PLScene {
 		return null;
 	}
 
-	public override PLParts FindPartsByPart(PLPart part) {
+	public virtual PLParts FindPartsByPart(PLPart part) {
 		var listParts = p_content.p_listParts;
 		for(var index=0;index<listParts.length;index++) {
 			var parts = (PLParts)listParts[index];
@@ -285,11 +285,11 @@ public partial class PLSceneWorkbench : PLScene {
 		return null;
 	}
 
-	public override void ShowParts(PLParts parts, bool focus) {
+	public virtual void ShowParts(PLParts parts, bool focus) {
 		ShowParts(parts, focus, 0.2f);
 	}
 
-	public override void ShowParts(PLParts parts, bool focus, float duration) {
+	public virtual void ShowParts(PLParts parts, bool focus, float duration) {
 		var focusFlag = true;
 		var color0 = new Color();
 		var color1 = new Color();
@@ -297,8 +297,8 @@ public partial class PLSceneWorkbench : PLScene {
 		var colorR1 = new Color();
 		var spacular0 = new Color();
 		var spacular1 = new Color();
-		const PL_ANIPARAM mask = PL_ANIPARAM.COLOR
-			| PL_ANIPARAM.EXTEND
+		const PL_ANIPARAM mask = PL_ANIPARAM.SRCBEGIN
+			| PL_ANIPARAM.EXCEPTCOLORPOINTATTACH
 		;
 		if(focus == focusFlag) {
 			color1 = PLRunner.COLOR_SELECTFACTOR;
@@ -362,7 +362,7 @@ public partial class PLSceneWorkbench : PLScene {
 		}
 	}
 
-	public override void StartNavigationRunner(int toRunnerIndex, bool fast) {
+	public virtual void StartNavigationRunner(int toRunnerIndex, bool fast) {
 		var flgTrue = true;
 		var camRunner = p_mainFrm.p_camRunner;
 		var posRunner = camRunner.transform.position;
@@ -436,7 +436,7 @@ public partial class PLSceneWorkbench : PLScene {
 		}
 	}
 
-	public override int FindNearestRunner(Vector3 pos) {
+	public virtual int FindNearestRunner(Vector3 pos) {
 		var listRunner = p_content.p_listRunner;
 		var targetRunner = (PLRunner)listRunner[0];
 		var minDist = Mathf.Abs(pos.x - targetRunner.@object.transform.position.x);
@@ -453,7 +453,7 @@ public partial class PLSceneWorkbench : PLScene {
 		return indexSlot;
 	}
 
-	public override int FindNearestSlot(Vector3 pos) {
+	public virtual int FindNearestSlot(Vector3 pos) {
 		var listSlot = p_content.p_listSlot;
 		var targetSlot = (PLSlot)listSlot[0];
 		var minDist = Mathf.Abs(pos.x - targetSlot.shape.transform.localPosition.x);

@@ -5,7 +5,7 @@ using Boo.Lang.Runtime;
 
 public partial class PLSceneWorkbench : PLScene
 {
-    public override int FindAvailablePartIndexByPoint0 (GameObject srcFind) {
+    public virtual int FindAvailablePartIndexByPoint0 (GameObject srcFind) {
         PLParts parts = this.p_content.p_selectedSlot.parts;
         Array listAssemble = parts.listAssemble;
         
@@ -22,7 +22,7 @@ public partial class PLSceneWorkbench : PLScene
         return -1;
     }
 
-    public override PLPart FindPartByPoint0_old (GameObject srcFind) {
+    public virtual PLPart FindPartByPoint0_old (GameObject srcFind) {
         PLParts parts = p_content.p_selectedSlot.parts;
         Array listPart = parts.listPart;
         PLPart part = null;
@@ -37,7 +37,7 @@ public partial class PLSceneWorkbench : PLScene
         return null;
     }
 
-    public override PLPart FindPartByPoint0 (GameObject srcFind) {
+    public virtual PLPart FindPartByPoint0 (GameObject srcFind) {
         PLParts parts = p_content.p_selectedSlot.parts;
         Array listPart = parts.listPart;
         PLPart part = null;
@@ -53,11 +53,11 @@ public partial class PLSceneWorkbench : PLScene
         return null;
     }
 
-    public override bool IsAssembledPart (PLPart part) {
+    public virtual bool IsAssembledPart (PLPart part) {
         return this.IsAssembledPart (this.p_content.p_selectedParts, part);
     }
 
-    public override bool IsAssembledPart (PLParts parts, PLPart part) {
+    public virtual bool IsAssembledPart (PLParts parts, PLPart part) {
         Array listUnassemblePart = parts.unassembledListPart;
         for(int idx=0; idx<listUnassemblePart.length; idx++) {
             if (RuntimeServices.EqualityOperator(part, listUnassemblePart[idx])) return false;
@@ -65,7 +65,7 @@ public partial class PLSceneWorkbench : PLScene
         return true;
     }
 
-    public override PLPart FindPartBySource (GameObject srcPoint) {
+    public virtual PLPart FindPartBySource (GameObject srcPoint) {
         Array listPart = this.p_content.p_selectedSlot.parts.listPart;
         for(int idxPart=0; idxPart<listPart.length; idxPart++) {
             PLPart selecetdPart = ((PLPart)listPart[idxPart]);
@@ -77,7 +77,7 @@ public partial class PLSceneWorkbench : PLScene
         return null;
     }
 
-    public override PLLink FindLinkByPoint0 (GameObject srcFind) {
+    public virtual PLLink FindLinkByPoint0 (GameObject srcFind) {
         Array listPart = this.p_content.p_selectedSlot.parts.listPart;
         for(int idx0=0; idx0<listPart.length; idx0++) {
             PLPart part = ((PLPart)listPart[idx0]);
@@ -89,7 +89,7 @@ public partial class PLSceneWorkbench : PLScene
         return null;
     }
 
-    public override void EnableLink (PLLink link, bool enable) {
+    public virtual void EnableLink (PLLink link, bool enable) {
         bool TRUE = true;
         GameObject shapePoint = link.shape0;
         LineRenderer lineRenderer = null; 
@@ -147,7 +147,7 @@ public partial class PLSceneWorkbench : PLScene
         }
     }
 
-    public override void CreateLink (PLLink link) {
+    public virtual void CreateLink (PLLink link) {
         if (link == null || link.point1 == null) return;
         LineRenderer lineRenderer = link.shape0.GetComponent(typeof(LineRenderer)) as LineRenderer;
         Vector3 pos = link.shape1.transform.position;
@@ -193,9 +193,9 @@ public partial class PLSceneWorkbench : PLScene
         this.SetLever();
     }
 
-    public override IEnumerator DestroyLink (PLLink link) {
+    public virtual IEnumerator DestroyLink (PLLink link) {
         if (link == null || link.point1 == null) yield break;
-        this.p_status &= ~PL_WORKBENCHSTATUS.WAITINPUT;
+        this.p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
         GameObject shape = link.shape0;
         LineRenderer lineRenderer = shape.GetComponent(typeof(LineRenderer)) as LineRenderer;
         if (!lineRenderer.enabled) {
@@ -300,7 +300,7 @@ public partial class PLSceneWorkbench : PLScene
         
     }
 
-    public override IEnumerator ChangeWeakLink (PLLink link, bool weak) {
+    public virtual IEnumerator ChangeWeakLink (PLLink link, bool weak) {
         bool TRUE = true;
         if (link == null || link.point1 == null) yield break;
         GameObject shape = link.shape0;
@@ -344,7 +344,7 @@ public partial class PLSceneWorkbench : PLScene
         yield return new WaitForSeconds(0.35f);
     }
 
-    public override void AnimationLinkLine (float timeStart, float timeDuring) {
+    public virtual void AnimationLinkLine (float timeStart, float timeDuring) {
         PLParts parts = p_content.p_selectedParts;
         Array listPart = parts.listPart;
         
@@ -370,7 +370,7 @@ public partial class PLSceneWorkbench : PLScene
         }
     }
 
-    public override void ResizeLink () {
+    public virtual void ResizeLink () {
         bool TRUE = true;
         
         Camera camBillboard = p_mainFrm.p_camBillboard;
@@ -411,7 +411,7 @@ public partial class PLSceneWorkbench : PLScene
         meshDrag.RecalculateBounds();
     }
     
-    public override void UpdateLink () {
+    public virtual void UpdateLink () {
         bool TRUE = true;
         PLParts parts = p_content.p_selectedParts;
         Array listPart = parts.listPart;
@@ -434,7 +434,7 @@ public partial class PLSceneWorkbench : PLScene
         }
     }
 
-    public override void UpdateMap () {
+    public virtual void UpdateMap () {
         bool TRUE = true;
 
         Array listRunner = p_content.p_listRunner;

@@ -8,6 +8,17 @@ public partial class PLSceneWorkbench : PLScene
     {
         internal sealed partial class co : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
         {
+            internal UnityScript.Lang.Array wg;
+            internal PLSlot wh;
+            internal int wi;
+            internal PLPart wj;
+            internal float wk;
+            internal float wl;
+            internal float wm;
+            internal Vector3 wn;
+            internal PLParts wo;
+            internal PLSceneWorkbench wp;
+
             public override bool MoveNext()
             {
                 switch (_state)
@@ -30,7 +41,7 @@ public partial class PLSceneWorkbench : PLScene
 
                     case 4:
                         this.wp.p_status |= PL_WORKBENCHSTATUS.VIEWRUNNER;
-                        this.wp.p_status &= ~PL_WORKBENCHSTATUS.STOPVIEW;
+                        this.wp.p_status &= ~PL_WORKBENCHSTATUS.VIEWSLOT;
                         YieldDefault(1);
                         return false;
                 }
@@ -155,7 +166,7 @@ public partial class PLSceneWorkbench : PLScene
                         this.self_.p_content.p_selectedRunner = this.runner;
                         this.self_.StartCoroutine_Auto(this.self_.GoAssemble(false, false));
                         this.self_.p_status |= PL_WORKBENCHSTATUS.VIEWRUNNER;
-                        this.self_.p_status &= ~PL_WORKBENCHSTATUS.STOPVIEW;
+                        this.self_.p_status &= ~PL_WORKBENCHSTATUS.VIEWSLOT;
                         this.waitTime = 0.9f;
                         this.minWaitTime = (this.self_.p_content.p_listSlot.length * 0.08f) + 0.2f + 0.1f;
                         if (this.waitTime < this.minWaitTime)

@@ -5,7 +5,7 @@ using UnityScript.Lang;
 
 public partial class PLSceneWorkbench : PLScene
 {
-	public override IEnumerator UpdateRunnerTouchEvent( PL_EVENT @event )
+	public virtual IEnumerator UpdateRunnerTouchEvent( PL_EVENT @event )
 	{
 		bool g = true;
 		Array listSlot = p_content.p_listSlot;
@@ -93,7 +93,7 @@ public partial class PLSceneWorkbench : PLScene
 					
 				if( detachedPart != null )
 				{
-					p_status &= ~ PL_WORKBENCHSTATUS.INPUT_IGNORE;
+					p_status &= ~ PL_WORKBENCHSTATUS.VIEWENABLE;
 					StartCoroutine( DetachFactorEnd( detachedPart ) );
 				
 					p_status &= ~ PL_WORKBENCHSTATUS.DETACHEDMOVING;
@@ -108,7 +108,7 @@ public partial class PLSceneWorkbench : PLScene
 
 					p_mainFrm.SaveDataByContent();
 
-					p_status &= ~ PL_WORKBENCHSTATUS.BLOCK_ALLINPUT;
+					p_status &= ~ PL_WORKBENCHSTATUS.DETACHEDMOVING;
 					p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
 				}
 				else if( (p_status & PL_WORKBENCHSTATUS.MOVERUNNERS) != 0 )
@@ -126,7 +126,7 @@ public partial class PLSceneWorkbench : PLScene
 							parts = FindPartsByPart( part );
 							if( selectedParts != parts )
 							{
-								p_status &= ~ PL_WORKBENCHSTATUS.INPUT_IGNORE;
+								p_status &= ~ PL_WORKBENCHSTATUS.VIEWENABLE;
 								if( selectedParts != null && selectedParts.id != string.Empty && selectedParts!= null && selectedSlot != null )
 									ShowParts( selectedSlot.parts, false );
 								SelectParts( part );
@@ -150,7 +150,7 @@ public partial class PLSceneWorkbench : PLScene
 						p_status &= ~PL_WORKBENCHSTATUS.MOVESLOTS;
 						if( slot != null && slot.interim == false )
 						{
-							p_status &= ~ PL_WORKBENCHSTATUS.INPUT_IGNORE;
+							p_status &= ~ PL_WORKBENCHSTATUS.VIEWENABLE;
 							if( selectedSlot != null && selectedSlot.interim == g && selectedSlot.parts != null && selectedSlot.parts.listPart!=null )
 							{
 								if( selectedSlot.countOfFactor == 0 )
@@ -197,10 +197,10 @@ public partial class PLSceneWorkbench : PLScene
 		}
 	}
 	
-	public override IEnumerator AssembleToSlotByDirect( PLParts assembledParts )
+	public virtual IEnumerator AssembleToSlotByDirect( PLParts assembledParts )
 	{
 		p_status = PL_WORKBENCHSTATUS.ALLINPUT_REJECT;
-		p_status &= ~ PL_WORKBENCHSTATUS.INPUT_IGNORE;
+		p_status &= ~ PL_WORKBENCHSTATUS.VIEWENABLE;
 		
 		StartCoroutine( AddSubpartsByDirect( assembledParts ) );
 		
@@ -233,11 +233,11 @@ public partial class PLSceneWorkbench : PLScene
 		
 		yield return new WaitForSeconds( 0.5f );
 		p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
-		p_status &= ~ PL_WORKBENCHSTATUS.ALLINPUT_CANCEL;
+		p_status &= ~ PL_WORKBENCHSTATUS.ALLINPUT_REJECT;
 		p_mainFrm.SaveDataByContent();
 	}
 	
-	public override IEnumerator SelectParts( PLParts selectedParts )
+	public virtual IEnumerator SelectParts( PLParts selectedParts )
 	{
 		int i = 0;
 		Array listSlot = p_content.p_listSlot;
@@ -259,7 +259,7 @@ public partial class PLSceneWorkbench : PLScene
 		yield return new WaitForSeconds( 0.3f );
 	}
 	
-	public override void SelectParts( PLPart selectedPart )
+	public virtual void SelectParts( PLPart selectedPart )
 	{
 		PLParts newParts = FindPartsByPart( selectedPart );
 		if( newParts == null )
@@ -267,7 +267,7 @@ public partial class PLSceneWorkbench : PLScene
 		StartCoroutine( SelectParts( newParts ) );
 	}
 	
-	public override void MoveSlot()
+	public virtual void MoveSlot()
 	{
 		Array slots = p_content.p_listSlot;
 		Camera cam = p_mainFrm.p_camRunner;
@@ -288,12 +288,12 @@ public partial class PLSceneWorkbench : PLScene
 		}
 	}
 	
-	public override void MoveSlotAutoSet()
+	public virtual void MoveSlotAutoSet()
 	{
 		StartCoroutine( MoveSlotAutoSet( -1 , true, false ) );
 	}
 	
-	public override IEnumerator MoveSlotAutoSet( int moveToSlotIndex, bool invalidTouch, bool immediately )
+	public virtual IEnumerator MoveSlotAutoSet( int moveToSlotIndex, bool invalidTouch, bool immediately )
 	{
 		Array listSlot = p_content.p_listSlot;
 		if( listSlot.length == 0)
@@ -301,7 +301,7 @@ public partial class PLSceneWorkbench : PLScene
 		
 		bool g = true;
 		if( invalidTouch == g )
-			p_status &= ~ PL_WORKBENCHSTATUS.INPUT_IGNORE;
+			p_status &= ~ PL_WORKBENCHSTATUS.VIEWENABLE;
 		
 		int listLength = listSlot.length;
 		PLSlot firstSlot = (PLSlot)listSlot[ 0 ];
@@ -370,7 +370,7 @@ public partial class PLSceneWorkbench : PLScene
 			if( immediately == g )
 				shape.transform.localPosition = pos;
 			else
-				p_mainFrm.StartAnimationObject( shape, pos, pos, 0, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.PARAM_FOR_POSITION1 );
+				p_mainFrm.StartAnimationObject( shape, pos, pos, 0, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS );
 		}
 		
 		if( invalidTouch == g )
@@ -380,7 +380,7 @@ public partial class PLSceneWorkbench : PLScene
 		}
 	}
 	
-	public override void MoveRunner()
+	public virtual void MoveRunner()
 	{
 		bool g = true;
 		Camera cam = p_mainFrm.p_camRunner;
@@ -454,7 +454,7 @@ public partial class PLSceneWorkbench : PLScene
 		}
 	}
 	
-	public override void MoveRunnerAutoUpdate()
+	public virtual void MoveRunnerAutoUpdate()
 	{
 		Camera cam = p_mainFrm.p_camRunner;
 		float speed = 0.3f * p_mainFrm.p_timeDelta /0.02f;
@@ -479,7 +479,7 @@ public partial class PLSceneWorkbench : PLScene
 			StartNavigationRunner( FindNearestRunner( cam.transform.position ), false );
 	}
 	
-	public override void MoveRunnerAutoSet()
+	public virtual void MoveRunnerAutoSet()
 	{
 		Camera cam = p_mainFrm.p_camRunner;
 		Vector3 campos = cam.transform.position;
@@ -503,7 +503,7 @@ public partial class PLSceneWorkbench : PLScene
 			StartNavigationRunner( FindNearestRunner( cam.transform.position ), false );
 	}
 	
-	public override bool PartDetach( PLPart part )
+	public virtual bool PartDetach( PLPart part )
 	{
 		Transform t = part.@object.transform;
 		PLRunner runner = p_content.p_selectedRunner;
@@ -544,7 +544,7 @@ public partial class PLSceneWorkbench : PLScene
 			return false;
 	}
 	
-	public override void MovePart( PLPart part, bool inRunnerMode )
+	public virtual void MovePart( PLPart part, bool inRunnerMode )
 	{
 		bool g = true;
 		Camera cam = p_mainFrm.p_camRunner;
@@ -584,7 +584,7 @@ public partial class PLSceneWorkbench : PLScene
 		UpdateLink();
 	}
 	
-	public override IEnumerator DetachFactorEnd( PLPart part )
+	public virtual IEnumerator DetachFactorEnd( PLPart part )
 	{
 		PLSlot slot = p_content.p_selectedSlot;
 		GameObject o = part.@object;
@@ -610,12 +610,12 @@ public partial class PLSceneWorkbench : PLScene
 		}
 	}
 
-	public override void DismissedSlot( PLSlot slot )
+	public virtual void DismissedSlot( PLSlot slot )
 	{
 		StartCoroutine( DismissedSlot( slot, true ) );
 	}
 	
-	public override IEnumerator DismissedSlot( PLSlot slot, bool arrange )
+	public virtual IEnumerator DismissedSlot( PLSlot slot, bool arrange )
 	{
 		bool g = true;
 		
@@ -645,7 +645,7 @@ public partial class PLSceneWorkbench : PLScene
 		}
 	}
 	
-	public override IEnumerator AddSubpartsByDirect( PLParts parts )
+	public virtual IEnumerator AddSubpartsByDirect( PLParts parts )
 	{
 		Array listSlot = p_content.p_listSlot;
 		PLSlot slot = parts.slot;

@@ -11,7 +11,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 個別オブジェクトのバウンドの更新(再帰処理)
 	 */
-	public override Bounds UpdatePartBoundsIterative (GameObject @object, Bounds bounds)
+	public virtual Bounds UpdatePartBoundsIterative (GameObject @object, Bounds bounds)
 	{
 		Renderer renderer = @object.renderer;
 		if (renderer != null) {
@@ -39,7 +39,7 @@ public partial class PLSceneWorkbench : PLScene {
 	 * tmpListBounds			: 衝突対応済みのバウンド領域
 	 * tmpListTransform			: 衝突対応済みの元位置情報
 	 */
-	public override void ProcessPartCollision(PLPart part
+	public virtual void ProcessPartCollision(PLPart part
 			, UnityScript.Lang.Array tmpListPart
 			, UnityScript.Lang.Array tmpListCollidePart
 			, UnityScript.Lang.Array tmpListBounds
@@ -196,7 +196,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 指定オブジェクトの接続点の可視状態を設定する
 	 */
-	public override float VisibleAttachScreenPoint(PLPart part, bool isVisible)
+	public virtual float VisibleAttachScreenPoint(PLPart part, bool isVisible)
 	{
 		if(part == null || part.@object == null)
 		{
@@ -293,7 +293,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * カメラの移動
 	 */
-	public override System.Collections.IEnumerator ZoomCamera(float zoomAdd)
+	public virtual System.Collections.IEnumerator ZoomCamera(float zoomAdd)
 	{
 		Camera camRunner = p_mainFrm.p_camRunner;
 		Camera camBillboard = p_mainFrm.p_camBillboard;
@@ -364,7 +364,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 *  係留点の組み立て可否判定関数
 	 */
-	public override bool CheckEnableAssemble()
+	public virtual bool CheckEnableAssemble()
 	{
 		//スロットが未選択のときfalse
 		if(p_content.p_selectedSlot == null)
@@ -408,7 +408,7 @@ public partial class PLSceneWorkbench : PLScene {
 	 * @return	true		完成済み
 	 * @return	false		未完成
 	 */
-	public override bool IsAssembleComplete(int order)
+	public virtual bool IsAssembleComplete(int order)
 	{
 		PLParts parts = p_content.p_selectedParts;
 		Array listAssemble = parts.listAssemble;
@@ -438,7 +438,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 組み立て穴パーツ配列の作成
 	 */
-	public override void MakeListAvailableAssemble(PLParts parts)
+	public virtual void MakeListAvailableAssemble(PLParts parts)
 	{
 		Array listAssemble = parts.listAssemble;
 		
@@ -529,7 +529,7 @@ public partial class PLSceneWorkbench : PLScene {
 	 * @return	true				守れる
 	 * @return	false				守れない
 	 */
-	public override bool CheckSequencedAssemble(PLParts parts, int order)
+	public virtual bool CheckSequencedAssemble(PLParts parts, int order)
 	{
 	    //----------------------------------------------------------------------------
 		//変数定義
@@ -594,7 +594,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 特定の順序において、未完成の係留点個数を返す
 	 */
-	public override int GetCountOrderIncomplete(Array listAssemble, int order)
+	public virtual int GetCountOrderIncomplete(Array listAssemble, int order)
 	{
 		int count = 0;
 		for(int i=0; i<listAssemble.length; i++)
@@ -611,7 +611,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 組み付け中の取り回しを特定すべきパーツと取り回しの位置情報を設定する
 	 */
-	public override void SetHandlingAssembleFactor()
+	public virtual void SetHandlingAssembleFactor()
 	{
 		//パーツコンテンツを取得する
 		PLParts parts = p_mainFrm.p_content.p_selectedParts;
@@ -662,7 +662,7 @@ public partial class PLSceneWorkbench : PLScene {
 	 * @param	refDst0			組み付け時に移動させるパーツの位置情報(戻り値)
 	 * @param	refDst1			組み付け時に移動させるパーツの位置情報(戻り値)
 	 */
-	public override void GetAssembleTransform(GameObject point0, GameObject point1, PLObjRef refDst0, PLObjRef refDst1)
+	public virtual void GetAssembleTransform(GameObject point0, GameObject point1, PLObjRef refDst0, PLObjRef refDst1)
 	{
 		GameObject point0a = point0;
 		GameObject point1a = point1;
@@ -703,7 +703,7 @@ public partial class PLSceneWorkbench : PLScene {
 	 * 組み付け中の取り回しを特定すべきパーツと取り回しの位置情報を更新する
 	 * @param	ratio 更新係数		0:組付け前の位置情報~1:組付け後の位置情報
 	 */
-	public override void UpdateHandlingAssembleFactor(float _ratio)
+	public virtual void UpdateHandlingAssembleFactor(float _ratio)
 	{
 		float easing_ratio = 1;//!< イージング係数
 		//イージングの発動条件(取り回しのアニメーションが完了していないとき)
@@ -782,7 +782,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 組み付け順が未完成の最初の一覧のインデックスを検索する
 	 */
-	public override int FindFirstIncompleteIndex(Array listAssemble)
+	public virtual int FindFirstIncompleteIndex(Array listAssemble)
 	{
 		for(int i=0; i < listAssemble.length; i++)
 		{
@@ -798,7 +798,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 特定の手順の最初の一覧のインデックスを検索する
 	 */
-	public override int FindFirstIndexInOrder(Array listAssemble, int inOrder)
+	public virtual int FindFirstIndexInOrder(Array listAssemble, int inOrder)
 	{
 		for(int i=0; i < listAssemble.length; i++)
 		{
@@ -815,7 +815,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 特定の手順の最後の一覧のインデックスを検索する
 	 */
-	public override int FindLastIncompleteIndexInOrder(Array listAssemble, int inOrder)
+	public virtual int FindLastIncompleteIndexInOrder(Array listAssemble, int inOrder)
 	{
 		int first_index = FindFirstIndexInOrder(listAssemble, inOrder);
 		if(first_index == -1)
@@ -838,7 +838,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 指定した手順において、組付可能な最初の一覧のインデックスを検索する
 	 */
-	public override int FindFirstAvailableInOrder(Array listAssemble, int inOrder)
+	public virtual int FindFirstAvailableInOrder(Array listAssemble, int inOrder)
 	{
 		for(int i=0; i < listAssemble.length; i++)
 		{
@@ -860,7 +860,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 指定した手順において、組付可能な最後の一覧のインデックスを検索する
 	 */
-	public override int FindLastAvailableInOrder(Array listAssemble, int inOrder)
+	public virtual int FindLastAvailableInOrder(Array listAssemble, int inOrder)
 	{
 		int first_index = FindFirstAvailableInOrder(listAssemble, inOrder);
 		if(first_index == -1)
@@ -888,7 +888,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 組付けの可否に応じてレバースイッチの位置を変更する
 	 */
-	public override void SetLever()
+	public virtual void SetLever()
 	{
 		PLParts parts = p_mainFrm.p_content.p_selectedParts;	//!< パーツコンテンツ
 		bool lever = CheckEnableAssemble();
@@ -898,7 +898,7 @@ public partial class PLSceneWorkbench : PLScene {
 			MakeListAvailableAssemble(parts);
 		}
 	}
-	public override void SetLever(bool enable)
+	public virtual void SetLever(bool enable)
 	{
 		Vector3 pos = p_posLeverDefault;
 		if(enable == true)

@@ -34,7 +34,7 @@ public class PLSceneCollection : PLScene
 
     public PLSceneCollection() : base() { p_selectedContentIndex = -1; }
 
-    public override void Start()
+    public virtual void Start()
     {
         // Init to scene resources..
         base.First();
@@ -71,7 +71,7 @@ public class PLSceneCollection : PLScene
         return UnityRuntimeServices.EmptyEnumerator;
     }
 
-    public override IEnumerator FadeIO(bool fadeIn)
+    public virtual IEnumerator FadeIO(bool fadeIn)
     {
         p_status |= PL_COLLECTIONSTATUS.INVALIDTOUCH;
         float costTime = 0;
@@ -223,7 +223,7 @@ public class PLSceneCollection : PLScene
         UpdateGUIAboutPlapp(color);
     }
 
-    public override void UpdateGUIAboutPlapp(Color color)
+    public virtual void UpdateGUIAboutPlapp(Color color)
     {
         if((p_status&PL_COLLECTIONSTATUS.ABOUTPLAPP)!=0)
             p_mainFrm.UI_DrawImage(911,12,p_texAboutPlapp[0],color);
@@ -408,7 +408,7 @@ public class PLSceneCollection : PLScene
         return PL_EVENT.NONE;
     }
 
-    public override IEnumerator GoToWorkbench()
+    public virtual IEnumerator GoToWorkbench()
     {
         if(Application.platform == RuntimePlatform.IPhonePlayer)
         {
@@ -425,7 +425,7 @@ public class PLSceneCollection : PLScene
         else p_mainFrm.IntoScene("PLSceneWorkbench");
     }
 
-    public override IEnumerator ArrangeContent(int selectedIndex, Vector2 pt)
+    public virtual IEnumerator ArrangeContent(int selectedIndex, Vector2 pt)
     {
         int findIndex = GetSelectedContentIndex(pt);
         if(findIndex == selectedIndex || findIndex == -1) yield break;
@@ -473,7 +473,7 @@ public class PLSceneCollection : PLScene
     }
 
     // If return -1 means invalid touch...
-    public override int GetSelectedContentIndex(Vector2 point)
+    public virtual int GetSelectedContentIndex(Vector2 point)
     {
         Camera camera = p_mainFrm.p_camMain;
 

@@ -6,7 +6,7 @@ using System.Collections;
 public partial class PLSceneWorkbench : PLScene
 {
 	//-- global --------------------------------------
-	public override IEnumerator RestartContent(){
+	public virtual IEnumerator RestartContent(){
 		yield return StartCoroutine(p_mainFrm.RequestPopup(PL_POPUP.RESTARTCONTENT));
 		if(p_mainFrm.p_popupAnswer == PL_POPUP.OK){
 			p_content.p_countOfRunner = p_content.p_countOfRunnerDefault;
@@ -18,179 +18,6 @@ public partial class PLSceneWorkbench : PLScene
 		}
 	}
 
-	public override IEnumerator FadeIO(PL_SCENE scene){
-		Color 		srcColor, dstColor;
-		PLObjRef	srcFactor = null, dstFactor = null;
-		PLRunner	runner = null;
-		
-		Camera 		camRunner 		= p_mainFrm.p_camRunner;
-		Camera 		camBillboard 	= p_mainFrm.p_camBillboard;
-		
-		Vector3 camRunnerPositionDefault	= (Vector3)p_camRunnerPositionDefault[(int)p_content.p_selectedRunner.index];
-		
-		PLRunner	selectedRunner 	= p_content.p_selectedRunner;
-		
-		UnityScript.Lang.Array 	runners 	= p_content.p_listRunner;
-		UnityScript.Lang.Array 	listSlot 	= p_content.p_listSlot;
-		PLSlot 		slot;
-
-		if(scene == PL_SCENE.WORKBENCH){
-			p_timeButtonEnabled = 1.0f+(runners.length)*0.1f;
-			// - to workbench
-			if(p_mainFrm.p_scenePrev != p_mainFrm.p_sceneCollection){
-				// move camera
-				dstFactor = new PLObjRef(	new Vector3(selectedRunner.@object.transform.position.x, 0, s_depthCamRunner),
-											Quaternion.identity,
-											new Vector3(s_camOrthoSizeMax, 0, 0)
-									);
-				camRunner.transform.position = new Vector3(selectedRunner.@object.transform.position.x, 0, s_depthCamRunner);
-				camRunner.orthographicSize = s_camOrthoSizeMax;
-				
-				camBillboard.orthographicSize = s_camOrthoSizeMax;
-				
-				// change color of runners
-				for(int i=0; i<runners.length; i++) {
-					runner = runners[i] as PLRunner;
-					if(selectedRunner == runner){
-						dstColor = PLRunner.COLOR_COMMON;
-						srcColor = dstColor;
-						srcColor.a = 0;
-					}else{
-						dstColor = PLRunner.COLOR_UNFOCUSEDRUNNER;
-						srcColor = dstColor;
-						srcColor.a = 0;
-					}
-					p_mainFrm.StartAnimationObject(	runner.@object, srcColor, dstColor,
-												0.0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE
-											);
-
-					p_mainFrm.StartAnimationObject(	runner.objectMap,
-												new Color(1, 1, 1, 0), Color.white, 
-												0.0f, p_timeFadeIn, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.NONE
-											);			
-				}
-				ShowListSlot(true);
-				for(int i=0; i<listSlot.length; i++) {
-					slot = listSlot[i] as PLSlot;
-					p_mainFrm.StartAnimationObject(	slot.shape,
-												new Color(1, 1, 1, 0), Color.white,
-												0.0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN
-											);
-				}
-		// - from collecton
-			}else{
-				// background show
-				GameObject objBg = p_mainFrm.p_objBackground;
-				objBg.guiTexture.texture = p_texWorkbenchBackground;
-				objBg.guiTexture.color = new Color(0.3f, 0.3f, 0.3f, 0);
-				objBg.layer = LayerMask.NameToLayer("Background");
-				p_mainFrm.StartAnimationObject(	objBg, objBg.guiTexture.color, Color.white * 0.3f, 
-												0, p_timeFadeIn, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE
-											);
-				
-				// move camera
-				srcFactor = new PLObjRef(	camRunnerPositionDefault,
-											Quaternion.identity,
-											new Vector3(10.5f, 0, 0)
-										);
-				dstFactor = new PLObjRef(	new Vector3(selectedRunner.@object.transform.position.x, 0, s_depthCamRunner),
-											Quaternion.identity,
-											new Vector3(s_camOrthoSizeMax, 0, 0)
-										);
-				p_mainFrm.StartAnimationObject(	camRunner, srcFactor, dstFactor, 
-												0, p_timeFadeIn, PL_ANICTRLTYPE.SLERP, PL_ANIPARAM.NONE
-											);
-				p_mainFrm.StartAnimationObject(	camBillboard, camBillboard.orthographicSize, s_camOrthoSizeMax,
-												0, p_timeFadeIn, PL_ANICTRLTYPE.SLERP, PL_ANIPARAM.NONE
-											);
-
-				// change color of runners
-				for(int i=0; i<runners.length; i++) {
-					runner = runners[i] as PLRunner;
-					if(selectedRunner == runner){
-						dstColor = PLRunner.COLOR_COMMON;
-						srcColor = dstColor;
-						srcColor.a = 0;
-						p_mainFrm.SetMaterialColorRecursively(runner.@object, dstColor, PL_COLOR.MAIN, true);
-					}else{
-						dstColor = PLRunner.COLOR_UNFOCUSEDRUNNER;
-						srcColor = dstColor;
-						srcColor.a = 0;
-						p_mainFrm.StartAnimationObject(	runner.@object, srcColor, dstColor,
-													0.4f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE
-												);
-					}
-				}
-
-				yield return new WaitForSeconds(p_timeFadeIn);
-				ShowListSlot(true);
-			}
-		}else if(scene == PL_SCENE.INFORMATION){
-			p_timeButtonEnabled = 0;
-			// move camera
-			srcFactor = new PLObjRef(	camRunner.transform.position,
-										Quaternion.identity,
-										new Vector3(s_camOrthoSizeMax, 0, 0)
-									);
-			dstFactor = new PLObjRef(	camRunnerPositionDefault,
-										Quaternion.identity,
-										new Vector3(10.5f, 0, 0)
-									);
-			p_mainFrm.StartAnimationObject(	camRunner, srcFactor, dstFactor, 
-											0, p_timeFadeOut, PL_ANICTRLTYPE.SLERP, PL_ANIPARAM.NONE
-										);
-			
-			// change color of runners
-			for(int i=0; i<runners.length; i++) {
-				runner = runners[i] as PLRunner;
-				if(selectedRunner == runner){
-					dstColor = PLRunner.COLOR_COMMON;
-					srcColor = dstColor;
-					dstColor.a = 0;
-				}else{
-					srcColor = PLRunner.COLOR_UNFOCUSEDRUNNER;
-					dstColor = srcColor;
-					dstColor.a = 0;
-					p_mainFrm.StartAnimationObject(	runner.@object, srcColor, dstColor,
-												0, p_timeFadeOut*0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE
-											);
-				}
-			}
-			
-			ShowListSlot(false);
-		}else{
-			p_timeButtonEnabled = 0;
-			// change color of runners
-			for(int i=0; i<runners.length; i++) {
-				runner = runners[i] as PLRunner;
-				if(selectedRunner == runner){
-					dstColor = PLRunner.COLOR_COMMON;
-					srcColor = dstColor;
-					dstColor.a = 0;
-				}else{
-					srcColor = PLRunner.COLOR_UNFOCUSEDRUNNER;
-					dstColor = srcColor;
-					dstColor.a = 0;
-				}
-				p_mainFrm.StartAnimationObject(	runner.@object, srcColor, dstColor,
-											0, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE
-										);
-
-				p_mainFrm.StartAnimationObject(	runner.objectMap,
-											Color.white, new Color(1, 1, 1, 0), 
-											0.0f, p_timeFadeOut, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.NONE
-										);			
-			}
-			for(int i=0; i<listSlot.length; i++) {
-				slot = listSlot[i] as PLSlot;
-				p_mainFrm.StartAnimationObject(	slot.shape,
-											Color.white, new Color(1, 1, 1, 0),
-											0.0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN
-										);
-			}
-		}
-	}
-	
 	public override PL_EVENT UpdateTouchEvent(){
 		PL_EVENT ret = base.UpdateTouchEvent();
 		
@@ -206,168 +33,11 @@ public partial class PLSceneWorkbench : PLScene
 	}
 	
 	// function ---------------------------
-	public override void GoAssemble(bool goAssemble){
+	public virtual void GoAssemble(bool goAssemble){
 		StartCoroutine(GoAssemble(goAssemble, true));
 	}
 
-	public override IEnumerator GoAssemble(bool goAssemble, bool invalidTouch){
-		float elapseTime = 0;
-
-		if(invalidTouch == true)
-			p_status = (PL_WORKBENCHSTATUS)((int)p_status&~((int)PL_WORKBENCHSTATUS.VIEWENABLE));
-
-		if(goAssemble == true){
-			// - donw assembled point
-			p_content.p_selectedPart = null;
-			p_content.p_selectedLink = null;
-		
-			// make parts of save parts
-			PLParts 	parts 	= p_content.p_selectedSlot.parts;
-			UnityScript.Lang.Array 	listPart = parts.listPart;
-			PLObjRef 	dstFactor = null;
-			UnityScript.Lang.Array 	listRunner = p_content.p_listRunner;
-			PLRunner	runner = null;
-			PLSlot		selectedSlot = p_content.p_selectedSlot;
-			PLRunner	selectedRunner = p_content.p_selectedRunner;
-
-			// backup camera position
-			p_camPosSlotDefault = p_mainFrm.p_camRunner.transform.position;
-
-			for(int i=0; i<listRunner.length; i++) {
-				runner = listRunner[i] as PLRunner;
-				// hide the runner
-				Transform tr = runner.@object.transform;
-				dstFactor = new PLObjRef(	new Vector3(0, -100, 0),
-											tr.rotation,
-											tr.localScale * 0.1f,
-											new Color(1,1,1,0));
-				p_mainFrm.StartAnimationObject(runner.@object, null, dstFactor,
-											   0, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
-			}
-			selectedSlot.Spread(true);
-
-			elapseTime = ShowListSlot(false);
-
-			yield return new WaitForSeconds(elapseTime);
-
-			p_content.p_selectedParts = parts;
-
-			elapseTime = 0.2f;
-			// backup range to view
-			Camera cam = p_mainFrm.p_camRunner;
-			Vector3 xy0 = cam.ScreenToWorldPoint
-				(p_mainFrm.UI_Vector2OriginToScreen(50, 90));
-			Vector3 xy1 = cam.ScreenToWorldPoint
-				(p_mainFrm.UI_Vector2OriginToScreen(MainFrm.s_deviceWidth - 50, MainFrm.s_deviceHeight - 90));
-			p_camViewRect = new Rect(xy0.x, xy0.y, xy1.x-xy0.x, xy1.y-xy0.y);
-			
-			p_mainFrm.SetLayerRecursively(p_content.p_objectMaster, 0);
-
-			elapseTime += LoadLinks(parts);
-			
-			// set camera orthoSize
-			p_mainFrm.p_camRunner.orthographicSize = saveCamOrthoSize;
-			p_mainFrm.p_camBillboard.orthographicSize = saveCamOrthoSize;
-		}else{
-			PLParts 	parts 	= p_content.p_selectedParts;
-			UnityScript.Lang.Array 	listPart = parts.listPart;
-			PLObjRef 	dstFactor = null;
-			
-			Camera 		camRunner 		= p_mainFrm.p_camRunner;
-			Camera 		camBillboard 	= p_mainFrm.p_camBillboard;
-			
-			UnityScript.Lang.Array 	listRunner = p_content.p_listRunner;
-			PLRunner	runner = null;
-			
-			PLSlot		selectedSlot = p_content.p_selectedSlot;
-			PLRunner	selectedRunner = p_content.p_selectedRunner;
-			
-			UnityScript.Lang.Array 	listSlot = p_content.p_listSlot;
-
-			if(camRunner.orthographicSize != s_camOrthoSizeMax){
-				StartCoroutine(ZoomCamera(0.0f));
-				yield return new WaitForSeconds(0.4f);
-			}
-
-			// line link off
-			for(int i=0; i<listPart.length; i++) {
-				PLPart part = listPart[i] as PLPart;
-				UnityScript.Lang.Array listLink = part.links;
-				for(int j=0; j<listLink.length; j++){
-					PLLink link = listLink[j] as PLLink;
-					GameObject obj = link.shape0;
-					LineRenderer lineRenderer = (LineRenderer)obj.GetComponent(typeof(LineRenderer));
-					lineRenderer.enabled = false;
-					p_mainFrm.StartAnimationObject(	obj, obj.renderer.material.color, s_colorStrongTrans,
-												0, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE
-											);
-				}
-			}
-			
-			// return layer of runner
-			// and stop several runner
-			int layer = LayerMask.NameToLayer("Runner");
-			for(int i=0; i<listRunner.length; i++) {
-				runner = listRunner[i] as PLRunner;
-				p_mainFrm.SetLayerRecursively(runner.@object, layer);
-			}
-			
-			elapseTime = ShowListSlot(true);
-
-			// spread others
-			yield return new WaitForSeconds(elapseTime);
-
-			SetLever(false);
-
-			if(selectedSlot != null){
-				selectedSlot.Spread(false);
-				elapseTime = 0.3f;
-			}
-			
-			PLObjRef currFactor = null;
-			currFactor = selectedRunner.reference;
-			float x = currFactor.translate.x;
-			Vector3 camPos = camRunner.transform.position;
-			camPos.x = x;
-			camRunner.transform.position = camPos;
-
-			PL_ANIPARAM param = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH;
-			for(int i=0; i<listRunner.length; i++) {
-				runner = listRunner[i] as PLRunner;
-				GameObject obj = runner.@object;
-
-				currFactor = runner.reference;
-				PLObjRef srcFactor = new PLObjRef(	new Vector3(0, -100, 0),
-													currFactor.rotate,
-													obj.transform.localScale);
-				p_mainFrm.StartAnimationObject(	obj, 
-												srcFactor, new PLObjRef(currFactor.translate, currFactor.rotate, currFactor.scale),
-												0.3f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE
-											);
-				//  runner color setting
-				p_mainFrm.SetMaterialColorRecursively(obj, PLRunner.COLOR_UNFOCUSEDRUNNER, PL_COLOR.MAIN, true);
-				p_mainFrm.SetMaterialColorRecursively(obj, PLRunner.SPECULAR_UNFOCUSEDRUNNER, PL_COLOR.SPECULAR, true);
-				if(selectedRunner == runner){
-					p_mainFrm.StartAnimationObject(obj, Color.clear, PLRunner.COLOR_COMMON,
-						0.3f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, param);
-					p_mainFrm.StartAnimationObject(obj, Color.clear, PLRunner.SPECULAR_COMMON,
-						0.3f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, param|PL_ANIPARAM.SPECULAR);
-				}
-			}
-
-			// unpick
-			p_content.p_selectedPart = null;
-			p_content.p_selectedLink = null;
-			if(elapseTime < 0.6f) elapseTime = 0.6f;
-		}
-
-		if(invalidTouch == true){
-			yield return new WaitForSeconds(elapseTime+0.1f);
-			p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
-		}
-	}
-
-	public override float ShowListSlot(bool show){
+	public virtual float ShowListSlot(bool show){
 		UnityScript.Lang.Array 	listSlot 		= p_content.p_listSlot;
 		int			counter			= listSlot.length;
 		float		wait;
@@ -383,7 +53,7 @@ public partial class PLSceneWorkbench : PLScene
 		return wait;
 	}
 	
-	public override float ShowListMap(bool show){
+	public virtual float ShowListMap(bool show){
 		UnityScript.Lang.Array 	runners 		= p_content.p_listRunner;
 		int			counter			= runners.length;
 		float		wait;
@@ -401,7 +71,7 @@ public partial class PLSceneWorkbench : PLScene
 		return wait;
 	}
 
-	public override float LoadLinks(PLParts parts){
+	public virtual float LoadLinks(PLParts parts){
 		float ret = 0;
 		UnityScript.Lang.Array	listPart	= parts.listPart;
 		if(parts.loadLinks == true){
@@ -542,7 +212,7 @@ public partial class PLSceneWorkbench : PLScene
 		return ret;
 	}
 
-	public override int MakeLinkAtPart(PLParts parts, PLPart part){
+	public virtual int MakeLinkAtPart(PLParts parts, PLPart part){
 		PLPart		assembledPart 		= parts.assembledPart;
 		bool 		selfIsAssembledPart = IsAssembledPart(part);
 		PLPart 		other;

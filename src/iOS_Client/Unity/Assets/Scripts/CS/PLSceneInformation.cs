@@ -20,7 +20,7 @@ public class PLSceneInformation : PLScene
 	
 	public bool p_gotoWorkbench = false;
 	
-	override public void Start()
+	virtual public void Start()
 	{
 	this.First();
 	p_timeFadeIn = 0.8f;
@@ -35,7 +35,7 @@ public class PLSceneInformation : PLScene
 	p_camRunnerPositionDefault = null;
 	}
 	
-	override public void LoadScene()
+	virtual public void LoadScene()
 	{
 	if (p_objectInformation)
 	{
@@ -153,7 +153,7 @@ public class PLSceneInformation : PLScene
 	 p_onSwitch0 = true;
 	}
 	
-	override public void DropScene()
+	virtual public void DropScene()
 	{
 	for (int i = 0; i < p_texInstruction.length; i++)
 	{
@@ -174,7 +174,7 @@ public class PLSceneInformation : PLScene
 	p_objectInformation = null;
 	}
 	
-	override public void LoadScene2()
+	virtual public void LoadScene2()
 	{
 	if (p_objectInformation)
 	{
@@ -219,7 +219,7 @@ public class PLSceneInformation : PLScene
 	{
 	p_mainFrm.p_content.Drop();
 	}
-	this.FadeIO(PLScene.PL_SCENE.INFORMATION);
+	this.FadeIO(PL_SCENE.INFORMATION);
 	this.StartCoroutine_Auto(base.Go());
 	}
 	
@@ -229,7 +229,7 @@ public class PLSceneInformation : PLScene
 	base.Drop();
 	}
 	
-	override public void FadeIO(PLScene.PL_SCENE scene)
+	virtual public void FadeIO(PL_SCENE scene)
 	{
 	int num;
 	PLObjRef objRef = null;
@@ -239,7 +239,7 @@ public class PLSceneInformation : PLScene
 	PLRunner selectedRunner = content.p_selectedRunner;
 	object obj2 = null;
 	GameObject item = null;
-	if (scene == PLScene.PL_SCENE.INFORMATION)
+	if (scene == PL_SCENE.INFORMATION)
 	{
 	if (p_mainFrm.p_scenePrev == p_mainFrm.p_sceneCollection)
 	{
@@ -355,7 +355,7 @@ public class PLSceneInformation : PLScene
 	}
 	}
 	}
-	else if (scene == PLScene.PL_SCENE.SHOWROOM)
+	else if (scene == PL_SCENE.SHOWROOM)
 	{
 	p_timeButtonEnabled = 0f;
 	for (num = 0; num < 0x17; num++)
@@ -433,7 +433,7 @@ public class PLSceneInformation : PLScene
 	{
 	for (num = 0; num < content.p_countOfRunner; num++)
 	{
-	if ((num != p_selectedRunnerIndex) || (scene != PLScene.PL_SCENE.WORKBENCH))
+	if ((num != p_selectedRunnerIndex) || (scene != PL_SCENE.WORKBENCH))
 	{
 	item = p_objects[num + 8];
 	Color color2 = item.renderer.material.color;
@@ -492,7 +492,7 @@ public class PLSceneInformation : PLScene
 	{
 	if (p_selectedRunnerIndex == num2)
 	{
-	this.StartCoroutine_Auto(this.GotoScene(PLScene.PL_SCENE.WORKBENCH));
+	this.StartCoroutine_Auto(this.GotoScene(PL_SCENE.WORKBENCH));
 	}
 	else
 	{
@@ -503,7 +503,7 @@ public class PLSceneInformation : PLScene
 	}
 	else if (p_mainFrm.PLButton(p_objects[8], p_touchPoint))
 	{
-	this.FadeIO(PLScene.PL_SCENE.SHOWROOM);
+	this.FadeIO(PL_SCENE.SHOWROOM);
 	p_mainFrm.IntoScene("PLSceneShowroom");
 	}
 	}
@@ -524,7 +524,7 @@ public class PLSceneInformation : PLScene
 	return 0;
 	}
 	
-	override public void MakeShortcut(bool reset)
+	virtual public void MakeShortcut(bool reset)
 	{
 	PLContent content = p_mainFrm.p_content;
 	Texture2D textured = null;
@@ -603,7 +603,7 @@ public class PLSceneInformation : PLScene
 	}
 	}
 	
-	override public IEnumerator RestartContent()
+	virtual public IEnumerator RestartContent()
 	{
 	yield return this.StartCoroutine_Auto(p_mainFrm.RequestPopup(PL_POPUP.RESTARTCONTENT));
 	if (p_mainFrm.p_popupAnswer == PL_POPUP.OK)
@@ -665,7 +665,7 @@ public class PLSceneInformation : PLScene
 	}
 	}
 	
-	override public IEnumerator SwitchOnRunner(int idx, bool immediate)
+	virtual public IEnumerator SwitchOnRunner(int idx, bool immediate)
 	{
 	GameObject runnerUI = p_objects[idx + 8];
 	if (immediate == true)
@@ -722,12 +722,12 @@ public class PLSceneInformation : PLScene
 	}
 	}
 	
-	override public void ShowInstruction()
+	virtual public void ShowInstruction()
 	{
 	this.ShowInstruction(!p_onSwitch0);
 	}
 	
-	override public void ShowInstruction(bool onSwitch)
+	virtual public void ShowInstruction(bool onSwitch)
 	{
 	p_onSwitch0 = onSwitch;
 	GameObject obj2 = null;
@@ -763,7 +763,7 @@ public class PLSceneInformation : PLScene
 	Color col = new Color(1f, 1f, 1f, alpha);
 	if (p_mainFrm.UI_Button(15f, 14f, p_mainFrm.p_texCollection[0], p_mainFrm.p_texCollection[1], col))
 	{
-	this.FadeIO(PLScene.PL_SCENE.COLLECTION);
+	this.FadeIO(PL_SCENE.COLLECTION);
 	p_mainFrm.IntoScene("PLSceneCollection");
 	}
 	Color c1 = col;
@@ -785,22 +785,22 @@ public class PLSceneInformation : PLScene
 	}
 	r = p_objects[p_selectedRunnerIndex + 8];
 	p_mainFrm.StartAnimationObject(r, r.renderer.material.color, Color.white, 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	this.StartCoroutine_Auto(this.GotoScene(PLScene.PL_SCENE.WORKBENCH));
+	this.StartCoroutine_Auto(this.GotoScene(PL_SCENE.WORKBENCH));
 	}
 	if (p_mainFrm.UI_Button(141f, 10f, p_mainFrm.p_texShowroom[0], p_mainFrm.p_texShowroom[1], c2))
 	{
-	this.FadeIO(PLScene.PL_SCENE.SHOWROOM);
+	this.FadeIO(PL_SCENE.SHOWROOM);
 	p_mainFrm.IntoScene("PLSceneShowroom");
 	}
 	}
 	}
 	
-	override public IEnumerator GotoScene(PLScene.PL_SCENE scene)
+	virtual public IEnumerator GotoScene(PL_SCENE scene)
 	{
 	p_enableTouch = false;
 	PLContent content = p_mainFrm.p_content;
-	PLScene.PL_SCENE pl_scene = scene;
-	if (pl_scene == PLScene.PL_SCENE.WORKBENCH)
+	PL_SCENE pl_scene = scene;
+	if (pl_scene == PL_SCENE.WORKBENCH)
 	{
 	if (Application.platform == RuntimePlatform.IPhonePlayer)
 	{
@@ -810,7 +810,7 @@ public class PLSceneInformation : PLScene
 	content.LoadAssembles();
 	object obj3 = content.p_listRunner[p_selectedRunnerIndex];
 	PLRunner runner = content.p_selectedRunner = (PLRunner)obj3;
-	this.FadeIO(PLScene.PL_SCENE.WORKBENCH);
+	this.FadeIO(PL_SCENE.WORKBENCH);
 	p_mainFrm.IntoScene("PLSceneWorkbench");
 	}
 	p_enableTouch = true;

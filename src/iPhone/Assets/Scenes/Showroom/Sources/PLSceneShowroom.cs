@@ -45,7 +45,7 @@ public class PLSceneShowroom : PLScene {
 	private float				s_timerTouchMax = 0.6f;
 	
 	// Methods
-	public override void Start() {
+	public virtual void Start() {
 		base.First();
 		
 		p_timeFadeIn = 0.4f;
@@ -77,7 +77,7 @@ public class PLSceneShowroom : PLScene {
 		p_cursorUserdata = null;
 	}
 
-	public override void LoadScene() {
+	public virtual void LoadScene() {
 		if(p_texShowroomResetPhoto == null) {
 			p_texShowroomResetPhoto = new Texture[2];
 			p_texShowroomImportPhoto = new Texture[2];
@@ -109,7 +109,7 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override void DropScene() {
+	public virtual void DropScene() {
 		p_texShowroomResetPhoto[0] = null;
 		p_texShowroomResetPhoto[1] = null;
 		p_texShowroomImportPhoto[0] = null;
@@ -290,7 +290,7 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override IEnumerator HideBackground() {
+	public virtual IEnumerator HideBackground() {
 		GameObject objBg = p_mainFrm.p_objBackground;
 		p_mainFrm.StartAnimationObject(objBg, objBg.guiTexture.color, new Color(0.5f, 0.5f, 0.5f, 0.0f), 0.0f, 0.3f, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
 		yield return new WaitForSeconds(0.3f);
@@ -299,7 +299,7 @@ public class PLSceneShowroom : PLScene {
 			EtceteraAndroid.texture = null;
 	}
 
-	public override IEnumerator GotoScene(PL_SCENE scene) {
+	public virtual IEnumerator GotoScene(PL_SCENE scene) {
 		GameObject model = p_content.p_objectModel;
 		if(model != null) {
 			// Fade out model
@@ -333,7 +333,7 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override IEnumerator RestartContent() {
+	public virtual IEnumerator RestartContent() {
 		yield return StartCoroutine(p_mainFrm.RequestPopup(PL_POPUP.RESTARTCONTENT));
 		if(p_mainFrm.p_popupAnswer == PL_POPUP.OK) {
 			p_mainFrm.p_content.p_countOfRunner = p_mainFrm.p_content.p_countOfRunnerDefault;
@@ -376,7 +376,7 @@ public class PLSceneShowroom : PLScene {
 		base.UpdateScene();
 	}
 	
-	public override IEnumerator RequestSceneByAndroid() {
+	public virtual IEnumerator RequestSceneByAndroid() {
 		if((p_status & PL_SHOWROOMSTATUS.REQUESTPHOTO) != 0) {
 			yield return new WaitForSeconds(1f);
 			if(EtceteraAndroid.texture != null) {
@@ -405,7 +405,7 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override IEnumerator RequestScene() {
+	public virtual IEnumerator RequestScene() {
 		if((p_status & PL_SHOWROOMSTATUS.REQUESTPHOTO) != 0) {
 			if(InternalAPI.iOSIsTerminatedReguestPhoto() == true) {
 				p_status &= ~PL_SHOWROOMSTATUS.REQUESTPHOTO;
@@ -589,7 +589,7 @@ public class PLSceneShowroom : PLScene {
 		return 0;
 	}
 	
-	public override bool SelectTab(Vector3 screenPt) {
+	public virtual bool SelectTab(Vector3 screenPt) {
 		GameObject tabUp = null;
 		
 		for(int i=0 ; i < p_objectAttributeTab.length ; i++) {
@@ -634,7 +634,7 @@ public class PLSceneShowroom : PLScene {
 		return true;
 	}
 	
-	public override void SelectAttribute(Vector3 screenPt) {
+	public virtual void SelectAttribute(Vector3 screenPt) {
 		int i;
 		PLUserdata userData = p_content.p_selectedUserdata;
 		
@@ -691,7 +691,7 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override PLAsset ButtonAsset(Array listAsset, Vector3 screenPt) {
+	public virtual PLAsset ButtonAsset(Array listAsset, Vector3 screenPt) {
 		foreach(PLAsset asset in listAsset) {
 			if(p_mainFrm.PLButton(asset.objIcon, screenPt))
 				return asset;
@@ -699,7 +699,7 @@ public class PLSceneShowroom : PLScene {
 		return null;
 	}
 	
-	public override void BlendTexture(PLUserdata userData) {
+	public virtual void BlendTexture(PLUserdata userData) {
 		Texture2D dirt = null;
 		Texture2D sticker = null;
 		Texture2D scratch = null;
@@ -729,7 +729,7 @@ public class PLSceneShowroom : PLScene {
 		GC();
 	}
 	
-	public override void BlendTexture(Texture2D texBlend, Texture2D tex0, Texture2D tex1, Texture2D tex2) {
+	public virtual void BlendTexture(Texture2D texBlend, Texture2D tex0, Texture2D tex1, Texture2D tex2) {
 		Camera cam = p_mainFrm.p_camRender;
 		
 		if(p_objBlendTexture == null) {
@@ -826,7 +826,7 @@ public class PLSceneShowroom : PLScene {
 		cam.aspect = aspect;
 	}
 	
-	public override Texture2D LoadAssetTexture(string texName) {
+	public virtual Texture2D LoadAssetTexture(string texName) {
 		Texture2D tex = null;
 		int len = texName.Length;
 		if(texName.Substring(len-4) != "None")
@@ -835,7 +835,7 @@ public class PLSceneShowroom : PLScene {
 		return tex;
 	}
 	
-	public override void SetAsset(PLUserdata userdata) {
+	public virtual void SetAsset(PLUserdata userdata) {
 		BlendTexture(userdata);
 		Array listFactor = userdata.listFactor;
 		for(int i=0 ; i < listFactor.length ; i++) {
@@ -844,13 +844,13 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override void MoveIcon(GameObject cursor, Vector3 toPoint) {
+	public virtual void MoveIcon(GameObject cursor, Vector3 toPoint) {
 		Vector3 pos = toPoint;
 		pos.z = cursor.transform.position.z;
 		p_mainFrm.StartAnimationObject(cursor, Vector3.zero, pos, 0.0f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
 	}
 
-	public override IEnumerator FadeListMaterial(bool fadeIn) {
+	public virtual IEnumerator FadeListMaterial(bool fadeIn) {
 		if(fadeIn == true) {
 			for(int i=0 ; i < p_listMaterial.length ; i++) {
 				PLMaterial material = (PLMaterial) p_listMaterial[i];
@@ -871,7 +871,7 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override IEnumerator FadeAsset(Array listAssetRef, GameObject cursor, bool fadeIn) {
+	public virtual IEnumerator FadeAsset(Array listAssetRef, GameObject cursor, bool fadeIn) {
 		if(fadeIn == true) {
 			for(int i=0 ; i < listAssetRef.length ; i++) {
 				PLAsset dirtRef = (PLAsset) listAssetRef[i];
@@ -894,7 +894,7 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override bool SelectMesh(bool instant, Vector3 screenPt) {
+	public virtual bool SelectMesh(bool instant, Vector3 screenPt) {
 		GameObject mesh = PickMesh(screenPt, 0);
 		PLMeshMaterialFactor factor = GetFactorByMesh(mesh);
 		
@@ -919,7 +919,7 @@ public class PLSceneShowroom : PLScene {
 			if(factorSelected != null && factorDst != factorSelected) {
 				GameObject meshSrc = factorSelected.mesh;
 				p_mainFrm.StartAnimationObject(meshSrc, Color.clear, factorSelected.colorMain, 0.0f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
-				p_mainFrm.StartAnimationObject(meshSrc, Color.clear, factorSelected.colorSpec, 0.0f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.MATSPEC);
+				p_mainFrm.StartAnimationObject(meshSrc, Color.clear, factorSelected.colorSpec, 0.0f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.SPECULAR);
 			}
 			
 			if(factorDst != null) {
@@ -933,7 +933,7 @@ public class PLSceneShowroom : PLScene {
 		return false;
 	}
 	
-	public override GameObject PickMesh(Vector3 screenPt, int depthOrder) {
+	public virtual GameObject PickMesh(Vector3 screenPt, int depthOrder) {
 		Camera camModel = p_mainFrm.p_camModel;
 		RaycastHit hit = new RaycastHit();
 		Ray ray = camModel.ScreenPointToRay(screenPt);
@@ -944,7 +944,7 @@ public class PLSceneShowroom : PLScene {
 		return mesh;
 	}
 	
-	public override void MoveModel(bool toZero) {
+	public virtual void MoveModel(bool toZero) {
 		Camera cam = p_mainFrm.p_camModel;
 		GameObject model = p_content.p_objectModel;
 		Transform trsModel = model.transform;
@@ -969,7 +969,7 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override void ZoomCamera(float zoomAdd) {
+	public virtual void ZoomCamera(float zoomAdd) {
 		Camera cam = p_mainFrm.p_camModel;
 		
 		if(zoomAdd == 0) {	// To default
@@ -999,11 +999,11 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 	
-	public override void SpreadUI(bool isSpread) {
+	public virtual void SpreadUI(bool isSpread) {
 		StartCoroutine(SpreadUI(isSpread, 0));
 	}
 	
-	public override IEnumerator SpreadUI(bool isSpread, float delay) {
+	public virtual IEnumerator SpreadUI(bool isSpread, float delay) {
 		PLUserdata userData;
 		Camera cam = p_mainFrm.p_camModelUI;
 		float rz = s_depthCamModelUI - s_depthCamModel;
@@ -1070,7 +1070,7 @@ public class PLSceneShowroom : PLScene {
 		}
 	}
 
-	public override Color GetColor(XmlTextReader reader) {
+	public virtual Color GetColor(XmlTextReader reader) {
 		Color color = new Color();
 		
 		color.r = UnityBuiltins.parseFloat(reader.GetAttribute("r"))/255;
@@ -1081,7 +1081,7 @@ public class PLSceneShowroom : PLScene {
 		return color;
 	}
 	
-	public override void CreateMaterialData() {
+	public virtual void CreateMaterialData() {
 		// Initialize objects for GUI
 		p_renderTexture1024 = new RenderTexture(1024, 1024, 24, RenderTextureFormat.ARGB32);
 		p_renderTexture512 = new RenderTexture(512, 512, 24, RenderTextureFormat.ARGB32);
@@ -1181,7 +1181,7 @@ public class PLSceneShowroom : PLScene {
 		reader.Close();
 	}
 	
-	public override void DestroyMaterialData() {
+	public virtual void DestroyMaterialData() {
 		DestroyImmediate(p_renderTexture1024);
 		DestroyImmediate(p_renderTexture512);
 		DestroyImmediate(p_renderTexture128);
@@ -1214,7 +1214,7 @@ public class PLSceneShowroom : PLScene {
 		p_listMaterial.Clear();				p_listMaterial = null;
 	}
 	
-	public override PLMaterial FindMaterialByID(string id) {
+	public virtual PLMaterial FindMaterialByID(string id) {
 		for(int i=0 ; i < p_listMaterial.length ; i++) {
 			PLMaterial material = (PLMaterial) p_listMaterial[i];
 			if(material.id == id)
@@ -1223,7 +1223,7 @@ public class PLSceneShowroom : PLScene {
 		return null;
 	}
 		
-	public override PLMeshMaterialFactor GetFactorByMesh(GameObject mesh) {
+	public virtual PLMeshMaterialFactor GetFactorByMesh(GameObject mesh) {
 		Array listFactor = p_content.p_selectedUserdata.listFactor;
 		
 		for(int i=0 ; i < listFactor.length ; i++) {
@@ -1234,18 +1234,18 @@ public class PLSceneShowroom : PLScene {
 		return null;
 	}
 
-	public override void MakeThumbnailAuto(PLUserdata userData) {
+	public virtual void MakeThumbnailAuto(PLUserdata userData) {
 		if(p_timeElapseMakeThumbnail > s_timeMaxMakeTumbnail) {
 			p_timeElapseMakeThumbnail = 0;
 			MakeThumbnail(userData);
 		}
 	}
 	
-	public override void MakeThumbnail(PLUserdata userData) {
+	public virtual void MakeThumbnail(PLUserdata userData) {
 		MakeShortcut(userData.objIcon.renderer.material.mainTexture, PL_MENUEXPORT.ICON);
 	}
 	
-	public override byte[] MakeShortcut(Texture targetTexture, PL_MENUEXPORT exportMenu) {
+	public virtual byte[] MakeShortcut(Texture targetTexture, PL_MENUEXPORT exportMenu) {
 		Camera camModel = p_mainFrm.p_camRender;
 
 		// Keep state
@@ -1386,7 +1386,7 @@ public class PLSceneShowroom : PLScene {
 		return encodedPng;
 	}
 	
-	public override IEnumerator StartModelEvent(GameObject mesh) {
+	public virtual IEnumerator StartModelEvent(GameObject mesh) {
 		GameObject objModel = p_content.p_objectModel;
 		Array listModelevent = p_content.p_listModelevent;
 		Animation action = objModel.animation;

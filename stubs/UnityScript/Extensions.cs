@@ -1,0 +1,8 @@
+// Stands in for UnityScript.Lang.Extensions: UnityScript's `length` of a string.
+namespace UnityScript.Lang
+{
+	public static class Extensions
+	{
+		public static int get_length(string s) { return s.Length; }
+	}
+}
