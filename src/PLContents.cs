@@ -33,7 +33,7 @@ public class PLContents
         if (Application.isEditor)
             fullPath = "contents.xml";
         else
-            fullPath = Application.persistentDataPath + "contents.xml";
+            fullPath = Application.persistentDataPath + "/contents.xml";
         XmlTextWriter writer = new XmlTextWriter(fullPath, null);
         writer.Formatting = Formatting.Indented;
         writer.Indentation = 4;
@@ -66,7 +66,7 @@ public class PLContents
         if (Application.isEditor)
             fullPath = "contents.xml";
         else
-            fullPath = Application.persistentDataPath + "contents.xml";
+            fullPath = Application.persistentDataPath + "/contents.xml";
         
         XmlTextReader reader = null;
         TextAsset assetData = null;

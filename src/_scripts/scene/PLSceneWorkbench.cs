@@ -349,14 +349,15 @@ public partial class PLSceneWorkbench : PLScene
         int layerUI = LayerMask.NameToLayer("UI");
         for( int i=0; i<23; ++i)
             if (( i == 7 ) ||  // background
-                ((part <= (INFORMATION_COMPONENT)i ) && ( i < 19 ))
+                ((part <= (INFORMATION_COMPONENT)i ) && ( i < 20 ))
                )
                 p_objects[i].layer = 0; // hide       
             else
                 p_objects[i].layer = layerUI;        
         
         // load assembles
-        p_content.LoadAssembles();
+        if (p_content.p_objectMaster == null)
+            p_content.LoadAssembles();
         
         p_selectedRunnerIndex = 0; // view first
     }
@@ -404,7 +405,8 @@ public partial class PLSceneWorkbench : PLScene
         LoadScene();
         
         Array l = p_content.p_listRunner;
-        p_content.p_selectedRunner = l[ 0 ] as PLRunner;
+        if (p_content.p_selectedRunner == null)
+            p_content.p_selectedRunner = l[ 0 ] as PLRunner;
         
         PLRunner selectedRunner = p_content.p_selectedRunner;
         for( int i=0; i<l.length; ++i)
@@ -458,7 +460,7 @@ public partial class PLSceneWorkbench : PLScene
         float wait = ( wait1 + wait2 > minmumValue)? wait1 + wait2 : minmumValue;
         yield return new WaitForSeconds( wait );
         
-        StartCoroutine( GoAssemble(true, false) );
+        StartCoroutine( base.Go() );
         StartCoroutine( FadeIO(PL_SCENE.WORKBENCH));
     }
     public override void Drop()

@@ -400,6 +400,7 @@ public class PLSceneCollection : PLScene
                     ((PLContentbox)p_listContentbox[p_selectedContentIndex]).Select(false);
                 }
                 p_status &= ~PL_COLLECTIONSTATUS.MOVECONTENT;
+                p_mainFrm.SaveData(true, false);
 
             }
             break;
@@ -421,8 +422,7 @@ public class PLSceneCollection : PLScene
         StartCoroutine( FadeIO(false) );
         yield return new WaitForSeconds(0.8f);
 
-        if(p_mainFrm.p_content.p_completeAssemble) p_mainFrm.IntoScene("PLSceneShowroom");
-        else p_mainFrm.IntoScene("PLSceneWorkbench");
+        p_mainFrm.IntoScene("PLSceneInformation");
     }
 
     public virtual IEnumerator ArrangeContent(int selectedIndex, Vector2 pt)

@@ -118,7 +118,7 @@ public class PLSceneInformation : PLScene
 	int num6 = LayerMask.NameToLayer("UI");
 	for (int k = 0; k < 23; k++)
 	{
-	if (((k >= ((int) information_component)) && (k < 19)) || (k == 7))
+	if (((k >= ((int) information_component)) && (k < 20)) || (k == 7))
 	{
 	p_objects[k].layer = 0;
 	}
@@ -807,7 +807,8 @@ public class PLSceneInformation : PLScene
 	InternalAPI.iOSShowSpinner(true);
 	yield return new WaitForSeconds(0.3f);
 	}
-	content.LoadAssembles();
+	p_mainFrm.p_sceneWorkbench.p_content = content;
+	p_mainFrm.p_sceneWorkbench.LoadScene();
 	object obj3 = content.p_listRunner[p_selectedRunnerIndex];
 	PLRunner runner = content.p_selectedRunner = (PLRunner)obj3;
 	this.FadeIO(PL_SCENE.WORKBENCH);

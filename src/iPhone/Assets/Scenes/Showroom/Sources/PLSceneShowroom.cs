@@ -378,6 +378,7 @@ public class PLSceneShowroom : PLScene {
 	
 	public virtual IEnumerator RequestSceneByAndroid() {
 		if((p_status & PL_SHOWROOMSTATUS.REQUESTPHOTO) != 0) {
+			p_status &= ~PL_SHOWROOMSTATUS.REQUESTPHOTO;
 			yield return new WaitForSeconds(1f);
 			if(EtceteraAndroid.texture != null) {
 				GameObject objBg = p_mainFrm.p_objBackground;
@@ -388,7 +389,6 @@ public class PLSceneShowroom : PLScene {
 				objBg.layer = LayerMask.NameToLayer("Background");
 				p_mainFrm.StartAnimationObject(objBg, objBg.guiTexture.color, Color.white*0.5f, 0.0f, 0.45f, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
 			}
-			p_status &= ~PL_SHOWROOMSTATUS.REQUESTPHOTO;
 		}
 		else if((p_status & PL_SHOWROOMSTATUS.REQUESTEXPORT) != 0) {
 			byte[] stream = null;
@@ -494,6 +494,8 @@ public class PLSceneShowroom : PLScene {
 					if(p_touchCount > 1 && (p_status & PL_SHOWROOMSTATUS.DRAGMATERIAL) != 0) {
 						// 2 finger doesn't need
 						p_selectedMaterial.RestoreIcon(true, p_touchPoint);
+						if(pickedFactor != null)	p_content.SetMaterial(pickedFactor);
+						p_content.p_pickedFactor = null;
 						p_status &= ~PL_SHOWROOMSTATUS.DRAGMATERIAL;
 						break;
 					}
@@ -918,8 +920,8 @@ public class PLSceneShowroom : PLScene {
 			// When animation done, apply changed userData to p_content.p_selectedFactor
 			if(factorSelected != null && factorDst != factorSelected) {
 				GameObject meshSrc = factorSelected.mesh;
-				p_mainFrm.StartAnimationObject(meshSrc, Color.clear, factorSelected.colorMain, 0.0f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
-				p_mainFrm.StartAnimationObject(meshSrc, Color.clear, factorSelected.colorSpec, 0.0f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.SPECULAR);
+				p_mainFrm.StartAnimationObject(meshSrc, Color.clear, GetFactorByMesh(meshSrc).colorMain, 0.0f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
+				p_mainFrm.StartAnimationObject(meshSrc, Color.clear, GetFactorByMesh(meshSrc).colorSpec, 0.0f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.SPECULAR);
 			}
 			
 			if(factorDst != null) {
@@ -986,8 +988,10 @@ public class PLSceneShowroom : PLScene {
 			if(fieldOfView < s_camFOVMin || fieldOfView > s_camFOVMax)	return;
 			
 			if(zoomAdd > 0) {	// zoom in
-				Vector3 posPrev = cam.ScreenToWorldPoint(p_touchPointMiddle);
-				Vector3 posAfter = cam.ScreenToWorldPoint(p_touchPointMiddle);
+				Vector3 ptMiddle = new Vector3(p_touchPointMiddle.x, p_touchPointMiddle.y, p_content.p_objectModel.transform.position.z - cam.transform.position.z);
+				Vector3 posPrev = cam.ScreenToWorldPoint(ptMiddle);
+				cam.fieldOfView = fieldOfView;
+				Vector3 posAfter = cam.ScreenToWorldPoint(ptMiddle);
 				cam.transform.position = cam.transform.position - (posAfter - posPrev);
 			}
 			else {	// zoom out
