@@ -83,7 +83,8 @@ public class MainFrm : MonoBehaviour
 		p_camRunner = CreateCamera("CameraRunner", new Vector3(0, 0, PLScene.s_depthCamRunner), true, PLScene.s_camOrthoSizeMax, 2, "Runner", "Parts");
 		p_camBillboard = CreateCamera("CameraBillboard", p_camRunner.transform.position, true, PLScene.s_camOrthoSizeMax, 3, "Billboard");
 		p_camBillboard.transform.parent = p_camRunner.transform;
-		p_camRunnerUI = CreateCamera("CameraRunnerUI", Vector3.zero, true, PLScene.s_camOrthoSizeMax, 4, "Slot", "WorkbenchUI");
+		p_camRunnerUI = CreateCamera("CameraRunnerUI", p_camRunner.transform.position, true, PLScene.s_camOrthoSizeMax, 4, "Slot", "WorkbenchUI");
+		p_camRunnerUI.transform.parent = p_camRunner.transform;
 		p_camModelUI = CreateCamera("CameraModelUI", new Vector3(0, 0, PLScene.s_depthCamModelUI), true, 3.84f, 5, "ShowroomUI");
 		p_camMain = camera;
 		SetCamera(p_camMain, true, 3.84f, 6, "UI");
@@ -478,9 +479,12 @@ public class MainFrm : MonoBehaviour
 		return mat;
 	}
 
+	// a plane of the information frame: it starts transparent, the scene fades in what it shows
 	public virtual Material GenerateUIMaterial(int order)
 	{
-		return GenerateUIMaterial(order, null, null, false);
+		Material mat = GenerateUIMaterial(order, null, null, false);
+		mat.color = new Color(1, 1, 1, 0);
+		return mat;
 	}
 
 	public virtual Material GenerateRunnerMaterial()
@@ -502,6 +506,7 @@ public class MainFrm : MonoBehaviour
 		obj.layer = LayerMask.NameToLayer(layer);
 		obj.transform.position = (p0 + p1) * 0.5f;
 		obj.transform.rotation = trCam.rotation;
+		obj.transform.parent = trCam;
 		MeshFilter meshFilter = (MeshFilter)obj.AddComponent(typeof(MeshFilter));
 		MeshRenderer meshRenderer = (MeshRenderer)obj.AddComponent(typeof(MeshRenderer));
 		Mesh mesh = meshFilter.mesh;
@@ -575,11 +580,18 @@ public class MainFrm : MonoBehaviour
 		return PLButton(obj, point);
 	}
 
-	// on the screen rect of the object's bounds as cam sees them
+	// on the screen rect of the object's bounds as cam sees them ( an object without a mesh, as an assembled part: on one of its children )
 	public virtual bool PLButton(GameObject obj, Vector2 point, Camera cam)
 	{
-		if (obj == null || obj.renderer == null)
+		if (obj == null)
 			return false;
+		if (obj.renderer == null)
+		{
+			foreach (Transform child in obj.transform)
+				if (PLButton(child.gameObject, point, cam))
+					return true;
+			return false;
+		}
 		Bounds bounds = obj.renderer.bounds;
 		Vector3 c = bounds.center;
 		Vector3 e = bounds.extents;

@@ -741,7 +741,7 @@ public partial class PLContent
 				slots.Push(p_listSlot[i]);
 			}
 			p_listSlot.Clear();
-			for (int k = 0; k < slots.length; k++)
+			for (int k = 0; k < 100; k++)
 			{
 				for (i = 0; i < slots.length; i++)
 				{
@@ -753,6 +753,13 @@ public partial class PLContent
 					PLSlot candidate = (PLSlot)item;
 					if (k == candidate.index)
 					{
+						if (k != p_listSlot.length)
+						{
+							candidate.SetIndex(p_listSlot.length);
+							Vector3 position = candidate.shape.transform.localPosition;
+							position.x = candidate.posDefault.x;
+							candidate.shape.transform.localPosition = position;
+						}
 						p_listSlot.Push(candidate);
 						break;
 					}

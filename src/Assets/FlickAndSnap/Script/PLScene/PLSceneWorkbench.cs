@@ -108,7 +108,7 @@ public partial class PLSceneWorkbench : PLScene
 
 					p_mainFrm.SaveDataByContent();
 
-					p_status &= ~ PL_WORKBENCHSTATUS.DETACHEDMOVING;
+					p_status &= ~ PL_WORKBENCHSTATUS.DETACHFACTOR;
 					p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
 				}
 				else if( (p_status & PL_WORKBENCHSTATUS.MOVERUNNERS) != 0 )
