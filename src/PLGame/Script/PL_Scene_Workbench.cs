@@ -385,9 +385,9 @@ public partial class PLSceneWorkbench : PLScene {
 						p_objAssemPointDrag.renderer.material.color = Color.green;
 						selectedLink.shape0.renderer.material.color = Color.green;
 					} else {
-						lineRendererLink0.material.color = s_colorStrong[link.type - 1];
-						p_objAssemPointDrag.renderer.material.color = s_colorStrong[link.type - 1];
-						selectedLink.shape0.renderer.material.color = s_colorStrong[link.type - 1];
+						lineRendererLink0.material.color = s_colorStrong[selectedLink.type - 1];
+						p_objAssemPointDrag.renderer.material.color = s_colorStrong[selectedLink.type - 1];
+						selectedLink.shape0.renderer.material.color = s_colorStrong[selectedLink.type - 1];
 					}
 				}
 				else if((p_status & PL_WORKBENCHSTATUS.MOVEPART) != 0) {

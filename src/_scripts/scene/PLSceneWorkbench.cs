@@ -539,9 +539,9 @@ public partial class PLSceneWorkbench : PLScene
             if (GUI.Button(p_mainFrm.UI_RectOriginToScreen( 0, MainFrm.s_deviceHeight/2-210, 100, 40), "CheckAsm")) // Utility -> lever
                 SetLever();
             if (GUI.Button(p_mainFrm.UI_RectOriginToScreen( 0, MainFrm.s_deviceHeight/2-140, 100, 40), "ZoomIn")) // Utility -> Zoom +
-                StartCoroutine(ZoomCamera( -0.2f ));
-            if (GUI.Button(p_mainFrm.UI_RectOriginToScreen( 0, MainFrm.s_deviceHeight/2- 70, 100, 40), "ZoomOut")) // Utility -> Zoom -
                 StartCoroutine(ZoomCamera( 0.2f ));
+            if (GUI.Button(p_mainFrm.UI_RectOriginToScreen( 0, MainFrm.s_deviceHeight/2- 70, 100, 40), "ZoomOut")) // Utility -> Zoom -
+                StartCoroutine(ZoomCamera( -0.2f ));
             if (GUI.Button(p_mainFrm.UI_RectOriginToScreen( 0, MainFrm.s_deviceHeight/2+  0, 100, 40), "ZoomDef")) // Utility -> Zoom default
                 StartCoroutine(ZoomCamera( 0 ));
         }

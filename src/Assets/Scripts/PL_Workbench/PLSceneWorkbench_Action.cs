@@ -429,9 +429,9 @@ public partial class PLSceneWorkbench : PLScene {
 			color1 = PLRunner.COLOR_SELECTFACTOR * ratio + PLRunner.COLOR_UNFOCUSEDRUNNER * (1-ratio);
 			p_mainFrm.StartAnimationObject(part.@object, color0, color1, 0, aniSecond, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, mask);
 			ratio = runner.ratioColor0;
-			color0 = PLRunner.SPECULAR_SELECTFACTOR * ratio + PLRunner.COLOR_UNFOCUSEDRUNNER * (1-ratio);
+			color0 = PLRunner.SPECULAR_SELECTFACTOR * ratio + PLRunner.SPECULAR_UNFOCUSEDRUNNER * (1-ratio);
 			ratio = runner.ratioColor1;
-			color1 = PLRunner.SPECULAR_SELECTFACTOR * ratio + PLRunner.COLOR_UNFOCUSEDRUNNER * (1-ratio);
+			color1 = PLRunner.SPECULAR_SELECTFACTOR * ratio + PLRunner.SPECULAR_UNFOCUSEDRUNNER * (1-ratio);
 			p_mainFrm.StartAnimationObject(part.@object, color0, color1, 0, aniSecond, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, mask|PL_ANIPARAM.SPECULAR);
 		}
 	}
