@@ -13,12 +13,10 @@ namespace UnityEngine
 		public Camera camera { get { return m_gameObject.camera; } }
 		public Animation animation { get { return m_gameObject.animation; } }
 		public GUITexture guiTexture { get { return m_gameObject.guiTexture; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
 
 		// the copy Instantiate puts on the copied GameObject; components holding arrays or lists copy them too

@@ -36,8 +36,6 @@ namespace UnityEngine
 		public Animation animation { get { return (Animation)GetComponent(typeof(Animation)); } }
 		public GUITexture guiTexture { get { return (GUITexture)GetComponent(typeof(GUITexture)); } }
 
-		public bool activeSelf { get { return m_active; } }
-
 		public bool activeInHierarchy
 		{
 			get
@@ -59,16 +57,12 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in m_components)
 				if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-
-		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
 		public Component GetComponent(string type)
 		{

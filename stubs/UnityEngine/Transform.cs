@@ -71,8 +71,6 @@ namespace UnityEngine
 
 		public int childCount { get { return m_children.Count; } }
 
-		public Transform GetChild(int index) { return m_children[index]; }
-
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
 		public Transform Find(string name)
