@@ -4,8 +4,6 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
-
 		public Bounds bounds
 		{
 			get

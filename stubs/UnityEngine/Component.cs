@@ -11,7 +11,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_gameObject.transform; } }
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public Camera camera { get { return m_gameObject.camera; } }
-		public Animation animation { get { return m_gameObject.animation; } }
 		public GUITexture guiTexture { get { return m_gameObject.guiTexture; } }
 
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }

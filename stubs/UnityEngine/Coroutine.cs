@@ -1,26 +1,20 @@
-// Stands in for UnityEngine.YieldInstruction, Coroutine, WaitForSeconds and AsyncOperation: what a coroutine may
+// Stands in for UnityEngine.Coroutine, WaitForSeconds and AsyncOperation: what a coroutine may
 // yield. A Coroutine is one running routine; the player resumes it when what it yielded is over.
 using System.Collections;
 using UnityEngine.Hosting;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public class WaitForSeconds : YieldInstruction
+	public class WaitForSeconds
 	{
 		internal readonly float m_seconds;
 
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-	}
+	public class AsyncOperation { }
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour m_owner;
 		readonly IEnumerator m_routine;

@@ -1,11 +1,9 @@
-// Stands in for UnityEngine.GUIElement and GUITexture: a flat image placed in viewport space by its transform
+// Stands in for UnityEngine.GUITexture: a flat image placed in viewport space by its transform
 // (position = centre, localScale = size) plus pixelInset in pixels. Its colour follows Unity's convention that
 // 0.5 grey, alpha 0.5 is the image as it is.
 namespace UnityEngine
 {
-	public class GUIElement : Behaviour { }
-
-	public sealed class GUITexture : GUIElement
+	public sealed class GUITexture : Behaviour
 	{
 		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Texture texture { get; set; }

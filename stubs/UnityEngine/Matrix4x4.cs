@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Matrix4x4: an affine 4x4 matrix (mRowColumn), as made by TRS.
+// Stands in for UnityEngine.Matrix4x4: an affine 4x4 matrix (mRowColumn; the bottom row 0 0 0 1 is not kept), as made by TRS.
 namespace UnityEngine
 {
 	public struct Matrix4x4
@@ -6,7 +6,6 @@ namespace UnityEngine
 		public float m00, m01, m02, m03;
 		public float m10, m11, m12, m13;
 		public float m20, m21, m22, m23;
-		public float m30, m31, m32, m33;
 
 		// translation * rotation * scale
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -16,7 +15,6 @@ namespace UnityEngine
 			m.m00 = cx.x; m.m01 = cy.x; m.m02 = cz.x; m.m03 = pos.x;
 			m.m10 = cx.y; m.m11 = cy.y; m.m12 = cz.y; m.m13 = pos.y;
 			m.m20 = cx.z; m.m21 = cy.z; m.m22 = cz.z; m.m23 = pos.z;
-			m.m33 = 1f;
 			return m;
 		}
 

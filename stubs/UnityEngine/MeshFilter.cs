@@ -7,11 +7,7 @@ namespace UnityEngine
 		Mesh m_mesh;
 		bool m_ownMesh;
 
-		public Mesh sharedMesh
-		{
-			get { return m_mesh; }
-			set { m_mesh = value; m_ownMesh = false; }
-		}
+		public Mesh sharedMesh { get { return m_mesh; } }
 
 		public Mesh mesh
 		{

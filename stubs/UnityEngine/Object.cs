@@ -33,16 +33,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return original.CloneObject(); }
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = original.CloneObject();
-			Transform t = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return copy;
-		}
-
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Player.DestroyLater(obj, t); }
 
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Physics, Ray and RaycastHit: a ray cast hits the nearest enabled collider's world
+// Stands in for UnityEngine.Physics, Ray and RaycastHit: a ray cast hits the nearest collider's world
 // bounds (a slab test against the box; no meshes, no rigid bodies).
 using System;
 using UnityEngine.Hosting;
@@ -17,21 +17,17 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return m_origin; } }
 		public Vector3 direction { get { return m_direction; } }
-
-		public Vector3 GetPoint(float distance) { return m_origin + m_direction * distance; }
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; set; }
-		public float distance { get; set; }
 		public Collider collider { get; set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
 			float best = distance;
@@ -42,11 +38,9 @@ namespace UnityEngine
 				{
 					Collider col = c as Collider;
 					float d;
-					if (col == null || !col.enabled || !Slab(ray, col.bounds, out d) || d > best) continue;
+					if (col == null || !Slab(ray, col.bounds, out d) || d > best) continue;
 					best = d;
 					hitInfo.collider = col;
-					hitInfo.distance = d;
-					hitInfo.point = ray.GetPoint(d);
 				}
 			}
 			return hitInfo.collider != null;

@@ -61,7 +61,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Degrees360(ax), Degrees360(ay), Degrees360(az));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Degrees360(double radians)

@@ -7,8 +7,8 @@ namespace UnityEngine
 
 		public Rect(float left, float top, float width, float height) { m_x = left; m_y = top; m_width = width; m_height = height; }
 
-		public float x { get { return m_x; } set { m_x = value; } }
-		public float y { get { return m_y; } set { m_y = value; } }
+		public float x { get { return m_x; } }
+		public float y { get { return m_y; } }
 		public float width { get { return m_width; } set { m_width = value; } }
 		public float height { get { return m_height; } set { m_height = value; } }
 

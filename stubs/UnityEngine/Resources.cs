@@ -65,7 +65,6 @@ namespace UnityEngine
 				for (int i = 0; i < 8; i++)
 					corners[i] = new Vector3(((i & 1) - 0.5f) * v[0], ((i >> 1 & 1) - 0.5f) * v[1], ((i >> 2 & 1) - 0.5f) * v[2]);
 				mesh.vertices = corners;
-				mesh.RecalculateBounds();
 				((MeshFilter)go.AddComponent(typeof(MeshFilter))).mesh = mesh;
 				((MeshRenderer)go.AddComponent(typeof(MeshRenderer))).sharedMaterial = new Material(Shader.Find("Diffuse"));
 				go.AddComponent(typeof(MeshCollider));

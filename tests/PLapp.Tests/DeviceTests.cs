@@ -84,8 +84,14 @@ public class DeviceTests : IDisposable
 		using Game game = Start("iphone");
 		Enter(game);
 		Camera cam = game.main.p_camModel;
-		game.Run("pinch 512 400 150");
+		Vector3 at = new Vector3(700, 768 - 300, 6.5f);
+		Vector3 before = cam.ScreenToWorldPoint(at);
+		game.Run("pinch 700 300 150");
 		Assert.Equal(50f, cam.fieldOfView, 1);
+		// zooming in keeps the point between the fingers where it was
+		Vector3 after = cam.ScreenToWorldPoint(at);
+		Assert.Equal(before.x, after.x, 2);
+		Assert.Equal(before.y, after.y, 2);
 		game.Run("pinch 512 400 900");
 		Assert.InRange(cam.fieldOfView, 30f, 35f);
 		game.Run("pinch 512 400 -150", "pinch 512 400 -150", "pinch 512 400 -150", "pinch 512 400 -150", "pinch 512 400 -150", "pinch 512 400 -150");

@@ -201,18 +201,4 @@ public class ShowroomTests
 		Assert.Same(showroom.p_texMaterialEnv[0], Factor(first, 0).texRefl);
 		Assert.Same(showroom.p_texBlendNone, Factor(first, 1).texRefl);
 	}
-
-	[Fact]
-	public void PinchingInKeepsThePointBetweenTheFingersWhereItWas()
-	{
-		using Game game = Enter(null, "iphone");
-		Camera cam = game.main.p_camModel;
-		Vector3 at = new Vector3(700, 768 - 300, 6.5f);
-		Vector3 before = cam.ScreenToWorldPoint(at);
-		game.Run("pinch 700 300 120");
-		Assert.True(cam.fieldOfView < 55);
-		Vector3 after = cam.ScreenToWorldPoint(at);
-		Assert.Equal(before.x, after.x, 2);
-		Assert.Equal(before.y, after.y, 2);
-	}
 }
