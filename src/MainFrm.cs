@@ -240,10 +240,12 @@ public class MainFrm : MonoBehaviour
 		SaveData(false, false);
 	}
 
-	// after an assembly step: the kit is in progress
+	// after an assembly step: the kit is in progress once a slot holds a part
 	public virtual void SaveDataByContent()
 	{
-		p_content.p_progress = true;
+		foreach (PLSlot slot in p_content.p_listSlot)
+			if (slot.countOfFactor > 0)
+				p_content.p_progress = true;
 		SaveData(false, false);
 	}
 
@@ -678,7 +680,8 @@ public class MainFrm : MonoBehaviour
 	public virtual bool UI_Button(float x, float y, Texture texNormal, Texture texPressed, Color color)
 	{
 		Rect rc = UI_RectOriginToScreen(x, y, texNormal.width, texNormal.height);
-		if (p_popup.length > 0 || p_timeScene < p_scene.p_timeButtonEnabled)
+		// a dimmed button ( alpha under 0.5 ) is only drawn
+		if (p_popup.length > 0 || p_timeScene < p_scene.p_timeButtonEnabled || color.a < 0.5f)
 		{
 			UI_DrawImage(x, y, texNormal, color);
 			return false;

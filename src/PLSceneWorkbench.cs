@@ -161,7 +161,7 @@ public partial class PLSceneWorkbench : PLScene
 
         if (scene == PL_SCENE.WORKBENCH) {
             p_timeButtonEnabled = 1f + listRunner.length*0.1f;
-            if (p_mainFrm.p_scenePrev != p_mainFrm.p_sceneCollection) {
+            if (p_mainFrm.p_scenePrev != p_mainFrm.p_sceneCollection && p_mainFrm.p_scenePrev != p_mainFrm.p_sceneInformation) {
                 camRunner.transform.position  = new Vector3(selectedRunner.@object.transform.position.x, 0, PLScene.s_depthCamRunner);
                 camRunner.orthographicSize    = PLScene.s_camOrthoSizeMax;
                 camBillboard.orthographicSize = PLScene.s_camOrthoSizeMax;

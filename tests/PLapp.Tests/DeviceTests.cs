@@ -162,14 +162,18 @@ public class DeviceTests : IDisposable
 	}
 
 	[Fact]
-	public void SpinnerOnIosAndProgressDialogOnAndroidAreHiddenOnceTheShowroomIsIn()
+	public void SpinnerOnIosAndProgressDialogOnAndroidAreHiddenOnceTheNextPageIsIn()
 	{
 		using (Game game = Start("iphone"))
 			Enter(game);
 		Assert.EndsWith("InternalAPI iOSShowSpinner True\nInternalAPI iOSShowSpinner False\n", log.ToString());
 		using (Game game = Start("android"))
-			EnterBought(game);
-		Assert.EndsWith("EtceteraAndroid showProgressDialog PLapp: Loading...\nEtceteraAndroid hideProgressDialog\n", log.ToString());
+		{
+			GoogleIAB.testMarkPurchased("devicetests.sample01");
+			game.Run("wait 3", "click 200 170", "wait 5");
+			Assert.Same(game.main.p_sceneInformation, game.main.p_scene);
+			Assert.EndsWith("EtceteraAndroid showProgressDialog PLapp: Loading...\nEtceteraAndroid hideProgressDialog\n", log.ToString());
+		}
 	}
 
 	[Fact]

@@ -98,6 +98,7 @@ public class InformationTests
 		Assert.False(File.Exists(Path.Combine(game.dir, "Sample01_Assemble.xml")));
 		Assert.Equal(2, game.main.p_content.p_countOfRunner);
 		Assert.False(game.main.p_content.p_progress);
+		Assert.Contains("Progress=\"No\"", game.Read("contents.xml"));
 		Assert.Equal(0, info.p_objects[10].layer);
 		Assert.Equal("button_tryagain_disable", info.p_objects[1].renderer.material.mainTexture.name);
 	}
@@ -149,6 +150,17 @@ public class InformationTests
 		game.Run("wait 3", "click 105 41", "wait 3");
 		Assert.Same(game.main.p_sceneWorkbench, game.main.p_scene);
 		Assert.Equal(0, game.main.p_content.p_selectedRunner.index);
+		Assert.Contains("CameraRunner R01 ", game.Screen());
+	}
+
+	[Fact]
+	public void ASecondKitOpenedFromTheShelfAfterTheWorkbenchStartsOnItsFirstRunner()
+	{
+		using Game game = new Game();
+		Open(game);
+		game.Run("wait 3", Runner2, "wait 0.5", "click 105 41", "wait 5", "click 43 42", "wait 3", "click 500 170", "wait 5", "click 105 41", "wait 5");
+		Assert.Same(game.main.p_sceneWorkbench, game.main.p_scene);
+		Assert.Equal("Mini01", game.main.p_content.p_name);
 		Assert.Contains("CameraRunner R01 ", game.Screen());
 	}
 

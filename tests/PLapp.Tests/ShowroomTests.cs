@@ -164,7 +164,7 @@ public class ShowroomTests
 		Assert.False(File.Exists(Path.Combine(game.dir, "Sample01_Assemble.xml")));
 		Assert.Contains("Complete=\"No\"", game.Read("contents.xml"));
 		Enter(game).Run("click 105 42", "wait 1.2");
-		Assert.Same(game.main.p_sceneWorkbench, game.main.p_scene);
+		Assert.Same(game.main.p_sceneShowroom, game.main.p_scene);		// its Workbench button is dimmed
 	}
 
 	[Fact]

@@ -57,6 +57,7 @@ public class WorkbenchTests
 		Assert.Same(part.runner.@object.transform, part.@object.transform.parent);
 		Assert.True(Mathf.Abs(Quaternion.Dot(part.reference.rotate, part.@object.transform.rotation)) > 0.9999f);
 		Assert.Equal(0, Slot(game, 0).countOfFactor);
+		Assert.Contains("Name=\"Sample01\" CountOfRunnerDefault=\"2\" CountOfRunner=\"2\" Complete=\"No\" Progress=\"No\"", game.Read("contents.xml"));
 	}
 
 	[Fact]
@@ -100,11 +101,23 @@ public class WorkbenchTests
 	}
 
 	[Fact]
-	public void ShowroomSavesAndOpensForAKitThatIsNotComplete()
+	public void TheDimmedShowroomButtonDoesNothingForAKitThatIsNotComplete()
 	{
 		using Game game = Play(new Game(), "wait 3", Enter, TapA1, DetachA1, "click 169 42|wait 3");
-		Assert.Same(game.main.p_sceneShowroom, game.main.p_scene);
-		Assert.Contains("<Factor Name=\"R01A001\"", game.Read("Sample01_Assemble.xml"));
+		Assert.Same(game.main.p_sceneWorkbench, game.main.p_scene);
+		Assert.False(File.Exists(Path.Combine(game.dir, "Sample01_Userdata.xml")));
+	}
+
+	[Fact]
+	public void FromInformationTheBackgroundFadesInTheCameraZoomsInAndARestoredInterimSlotShowsItsOnePart()
+	{
+		using Game game = Play(new Game(), "wait 3", Enter, TapA1, DetachA1, Collection, "click 200 170|wait 5|click 105 41|wait 1.8");
+		Assert.InRange(game.main.p_camRunner.orthographicSize, PLScene.s_camOrthoSizeMax + 0.1f, 10.4f);
+		Play(game, "wait 3");
+		string screen = game.Screen();
+		Assert.Contains("CameraBackground Background ", screen);
+		Assert.Contains("slotCreatedPartOn 24 740 11 13\n", screen);
+		Assert.Contains("slotCreatedPartOn 24 732 11 13 alpha 0\n", screen);
 	}
 
 	[Fact]

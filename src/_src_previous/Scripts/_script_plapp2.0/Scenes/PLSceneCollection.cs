@@ -422,6 +422,7 @@ public class PLSceneCollection : PLScene
         StartCoroutine( FadeIO(false) );
         yield return new WaitForSeconds(0.8f);
 
+        p_mainFrm.p_sceneInformation.p_selectedRunnerIndex = -1;
         p_mainFrm.IntoScene("PLSceneInformation");
     }
 

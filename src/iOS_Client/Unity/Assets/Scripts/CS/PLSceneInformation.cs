@@ -213,6 +213,10 @@ public class PLSceneInformation : PLScene
 	{
 	InternalAPI.iOSShowSpinner(false);
 	}
+	else if (Application.platform == RuntimePlatform.Android)
+	{
+	EtceteraAndroid.hideProgressDialog();
+	}
 	}
 	yield return new WaitForSeconds(0.3f);
 	if (p_mainFrm.p_scenePrev == p_mainFrm.p_sceneWorkbench)
@@ -658,6 +662,7 @@ public class PLSceneInformation : PLScene
 	p_gotoWorkbench = true;
 	content.p_progress = false;
 	content.DeleteAssemble();
+	p_mainFrm.SaveData(true, false);
 	}
 	else
 	{
