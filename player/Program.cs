@@ -39,26 +39,27 @@ public static class Program
 	// one command line; false at quit
 	public static bool Run(string line)
 	{
-			string[] w = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0 || w[0].StartsWith("#")) return true;
-			float[] n = new float[w.Length];
-			for (int i = 1; i < w.Length; i++) float.TryParse(w[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i]);
-			switch (w[0])
-			{
-				case "wait": Frames(n[1]); break;
-				case "click": Mouse(n[1], n[2], true, false, TouchPhase.Began, 1); Mouse(n[1], n[2], false, false, TouchPhase.Ended, 1); break;
-				case "rclick": Mouse(n[1], n[2], false, true, TouchPhase.Began, 2); Mouse(n[1], n[2], false, false, TouchPhase.Ended, 2); break;
-				case "down": Mouse(n[1], n[2], true, false, TouchPhase.Began, 1); break;
-				case "move": Mouse(n[1], n[2], Input.GetMouseButton(0), false, TouchPhase.Moved, 1); break;
-				case "up": Mouse(n[1], n[2], false, false, TouchPhase.Ended, 1); break;
-				case "drag": Drag(n[1], n[2], n[3], n[4], w.Length > 5 ? n[5] : 0.5f); break;
-				case "pinch": Fingers(n[1], n[2], n[3], 0f, w.Length > 4 ? n[4] : 0.5f); break;
-				case "twist": Fingers(n[1], n[2], 0f, n[3], w.Length > 4 ? n[4] : 0.5f); break;
-				case "answer": Player.Answer(line.Trim().Substring(6).Trim()); break;
-				case "screen": Console.Out.Write(Player.DescribeScreen()); break;
-				case "quit": return false;
-				default: Console.Error.WriteLine("unknown command: " + line); break;
-			}
+		string[] w = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return true;
+		float[] n = new float[w.Length];
+		for (int i = 1; i < w.Length; i++) float.TryParse(w[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i]);
+		switch (w[0])
+		{
+			case "wait": Frames(n[1]); break;
+			case "click": Mouse(n[1], n[2], true, false, TouchPhase.Began, 1); Mouse(n[1], n[2], false, false, TouchPhase.Ended, 1); break;
+			case "rclick": Mouse(n[1], n[2], false, true, TouchPhase.Began, 2); Mouse(n[1], n[2], false, false, TouchPhase.Ended, 2); break;
+			case "down": Mouse(n[1], n[2], true, false, TouchPhase.Began, 1); break;
+			case "move": Mouse(n[1], n[2], Input.GetMouseButton(0), false, TouchPhase.Moved, 1); break;
+			case "up": Mouse(n[1], n[2], false, false, TouchPhase.Ended, 1); break;
+			case "drag": Drag(n[1], n[2], n[3], n[4], w.Length > 5 ? n[5] : 0.5f); break;
+			case "pinch": Fingers(n[1], n[2], n[3], 0f, 0f, 0f, w.Length > 4 ? n[4] : 0.5f); break;
+			case "twist": Fingers(n[1], n[2], 0f, n[3], 0f, 0f, w.Length > 4 ? n[4] : 0.5f); break;
+			case "pan": Fingers(n[1], n[2], 0f, 0f, n[3], n[4], w.Length > 5 ? n[5] : 0.5f); break;
+			case "answer": Player.Answer(line.Trim().Substring(6).Trim()); break;
+			case "screen": Console.Out.Write(Player.DescribeScreen()); break;
+			case "quit": return false;
+			default: Console.Error.WriteLine("unknown command: " + line); break;
+		}
 		return true;
 	}
 
@@ -88,8 +89,9 @@ public static class Program
 		Mouse(x2, y2, false, false, TouchPhase.Ended, 1);
 	}
 
-	// two fingers about x, y (top-left pixels): their distance grows by `spread` pixels and they turn by `degrees`
-	static void Fingers(float x, float y, float spread, float degrees, float seconds)
+	// two fingers about x, y (top-left pixels): their distance grows by `spread` pixels, they turn by `degrees`
+	// and their midpoint moves by dx, dy
+	static void Fingers(float x, float y, float spread, float degrees, float dx, float dy, float seconds)
 	{
 		int frames = Math.Max(1, (int)Math.Round(seconds / Player.FrameTime));
 		Vector2 c = new Vector2(x, Screen.height - y), a0 = Vector2.zero, b0 = Vector2.zero;
@@ -97,7 +99,7 @@ public static class Program
 		{
 			float t = Math.Min(i, frames) / (float)frames, r = 100f + spread * t / 2f, rad = degrees * t * (float)Math.PI / 180f;
 			Vector2 d = new Vector2(r * (float)Math.Cos(rad), r * (float)Math.Sin(rad));
-			Vector2 a = c + d, b = c - d;
+			Vector2 m = c + new Vector2(dx, -dy) * t, a = m + d, b = m - d;
 			TouchPhase phase = i == 0 ? TouchPhase.Began : i > frames ? TouchPhase.Ended : TouchPhase.Moved;
 			Player.SetTouches(Finger(0, a, i == 0 ? Vector2.zero : a - a0, phase, 1), Finger(1, b, i == 0 ? Vector2.zero : b - b0, phase, 1));
 			a0 = a;

@@ -110,7 +110,7 @@ public class PLSlot : object
             }    
         }
     
-        this.spaceVertical = this.mainFrm.p_camRunnerUI.ScreenToWorldPoint(new Vector2((float)(Screen.width * this.s_slotInterval / MainFrm.s_deviceWidth + Screen.width / 2), 0F)).x - this.mainFrm.p_camRunnerUI.transform.position.x;
+        this.spaceVertical = this.mainFrm.p_camRunnerUI.ScreenToWorldPoint(new Vector2((float)(Screen.width * this.s_slotInterval / MainFrm.s_deviceWidth + Screen.width / 2), 0F)).x - this.mainFrm.p_camRunner.transform.position.x;
     
         if (!(visibled))
         {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using UnityEngine.Hosting;
 using Xunit;
 
 // The Showroom's iOS and Android jobs, through the device stand-ins (what they print is read from the console).
@@ -47,19 +46,6 @@ public class DeviceTests : IDisposable
 		return path;
 	}
 
-	// two fingers down at `at`, both dragged dx pixels a frame for five frames, then lifted
-	static void Fingers(float dx, params Vector2[] at)
-	{
-		for (int i = 0; i <= 6; i++)
-		{
-			TouchPhase phase = i == 0 ? TouchPhase.Began : i == 6 ? TouchPhase.Ended : TouchPhase.Moved;
-			Vector2 d = new Vector2(i == 0 ? 0 : dx, 0);
-			Player.SetTouches(new Touch { fingerId = 0, position = at[0] + new Vector2(dx * i, 0), deltaPosition = d, phase = phase, tapCount = 1 },
-				new Touch { fingerId = 1, position = at[1] + new Vector2(dx * i, 0), deltaPosition = d, phase = phase, tapCount = 1 });
-			Player.Step();
-		}
-	}
-
 	[Fact]
 	public void TwoFingersPanAndTwistTheModel()
 	{
@@ -67,7 +53,7 @@ public class DeviceTests : IDisposable
 		Transform model = Enter(game).p_content.p_objectModel.transform;
 		Vector3 pos = model.position;
 		Quaternion rot = model.rotation;
-		Fingers(20, new Vector2(400, 400), new Vector2(600, 400));
+		game.Run("pan 500 368 100 0");
 		Assert.InRange(model.position.x - pos.x, 0.9f, 1.1f);
 		Assert.Equal(pos.y, model.position.y, 3);
 		Assert.Equal(rot, model.rotation);

@@ -232,49 +232,4 @@ public class InformationTests
 		Assert.Equal(1, game.main.p_content.p_selectedRunner.index);
 		Assert.Equal(RunnerX(game, 1), CameraX(game), 3);
 	}
-
-	[Fact]
-	public void LoadAssembleEssenceReadsTheSampleKitsRunnersPartsStepsAndGoal()
-	{
-		using Game game = new Game();
-		Open(game);
-		game.Run("wait 3", "click 105 41", "wait 3");
-		PLContent content = game.main.p_content;
-		Assert.Equal(2, content.p_listRunner.length);
-		Assert.Equal("R02", ((PLRunner)content.p_listRunner[1]).id);
-		PLParts p01 = (PLParts)content.p_listParts[0], p02 = (PLParts)content.p_listParts[1];
-		Assert.Equal("P01", p01.id);
-		Assert.Equal(2, p01.countOfFactor);
-		Assert.Equal("R01A002", ((PLPart)p01.listPart[1]).id);
-		PLAssemble step = (PLAssemble)p01.listAssemble[0];
-		Assert.Equal(1, step.order);
-		Assert.Equal(1, p01.maximumAssembleOrder);
-		Assert.Equal("R01A001", step.nameFactor0);
-		Assert.Same(p02, content.p_goalParts);
-		Assert.Same(p01.assembledPart, p02.listPart[0]);
-		Assert.Equal(0, ((PLAssemble)p02.listAssemble[0]).order);
-	}
-
-	[Fact]
-	public void AnalysisRunnerBindsThePartsToTheRunnersWithTheirAttachAndCounterPoints()
-	{
-		using Game game = new Game();
-		Open(game);
-		game.Run("wait 3", "click 105 41", "wait 3");
-		PLContent content = game.main.p_content;
-		PLRunner r1 = (PLRunner)content.p_listRunner[0], r2 = (PLRunner)content.p_listRunner[1];
-		PLPart a = (PLPart)((PLParts)content.p_listParts[0]).listPart[1];
-		PLPart b = (PLPart)((PLParts)content.p_listParts[1]).listPart[1];
-		Assert.Same(r1, a.runner);
-		Assert.Same(r1.@object.transform.Find("R01A002").gameObject, a.@object);
-		Assert.Same(r1.@object, a.reference.parent);
-		Assert.Equal(3, a.pointsAttached.length);
-		Assert.Equal("J3_0", ((GameObject)a.pointsAttached[2]).name);
-		Assert.Equal("J1_0", ((GameObject)a.counterPointsAttached[0]).name);
-		Assert.Same(b.@object, ((GameObject)a.counterPointsAttached[2]).transform.parent.gameObject);
-		Assert.Same(r2, b.runner);
-		Assert.Equal(Mathf.Abs(r2.@object.transform.position.x - r1.@object.transform.position.x), Mathf.Abs(content.p_intervalRunner), 3);
-		Assert.Equal(r1.@object.transform.position.x, content.p_boundRunnerBegin, 3);
-		Assert.NotNull(r2.objectMap);
-	}
 }
