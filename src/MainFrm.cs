@@ -478,6 +478,7 @@ public class MainFrm : MonoBehaviour
 		if (texSub != null)
 			mat.SetTexture("_SubTex", texSub);
 		mat.color = Color.white;
+		mat.renderQueue = 3000 + order;	// the transparent queue: a higher order is drawn later, on top
 		return mat;
 	}
 

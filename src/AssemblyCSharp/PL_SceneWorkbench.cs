@@ -282,7 +282,6 @@ public partial class PLSceneWorkbench : PLScene
         Color src = default(Color);
         Color dst = default(Color);
         src = s_colorStrongTrans;
-        dst = s_colorStrong[link.type - 1];
         if (!RuntimeServices.EqualityOperator(selectedPart, null))
         {
             if (RuntimeServices.EqualityOperator(selectedPart, parts.assembledPart))
@@ -301,6 +300,7 @@ public partial class PLSceneWorkbench : PLScene
                         {
                             continue;
                         }
+                        dst = s_colorStrong[link.type - 1];
                         p_mainFrm.StartAnimationObject(link.shape0, src, dst, (float)0, 0.3f, PL_ANICTRLTYPE.TRIGONAL, 
 						                               PL_ANIPARAM.NONE);
                     }
@@ -317,6 +317,7 @@ public partial class PLSceneWorkbench : PLScene
                     {
                         continue;
                     }
+                    dst = s_colorStrong[link.type - 1];
                     p_mainFrm.StartAnimationObject(link.shape0, src, dst, (float)0, 0.3f, PL_ANICTRLTYPE.TRIGONAL, 
 					                               PL_ANIPARAM.NONE);
                 }

@@ -274,7 +274,7 @@ using Array = UnityScript.Lang.Array;
 				{
 					Vector2 vector = mainFrm.UI_Vector2OriginToScreen(num4 + WIDTHMAPRUNNER / 2, MainFrm.s_deviceHeight - (HEIGHTVISIBLE + 26));
 					Vector3 vector2 = p_camRunner.ScreenToWorldPoint((Vector3)vector) - position;
-					Vector3 localPosition = objectMap.transform.localPosition;
+					Vector3 localPosition = pLRunner2.objectMap.transform.localPosition;
 					vector2.y = y;
 					vector2.z = localPosition.z;
 					mainFrm.StartAnimationObject((object)pLRunner2.objectMap, localPosition, vector2, (float)i * 0.05f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, pL_ANIPARAM);

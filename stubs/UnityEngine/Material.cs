@@ -12,6 +12,9 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 
+		// the order in which the renderers are drawn ( the lower first )
+		public int renderQueue { get; set; }
+
 		public Material(Shader shader)
 		{
 			this.shader = shader;
@@ -21,6 +24,7 @@ namespace UnityEngine
 		{
 			shader = source.shader;
 			name = source.name;
+			renderQueue = source.renderQueue;
 			m_colors = new Dictionary<string, Color>(source.m_colors);
 			m_textures = new Dictionary<string, Texture>(source.m_textures);
 			m_floats = new Dictionary<string, float>(source.m_floats);

@@ -79,6 +79,11 @@ public class ShowroomTests
 		Assert.DoesNotContain("canopy", game.Screen());
 		game.Run("click 490 450", "wait 1");
 		Assert.Contains("CameraModel canopy", game.Screen());
+		// an event with a sound and no animation plays its sound
+		PLModelevent hatch = (PLModelevent)game.main.p_content.p_listModelevent[0];
+		hatch.strParam0 = "";
+		game.Run("click 720 400", "wait 0.1");
+		Assert.Same(hatch.soundClip0, game.main.p_audioSource.clip);
 	}
 
 	[Fact]

@@ -427,7 +427,7 @@ public partial class PLContent
 			}
 			else
 			{
-				WriteTransform(xmlTextWriter, true, transform.localPosition, transform.rotation, transform.localScale);
+				WriteTransform(xmlTextWriter, true, transform.localPosition, transform.localRotation, transform.localScale);
 			}
 			if (!RuntimeServices.EqualityOperator(slot, null) && slot.interim == isTrue)
 			{

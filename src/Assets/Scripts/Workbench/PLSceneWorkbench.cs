@@ -195,7 +195,6 @@ public partial class PLSceneWorkbench : PLScene
 
     public virtual IEnumerator DestroyLink (PLLink link) {
         if (link == null || link.point1 == null) yield break;
-        this.p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
         GameObject shape = link.shape0;
         LineRenderer lineRenderer = shape.GetComponent(typeof(LineRenderer)) as LineRenderer;
         if (!lineRenderer.enabled) {
@@ -203,6 +202,7 @@ public partial class PLSceneWorkbench : PLScene
             lineRenderer = shape.GetComponent(typeof(LineRenderer)) as LineRenderer;
         }
         if (!lineRenderer.enabled) yield break;
+        this.p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
         
         this.p_mainFrm.Play((AudioClip)this.p_listSoundclip[3]);
 

@@ -578,7 +578,6 @@ public partial class PLSceneWorkbench : PLScene
 				{
 					yield break;
 				}
-				self.p_status = self.p_status & ~PL_WORKBENCHSTATUS.VIEWENABLE;
 				shape = link.shape0;
 				lineShape = (LineRenderer)shape.GetComponent(typeof(LineRenderer));
 				if (!lineShape.enabled)
@@ -590,6 +589,7 @@ public partial class PLSceneWorkbench : PLScene
 				{
 					yield break;
 				}
+				self.p_status = self.p_status & ~PL_WORKBENCHSTATUS.VIEWENABLE;
 				object clip = self.p_listSoundclip[3];
 				if (!(clip is AudioClip))
 				{

@@ -151,6 +151,7 @@ public partial class PLSceneWorkbench : PLScene {
 		
 		//次の処理(派生)
 		PLPart newPart = ((tmpListPart[collideIndex]) as PLPart);//!< 衝突したパーツ
+		translate0 = newPart.@object.transform.position;
 		
 		Vector3 normal = new Vector3(-delta.y, delta.x, delta.z);//!< 移動量ベクトルに垂直なベクトル
 		float normal_d = -(normal.x * partTranslate.x + normal.y * partTranslate.y + normal.z * partTranslate.z);//!< 平面の定数項

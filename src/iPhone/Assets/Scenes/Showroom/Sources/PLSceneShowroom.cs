@@ -1374,9 +1374,9 @@ public class PLSceneShowroom : PLScene {
 		}
 
 		// Restore state
-		RenderTexture.active = rtSave;
 		camModel.targetTexture = null;
 		RenderTexture.active = null;
+		RenderTexture.active = rtSave;
 		camModel.enabled = false;
 		p_mainFrm.SetLayerRecursively(model, layer);
 		model.transform.position = pos;
@@ -1461,7 +1461,7 @@ public class PLSceneShowroom : PLScene {
 					}
 					
 					// Check continuous ONESHOT action
-					if(action[strAction].wrapMode == WrapMode.Once && action.isPlaying == true)	yield break;
+					if(string.IsNullOrEmpty(strAction) == false && action[strAction].wrapMode == WrapMode.Once && action.isPlaying == true)	yield break;
 					
 					sound.Stop();
 					// Corresponding animation & sound
