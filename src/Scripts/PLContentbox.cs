@@ -158,8 +158,8 @@ public class PLContentbox
 			mainFrm.StartAnimationObject( box, 1.15f, 0.8f, 0.0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE );
 			mainFrm.StartAnimationObject( box, 0.8f, 1.0f, 0.3f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE );
 
-			mainFrm.StartAnimationObject( box, new Color( 1.0f, 1.0f, 1.0f, 0.7f ), Color.white, 0.0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.COLORONLYSELF );
-			mainFrm.StartAnimationObject( ribbon, new Color( 1.0f, 1.0f, 1.0f, 0.7f ), Color.white, 0.0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.COLORONLYSELF );
+			mainFrm.StartAnimationObject( box, new Color( 1.0f, 1.0f, 1.0f, 0.7f ), Color.white, 0.0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.COLORONLYSELF );
+			mainFrm.StartAnimationObject( ribbon, new Color( 1.0f, 1.0f, 1.0f, 0.7f ), Color.white, 0.0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.COLORONLYSELF );
 			mainFrm.StartAnimationObject( reflect, new Color( 1.0f, 1.0f, 1.0f, 0.0f ), new Color( 1.0f, 1.0f, 1.0f, 0.3f ), 0.3f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.COLORONLYSELF );
 			mainFrm.StartAnimationObject( box, box.transform.position, posDefault, 0.0f, 0.3f, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.NONE );
 		}

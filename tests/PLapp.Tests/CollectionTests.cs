@@ -69,7 +69,9 @@ public class CollectionTests
 	public void HoldAndDragReordersTheShelfAndTheOrderIsShownAtTheNextStart()
 	{
 		using Game game = new Game();
-		game.Run("wait 2", "down 200 170", "wait 0.6", "move 300 170", "move 500 170", "wait 1");
+		// a kit let go just after the hold begins can be held again
+		game.Run("wait 2", "down 200 170", "wait 0.45", "up 200 170", "wait 1");
+		game.Run("down 200 170", "wait 0.6", "move 300 170", "move 500 170", "wait 1");
 		// the held kit is drawn over the kit it passes
 		Assert.True(GameObject.Find("Box_Sample01").renderer.material.renderQueue > GameObject.Find("Ribbon_Mini01").renderer.material.renderQueue);
 		game.Run("move 510 175", "up 510 175", "wait 1");
