@@ -1,347 +1,611 @@
-using System;
 using UnityEngine;
+using System.Collections;
+using Array = UnityScript.Lang.Array;
 
+[System.Serializable]
 public partial class PLSceneWorkbench : PLScene
 {
-    private System.Collections.IEnumerator GoAssemble(bool goAssemble, bool invalidTouch)
-    {
-        const float timeModel    =  0.3f;
-
-        int                index;
-        PLObjRef           reference;
-        UnityScript.Lang.Array    list;
-        PLRunner           run;
-        PLParts            parts;
-        UnityScript.Lang.Array    parts_list;
-        Transform          tr;
-        Vector3            ver;
-        GameObject         obj;
-        PLRunner           selectedRunner;
-        PLSlot             selectedSlot;
-        Camera             camRunner, camBillboard;
-        float              goTime;
-        float              timeOfAnimation;
-        Vector3            ver0, ver1;
-
-        list                   = p_content.p_listRunner;
-        selectedRunner         = p_content.p_selectedRunner;
-        selectedSlot           = p_content.p_selectedSlot;
-        camRunner              = p_mainFrm.p_camRunner;
-        camBillboard           = p_mainFrm.p_camBillboard;
-        goTime                 = 0;
-
-        if (invalidTouch) p_status&= ~PL_WORKBENCHSTATUS.VIEWENABLE;
-
-        if (goAssemble) {
-
-            p_content.p_selectedPart = null;
-            p_content.p_selectedLink = null;
-
-            parts                  = selectedSlot.parts;
-            parts_list             = parts.listPart;
-            p_camPosSlotDefault    = camRunner.transform.position;
-
-            for (index = 0; index < list.length; index++) {
-                run       = list[index] as PLRunner;
-                tr        = run.@object.transform;
-                reference = new PLObjRef(new Vector3(0, -100, 0), tr.rotation, tr.localScale*0.1f, new Color(1, 1, 1, 0)); 
-                p_mainFrm.StartAnimationObject(run.@object, (PLObjRef)null, reference, 0, timeModel, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
-            }
-            selectedSlot.Spread(true);
-            timeOfAnimation    = ShowListSlot(false);
-
-            yield return new WaitForSeconds(timeOfAnimation);
-
-            p_content.p_selectedParts = parts;
-            goTime                    = 0.2f;
-            ver0                      = camRunner.ScreenToWorldPoint(p_mainFrm.UI_Vector2OriginToScreen(50, 90));
-            ver1                      = camRunner.ScreenToWorldPoint(p_mainFrm.UI_Vector2OriginToScreen(MainFrm.s_deviceWidth - 50, MainFrm.s_deviceHeight - 90));
-            p_camViewRect             = new Rect(ver0.x, ver0.y, ver1.x - ver0.x, ver1.y - ver0.y);
-            p_mainFrm.SetLayerRecursively(p_content.p_objectMaster, LayerMask.NameToLayer("Default"));
-
-            goTime+= LoadLinks(parts); 
-
-            camRunner.orthographicSize    = saveCamOrthoSize;
-            camBillboard.orthographicSize = saveCamOrthoSize;
-        } else {
-            parts      = p_content.p_selectedParts;
-            parts_list = parts.listPart;
-
-            if (camRunner.orthographicSize != PLScene.s_camOrthoSizeMax) {
-                StartCoroutine_Auto(ZoomCamera(0));
-                yield return new WaitForSeconds(0.4f);
-            }
-
-            foreach (PLPart part in parts_list) {
-                UnityScript.Lang.Array lnk = part.links;
-            
-                for (int j = 0; j < lnk.length; j++) {
-                    PLLink            link;
-                    LineRenderer      line;
-
-                    link         = lnk[j] as PLLink;
-                    obj          = link.shape0;
-                    line         = obj.GetComponent(typeof(LineRenderer)) as LineRenderer;
-                    line.enabled        = false;
-                   
-                    p_mainFrm.StartAnimationObject(obj, obj.renderer.material.color, PLSceneWorkbench.s_colorStrongTrans, 0, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-                }  
-            }
-
-            int runner = LayerMask.NameToLayer("Runner");
-
-            foreach (PLRunner runner1 in list) {
-                p_mainFrm.SetLayerRecursively(runner1.@object, runner);
-            }
-            timeOfAnimation = ShowListSlot(true);
-            yield return new WaitForSeconds(timeOfAnimation);
-
-            SetLever(false);
-
-            if (selectedSlot != null) {
-                selectedSlot.Spread(false);
-                goTime= 0.3f;
-            }
-
-            // runner recover
-            reference = selectedRunner.reference;
-            ver.x     = reference.translate.x;
-            ver.y     = camRunner.transform.position.y;
-            ver.z     = camRunner.transform.position.z;
-            camRunner.transform.position = ver;
-
-            PL_ANIPARAM aniparam = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH;
-
-            foreach (PLRunner runner1 in list) {
-                obj       = runner1.@object;
-                reference = runner1.reference;
-                PLObjRef objref = new PLObjRef(new Vector3(0, -100, 0), reference.rotate, obj.transform.localScale);
-                p_mainFrm.StartAnimationObject(obj , objref, new PLObjRef(reference.translate, reference.rotate, reference.scale), 0.3f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-                p_mainFrm.SetMaterialColorRecursively(obj, PLRunner.COLOR_UNFOCUSEDRUNNER, PL_COLOR.MAIN, true);
-                p_mainFrm.SetMaterialColorRecursively(obj, PLRunner.SPECULAR_UNFOCUSEDRUNNER, PL_COLOR.SPECULAR, true);
-                if (selectedRunner == runner1) {
-                    p_mainFrm.StartAnimationObject(obj, Color.clear, PLRunner.COLOR_COMMON, 0.3f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, aniparam);
-                    p_mainFrm.StartAnimationObject(obj, Color.clear, PLRunner.SPECULAR_COMMON, 0.3f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, aniparam|PL_ANIPARAM.SPECULAR);
-                }
-            }
-
-            p_content.p_selectedPart = null;
-            p_content.p_selectedLink = null;
-            if (goTime < 0.6f) goTime = 0.6f; 
-        }
-
-        if (invalidTouch) {
-            yield return new WaitForSeconds(goTime+0.1f);
-            p_status|= PL_WORKBENCHSTATUS.VIEWENABLE;    
-        }
-    }
-
-    private System.Collections.IEnumerator FadeIO(PL_SCENE scene)
-    {
-        int                    index;
-        Color                  colorFrom;
-        Color                  colorTo;
-        PLObjRef               refFrom;
-        PLObjRef               refTo;
-        PLRunner               runner;
-        PLSlot                 slot;
-        Camera                 camRunner, camBillboard;
-        UnityScript.Lang.Array listRunner;
-        UnityScript.Lang.Array listSlot;
-        PLRunner               selectedRunner;
-        object                 camPositionDefault;
-        GameObject             background;
-
-        camRunner          = p_mainFrm.p_camRunner;
-        camBillboard       = p_mainFrm.p_camBillboard;
-        listRunner         = p_content.p_listRunner;
-        selectedRunner     = p_content.p_selectedRunner;
-        listSlot           = p_content.p_listSlot;
-        camPositionDefault = p_camRunnerPositionDefault[selectedRunner.index];
-
-        if (scene == PL_SCENE.WORKBENCH) {
-            p_timeButtonEnabled = 1f + listRunner.length*0.1f;
-            if (p_mainFrm.p_scenePrev != p_mainFrm.p_sceneCollection && p_mainFrm.p_scenePrev != p_mainFrm.p_sceneInformation) {
-                camRunner.transform.position  = new Vector3(selectedRunner.@object.transform.position.x, 0, PLScene.s_depthCamRunner);
-                camRunner.orthographicSize    = PLScene.s_camOrthoSizeMax;
-                camBillboard.orthographicSize = PLScene.s_camOrthoSizeMax;
-                for (index = 0; index < listRunner.length; index++) {
-                    runner = listRunner[index] as PLRunner;
-                    if (selectedRunner == runner) {
-                        colorTo   = PLRunner.COLOR_COMMON;
-                    } else {
-                        colorTo   = PLRunner.COLOR_UNFOCUSEDRUNNER;
-                    }
-                    colorFrom   = colorTo;
-                    colorFrom.a = 0;
-                    p_mainFrm.StartAnimationObject(runner.@object, colorFrom, colorTo, 0, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-                    p_mainFrm.StartAnimationObject(runner.objectMap, new Color(1, 1, 1, 0), Color.white, 0, p_timeFadeIn, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.NONE);
-                }
-                ShowListSlot(true);
-                for (index = 0; index < listSlot.length; index++) {
-                    slot = listSlot[index] as PLSlot;
-                    p_mainFrm.StartAnimationObject(slot.shape, new Color(1, 1, 1, 0), Color.white, 0, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
-                }
-            } else {
-                background = p_mainFrm.p_objBackground;
-                background.guiTexture.texture = p_texWorkbenchBackground;
-                background.guiTexture.color   = new Color(0.3f, 0.3f, 0.3f, 0);
-                background.layer              = LayerMask.NameToLayer("Background");
-                p_mainFrm.StartAnimationObject(background, background.guiTexture.color, Color.white*0.3f, 0, p_timeFadeIn, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
-
-                refFrom = new PLObjRef((Vector3)camPositionDefault, Quaternion.identity, new Vector3(10.5f, 0, 0));
-                refTo   = new PLObjRef(new Vector3(selectedRunner.@object.transform.position.x, 0, PLScene.s_depthCamRunner), Quaternion.identity, new Vector3(PLScene.s_camOrthoSizeMax, 0, 0));
-                p_mainFrm.StartAnimationObject(camRunner, refFrom, refTo, 0, p_timeFadeIn, PL_ANICTRLTYPE.SLERP, PL_ANIPARAM.NONE);
-                p_mainFrm.StartAnimationObject(camBillboard, camBillboard.orthographicSize, PLScene.s_camOrthoSizeMax, 0, p_timeFadeIn, PL_ANICTRLTYPE.SLERP, PL_ANIPARAM.NONE);
-
-                for (index = 0; index < listRunner.length; index++) {
-                    runner = listRunner[index] as PLRunner;
-                    if (selectedRunner == runner) {
-                        colorTo     = PLRunner.COLOR_COMMON;
-                        p_mainFrm.SetMaterialColorRecursively(runner.@object, colorTo, PL_COLOR.MAIN, true);
-                    } else {
-                        colorTo     = PLRunner.COLOR_UNFOCUSEDRUNNER;
-                        colorFrom   = colorTo;
-                        colorFrom.a = 0;
-                        p_mainFrm.StartAnimationObject(runner.@object, colorFrom, colorTo, 0.4f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-                    }
-                }
-                yield return new WaitForSeconds(p_timeFadeIn);
-
-                ShowListSlot(true);
-            }
-        } else if (scene == PL_SCENE.INFORMATION) {
-            p_timeButtonEnabled = 0;
-            refFrom = new PLObjRef(camRunner.transform.position, Quaternion.identity, new Vector3(PLScene.s_camOrthoSizeMax, 0, 0));
-            refTo   = new PLObjRef((Vector3)camPositionDefault, Quaternion.identity, new Vector3(10.5f, 0, 0));
-            p_mainFrm.StartAnimationObject(camRunner, refFrom, refTo, 0, p_timeFadeOut, PL_ANICTRLTYPE.SLERP, PL_ANIPARAM.NONE);
-            for (index = 0; index < listRunner.length; index++) {
-                runner = listRunner[index] as PLRunner;
-                if (selectedRunner != runner) {
-                    colorFrom = PLRunner.COLOR_UNFOCUSEDRUNNER;
-                    colorTo   = colorFrom;
-                    colorTo.a = 0;
-                    p_mainFrm.StartAnimationObject(runner.@object, colorFrom, colorTo, 0, p_timeFadeOut*0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-                }
-            }
-            ShowListSlot(false);
-        } else {
-            p_timeButtonEnabled = 0;
-            for (index = 0; index < listRunner.length; index++) {
-                runner = listRunner[index] as PLRunner;
-                if (selectedRunner == runner) {
-                    colorFrom = PLRunner.COLOR_COMMON;
-                } else {
-                    colorFrom = PLRunner.COLOR_UNFOCUSEDRUNNER;
-                }
-                colorTo   = colorFrom;
-                colorTo.a = 0;
-                p_mainFrm.StartAnimationObject(runner.@object, colorFrom, colorTo, 0, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-                p_mainFrm.StartAnimationObject(runner.objectMap, Color.white, new Color(1, 1, 1, 0), 0, p_timeFadeOut, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.NONE);
-            }
-            for (index = 0; index < listSlot.length; index++) {
-                slot = listSlot[index] as PLSlot;
-                p_mainFrm.StartAnimationObject(slot.shape, Color.white, new Color(1, 1, 1, 0), 0, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
-            }
-        }
-    }
-
-    private System.Collections.IEnumerator DragLever()
-    {
-        Transform lever;
-        Vector3   position;
-
-        lever          = p_objLeverSwitch.transform;
-        position       = lever.position;
-        position.y     = p_mainFrm.p_camRunnerUI.ScreenToWorldPoint(p_touchPoint).y;
-        lever.position = position;
-
-        if (lever.localPosition.y > p_leverHigh) {
-            position            = lever.localPosition;
-            position.y          = p_leverHigh;
-            lever.localPosition = position;
-            p_status&=~PL_WORKBENCHSTATUS.LEVERENABLE;
-            UpdateHandlingAssembleFactor(1);
-            StartCoroutine_Auto(AssembleFactor());
-            yield return new WaitForSeconds(0.6f);
-            SetLever(false);
-        } else if (lever.localPosition.y < p_leverLow) {
-            position            = lever.localPosition;
-            position.y          = p_leverLow;
-            lever.localPosition = position;
-        } else {
-            UpdateHandlingAssembleFactor((lever.localPosition.y - p_leverLow) / (p_leverHigh - p_leverLow));
-        }
-    }
-
-    /* EVENT ******************************************************************/
+    public static Color s_colorWeak = new Color (1.0f, 0.5f, 0.5f, 1.0f);
+    public static Color[] s_colorStrong = new Color[] { 
+        new Color( 0.5f, 0.7f, 1.0f, 1.0f),
+        new Color( 0.7f, 1.0f, 0.5f, 1.0f),
+        new Color( 1.0f, 0.6f, 1.0f, 1.0f),
+        new Color( 0.0f, 1.0f, 0.0f, 1.0f)
+    };
+    public static Color s_colorStrongTrans = new Color( 0.5f, 0.7f, 1.0f, 0.0f);
+    public static int MAXSLOT_INSCREEN = 6;
     
-    private System.Collections.IEnumerator Exit(PL_SCENE sceneNext)
+    public PL_WORKBENCHSTATUS p_status = PL_WORKBENCHSTATUS.NONE;
+    
+    Texture p_texWorkbenchBackground = null;
+    Texture[] p_texAssemPointNormal = null;
+    Texture[] p_texAssemPointDrag = null;
+    Texture p_texAssemPointSelected = null;
+    Texture p_texAssemLine = null;
+    
+    public Array p_trayPosition = null;
+    Vector3 p_camPosSlotDefault = Vector3.zero;
+    float p_spinRunner = 0;
+    Rect p_camViewRect;
+    public Array p_partPos = null;
+    
+    public PLContent p_content = null;
+    public int p_selectedRunnerIndex;
+
+    Vector3 p_extentsOfPoint2D = Vector3.zero;
+    GameObject p_objAssemPointDrag = null;
+
+    GameObject p_objLeverBody = null;
+    GameObject p_objLeverSwitch = null;
+    Vector3 p_posLeverDefault = Vector3.zero;
+    float p_leverHigh;
+    float p_leverLow;
+    
+    public GameObject p_objSlotCursor = null;
+    
+    public Array p_listSoundclip = null;
+    
+    public GameObject p_objectInformation = null; // information が作ったゲームオブジェクトの参照値を格納
+    public GameObject[] p_objects;
+    public Array p_camRunnerPositionDefault;
+    public float saveCamOrthoSize = PLScene.s_camOrthoSizeMax;
+    public Vector3 saveCamPosition;
+    float p_levelRatio;
+
+    virtual public void Start()
     {
-        p_status&=~PL_WORKBENCHSTATUS.VIEWENABLE;
-        if ((p_status & PL_WORKBENCHSTATUS.VIEWSLOT) != 0) {
-            StartCoroutine_Auto(GoAssemble(false, false));
-            p_status&=~PL_WORKBENCHSTATUS.VIEWSLOT;
-            p_status|= PL_WORKBENCHSTATUS.VIEWRUNNER;
-	        float waitTime = 0.9f;
-	        float time = p_content.p_listSlot.length*0.08f+0.2f+0.1f;
-	        if (waitTime<time) waitTime = time;
-	        yield return new WaitForSeconds(waitTime);
+        First();
+        
+        // init value in new game
+        p_status            = PL_WORKBENCHSTATUS.NONE;
+        p_texWorkbenchBackground = null;
+        p_texAssemPointNormal = null;
+        p_texAssemPointSelected  = null;
+        p_texAssemLine      = null;
+        p_trayPosition      = null;
+        p_camPosSlotDefault = Vector3.zero;
+        p_spinRunner        = 0;
+        p_partPos           = null;
+        p_content = null;
+        p_extentsOfPoint2D  = Vector3.zero;
+        p_objAssemPointDrag        = null;
+        p_objLeverBody = null;
+        p_objLeverSwitch = null;
+        p_posLeverDefault    = Vector3.zero;
+        
+        p_timeFadeIn = 0.8f;
+        p_timeFadeOut = 0.8f;
+        
+        // part positions, by count of parts
+        Vector2[] parts9 = new Vector2[]{
+            new Vector2(0.5f, 0.5f), new Vector2(0.33f, 0.5f), new Vector2(0.33f, 0.33f),
+            new Vector2(0.33f, 0.33f), new Vector2(0.5f, 0.5f), new Vector2(0.5f, 0.66f),
+            new Vector2(0.5f, 0.5f), new Vector2(0.33f, 0.5f), new Vector2(0.5f, 0.5f)
+        };
+        Vector2[] parts8 = new Vector2[]{
+            new Vector2(0.66f, 0.5f), new Vector2(0.66f, 0.33f), new Vector2(0.66f, 0.33f),
+            new Vector2(0.75f, 0.5f), new Vector2(0.5f, 0.33f), new Vector2(0.66f, 0.75f),
+            new Vector2(0.66f, 0.5f), new Vector2(0.75f, 0.5f)
+        };
+        Vector2[] parts7 = new Vector2[]{
+            new Vector2(0.5f, 0.66f), new Vector2(0.33f, 0.66f), new Vector2(0.25f, 0.5f),
+            new Vector2(0.25f, 0.66f), new Vector2(0.33f, 0.25f), new Vector2(0.25f, 0.75f),
+            new Vector2(0.25f, 0.5f)
+        };
+        Vector2[] parts6 = new Vector2[]{
+            new Vector2(0.66f, 0.66f), new Vector2(0.5f, 0.75f), new Vector2(0.25f, 0.33f),
+            new Vector2(0.33f, 0.75f), new Vector2(0.75f, 0.5f), new Vector2(0.25f, 0.75f)
+        };
+        Vector2[] parts5 = new Vector2[]{
+            new Vector2(0.5f, 0.25f), new Vector2(0.75f, 0.66f), new Vector2(0.25f, 0.5f),
+            new Vector2(0.75f, 0.75f), new Vector2(0.5f, 0.75f)
+        };
+        Vector2[] parts4 = new Vector2[]{
+            new Vector2(0.75f, 0.33f), new Vector2(0.75f, 0.5f), new Vector2(0.25f, 0.25f),
+            new Vector2(0.75f, 0.75f)
+        };
+        Vector2[] parts3 = new Vector2[]{
+            new Vector2(0.66f, 0.25f), new Vector2(0.5f, 0.25f), new Vector2(0.25f, 0.25f)
+        };
+        Vector2[] parts2 = new Vector2[]{
+            new Vector2(0.75f, 0.25f), new Vector2(0.5f, 0.25f)
+        };
+        Vector2[] parts1 = new Vector2[]{
+            new Vector2(0.75f, 0.25f)
+        };
+        p_partPos = new Array();
+        p_partPos.Push( parts9 );
+        p_partPos.Push( parts8 );
+        p_partPos.Push( parts7 );
+        p_partPos.Push( parts6 );
+        p_partPos.Push( parts5 );
+        p_partPos.Push( parts4 );
+        p_partPos.Push( parts3 );
+        p_partPos.Push( parts2 );
+        p_partPos.Push( parts1 );
+        
+        // tray positions
+        int height = MainFrm.s_deviceHeight;
+        Vector3[] trayPos = new Vector3[6];
+        trayPos[0] = p_mainFrm.UI_Vector2OriginToScreen( 246, height - 254);
+        trayPos[1] = p_mainFrm.UI_Vector2OriginToScreen( 423, height - 254);
+        trayPos[2] = p_mainFrm.UI_Vector2OriginToScreen( 600, height - 254);
+        trayPos[3] = p_mainFrm.UI_Vector2OriginToScreen( 246, height - 506);
+        trayPos[4] = p_mainFrm.UI_Vector2OriginToScreen( 423, height - 506);
+        trayPos[5] = p_mainFrm.UI_Vector2OriginToScreen( 600, height - 506);
+        p_trayPosition = new Array( (IEnumerable)trayPos );
+    }
+    public virtual void LoadScene()
+    {
+        int[] materials = new int[]{
+             8,   // sticker
+             3,   // slot
+             3,   // info
+             10,  // goal
+             7,   // instruction03
+             6,   // instruction02
+             5,   // instruction01
+             1,   // background
+             9,
+             9,
+             9,
+             9,
+             9,
+             9,
+             9,
+             9,
+             9,
+             9,
+             9,
+             9,
+             3,   // gray_layer
+             2,   // illust_board
+             4    // instruction04
+            };
+        string[] names = new string[]{"sticker","slot","info","goal","instruction03","instruction02","instruction01","background","runner01","runner02","runner03","runner04","runner05","runner06","runner07","runner08","runner09","runner10","runner11","runner12","gray_layer","illust_board","instruction04"};
+        
+        // create information object
+        if (p_objectInformation == null)
+        {
+            p_objectInformation = Instantiate(Resources.Load("UI/Information/frame", typeof(GameObject))) as GameObject;
+            p_objectInformation.transform.parent = p_mainFrm.p_camMain.transform;
+            float depth_info = 6.656f;
+            Vector3 pos_info = p_objectInformation.transform.localPosition;
+            pos_info.z = depth_info;
+            p_objectInformation.transform.localPosition = pos_info;
         }
         
-        if ((p_status & PL_WORKBENCHSTATUS.VIEWRUNNER) != 0) {
+        // structure
+        if (p_objects == null)
+        {
+            p_objects = new GameObject[23];
+            for( int i=0; i<23; ++i){
+                GameObject go = p_mainFrm.FindObjectByName( p_objectInformation, names[i]);
+                go.renderer.material = p_mainFrm.GenerateUIMaterial(materials[i]);
+                p_objects[i] = go;
+            }    
+        }
+        
+        // plane4
+        if (p_texWorkbenchBackground == null)
+            p_texWorkbenchBackground   = Resources.Load("UI/Workbench/bg", typeof(Texture2D)) as Texture2D;
+        
+        // plane5
+        if (p_texAssemPointNormal == null)
+        {
+            p_texAssemPointNormal    = new Texture[3];
+            p_texAssemPointNormal[0]  = Resources.Load("UI/Workbench/attach_dot_blue"    , typeof(Texture2D)) as Texture2D;
+            p_texAssemPointNormal[1]  = Resources.Load("UI/Workbench/attach_hexagon_af"    , typeof(Texture2D)) as Texture2D;
+            p_texAssemPointNormal[2]  = Resources.Load("UI/Workbench/attach_square_af"    , typeof(Texture2D)) as Texture2D;
+            p_texAssemPointSelected   = Resources.Load("UI/Workbench/attach_dot_blue", typeof(Texture2D)) as Texture2D;
+            p_texAssemLine           = Resources.Load("UI/Workbench/attach_line_blue"           , typeof(Texture2D)) as Texture2D;
+            
+            p_texAssemPointDrag    = new Texture[3];
+            p_texAssemPointDrag[0]  = Resources.Load("UI/Workbench/attach_b_blue_big", typeof(Texture2D)) as Texture2D;
+            p_texAssemPointDrag[1]  = Resources.Load("UI/Workbench/attach_hexagon_bf", typeof(Texture2D)) as Texture2D;
+            p_texAssemPointDrag[2]  = Resources.Load("UI/Workbench/attach_square_bf", typeof(Texture2D)) as Texture2D;
+            
+            // X ratio Draggable point (Billboard object)
+            p_objAssemPointDrag = p_mainFrm.CreatePlaneByRatioX("assemPointDrag",
+                                                                 new Rect( 0, 0,
+                                                                           70, 70),
+                                                                 null,
+                                                                 p_mainFrm.p_camBillboard,"Billboard",
+                                                                 100,
+                                                                 true
+                                                                );
+            p_objAssemPointDrag.renderer.material.color = s_colorStrongTrans;
+        }
+        
+        // plane7
+        if (p_objLeverBody == null)
+        {
+            Camera camera = p_mainFrm.p_camRunnerUI;
+            
+            Rect  rect   = new Rect(38, 351,
+                                    86, 329);
+            Texture texture = Resources.Load("UI/Workbench/slide3", typeof(Texture2D)) as Texture2D;
+            
+            p_objLeverBody = p_mainFrm.CreatePlane("LeverBody",
+                                                    rect,
+                                                    texture,
+                                                    camera,
+                                                    "WorkbenchUI",
+                                                    100,false);
+            Transform trans;
+            float     depth;
+            Vector3   v3_pos;
+            trans = p_objLeverBody.transform;
+            depth = PLScene.s_depthLever - PLScene.s_depthCamRunner;
+            v3_pos = trans.position  ;
+            v3_pos.z = depth;
+            trans.position = v3_pos;
+            
+            texture = Resources.Load("UI/Workbench/lightup_blue", typeof(Texture2D)) as Texture2D;
+            GameObject goLight = p_mainFrm.CreatePlane("lgtup_blue",
+                                                        new Rect(68, 376,
+                                                                 27, 26),
+                                                        texture,
+                                                        camera,
+                                                        "WorkbenchUI",
+                                                        101,false);
+            depth = PLScene.s_depthLever - PLScene.s_depthCamRunner;
+            v3_pos = goLight.transform.position  ;
+            v3_pos.z = depth;
+            goLight.transform.position = v3_pos;
+            goLight.transform.parent = trans;
+            
+            texture = Resources.Load("UI/Workbench/lightup_red", typeof(Texture2D)) as Texture2D;
+            goLight = p_mainFrm.CreatePlane("lgtup_red",
+                                                        new Rect(68, 376,
+                                                                 27, 26),
+                                                        texture,
+                                                        camera,
+                                                        "WorkbenchUI",
+                                                        102,false);
+            depth = PLScene.s_depthLever - PLScene.s_depthCamRunner;
+            v3_pos = goLight.transform.position  ;
+            v3_pos.z = depth;
+            goLight.transform.position = v3_pos;
+            goLight.transform.parent = trans;
+            Color c = goLight.renderer.material.color;
+            c.a = 0;
+            goLight.renderer.material.color = c;
+            
+            texture = Resources.Load("UI/Workbench/lightdown_blue", typeof(Texture2D)) as Texture2D;
+            goLight = p_mainFrm.CreatePlane("lgtdn_blue",
+                                                        new Rect(68, 625,
+                                                                 27, 31),
+                                                        texture,
+                                                        camera,
+                                                        "WorkbenchUI",
+                                                        101,false);
+            depth = PLScene.s_depthLever - PLScene.s_depthCamRunner;
+            v3_pos = goLight.transform.position  ;
+            v3_pos.z = depth;
+            goLight.transform.position = v3_pos;
+            goLight.transform.parent = trans;
+            
+            texture = Resources.Load("UI/Workbench/lever3", typeof(Texture2D)) as Texture2D;
+            p_objLeverSwitch = p_mainFrm.CreatePlane("switch",
+                                                        new Rect(48, 473,
+                                                                 66, 83),
+                                                        texture,
+                                                        camera,
+                                                        "WorkbenchUI",
+                                                        103,false);
+            depth = PLScene.s_depthLever - PLScene.s_depthCamRunner;
+            v3_pos = p_objLeverSwitch.transform.position  ;
+            v3_pos.z = depth;
+            p_objLeverSwitch.transform.position = v3_pos;
+            p_objLeverSwitch.transform.parent = trans;
+            
+            p_leverHigh = 1.1f;
+            p_leverLow  = -p_leverHigh;
+            float offsetX = p_objLeverBody.transform.localPosition.x - 2.0f;
+            Vector3 localpos = p_objLeverBody.transform.localPosition;
+            localpos.x = offsetX;
+            p_objLeverBody.transform.localPosition = localpos;
+            p_posLeverDefault = p_objLeverBody.transform.localPosition;
+        }
+        
+        // plane8
+        if (p_listSoundclip == null)
+        {
+            p_listSoundclip = new Array();
+            p_listSoundclip.Push( Resources.Load("Sounds/w01", typeof(AudioClip)) as AudioClip );
+            p_listSoundclip.Push( Resources.Load("Sounds/w02", typeof(AudioClip)) as AudioClip );
+            p_listSoundclip.Push( Resources.Load("Sounds/w03", typeof(AudioClip)) as AudioClip );
+            p_listSoundclip.Push( Resources.Load("Sounds/w04", typeof(AudioClip)) as AudioClip );
+            p_listSoundclip.Push( Resources.Load("Sounds/w05", typeof(AudioClip)) as AudioClip );
+            p_listSoundclip.Push( Resources.Load("Sounds/w06", typeof(AudioClip)) as AudioClip );
+            p_listSoundclip.Push( Resources.Load("Sounds/w07", typeof(AudioClip)) as AudioClip );
+            p_listSoundclip.Push( Resources.Load("Sounds/w08", typeof(AudioClip)) as AudioClip );
+        }
+
+        // plane10 
+        if (p_objSlotCursor == null)
+        {
+            Texture texture = Resources.Load("UI/Workbench/master_slot_cursor", typeof(Texture2D)) as Texture2D;
+            p_objSlotCursor = p_mainFrm.CreatePlaneByRatioX("SlotCursor",
+                                                            new Rect(0, 0,
+                                                                     135, 88),
+                                                            texture,
+                                                            p_mainFrm.p_camRunnerUI,"Slot",
+                                                            202,false
+                                                            );
+            float depth = PLScene.s_depthSlotShape - PLScene.s_depthCamRunner;
+            Vector3 pos = p_objSlotCursor.transform.localPosition;
+            pos.z = depth;
+            p_objSlotCursor.transform.localPosition = pos;
+            int alpha = 0;
+            Color c = p_objSlotCursor.renderer.material.color;
+            c.a = alpha;
+            p_objSlotCursor.renderer.material.color = c;
+        }
+        
+        INFORMATION_COMPONENT part = INFORMATION_COMPONENT.RUNNER01;
+        part += p_content.p_countOfRunner;
+        int layerUI = LayerMask.NameToLayer("UI");
+        for( int i=0; i<23; ++i)
+            if (( i == 7 ) ||  // background
+                ((part <= (INFORMATION_COMPONENT)i ) && ( i < 20 ))
+               )
+                p_objects[i].layer = 0; // hide       
+            else
+                p_objects[i].layer = layerUI;        
+        
+        // load assembles
+        if (p_content.p_objectMaster == null)
+            p_content.LoadAssembles();
+        
+        p_selectedRunnerIndex = 0; // view first
+    }
+    public virtual void DropScene()
+    {
+        DestroyImmediate( p_objectInformation );
+        p_objectInformation = null;
+        for( int i=0; i<p_objects.Length; ++i)
+            p_objects[i] = null;
+        p_objects = null;
+        
+        p_texAssemPointNormal[0]    = null;
+        p_texAssemPointNormal[1]    = null;
+        p_texAssemPointNormal[2]    = null;
+        p_texAssemPointNormal    = null;
+        p_texAssemPointDrag[0]    = null;
+        p_texAssemPointDrag[1]    = null;
+        p_texAssemPointDrag[2]    = null;
+        p_texAssemPointDrag    = null;
+        p_texAssemPointSelected = null;
+        p_texAssemLine          = null;
+        
+        p_texWorkbenchBackground = null;
+        
+        DestroyImmediate(p_objAssemPointDrag);
+        p_objAssemPointDrag = null;
+        DestroyImmediate( p_objLeverBody );
+        p_objLeverBody = null;
+        
+        DestroyImmediate(p_objSlotCursor);
+        p_objSlotCursor = null;
+        
+        for( int i=0; i<p_listSoundclip.length; ++i)
+            p_listSoundclip[i] = null;
+        p_listSoundclip.Clear();
+        p_listSoundclip = null;
+    }
+    
+    override public void Prepare()
+    {
+        // ================================
+        // Bind Runner to Camera
+        // ================================
+        p_content = p_mainFrm.p_content;
+        LoadScene();
+        
+        Array l = p_content.p_listRunner;
+        if (p_content.p_selectedRunner == null)
+            p_content.p_selectedRunner = l[ 0 ] as PLRunner;
+        
+        PLRunner selectedRunner = p_content.p_selectedRunner;
+        for( int i=0; i<l.length; ++i)
+        {
+            PLRunner r = l[ i ] as PLRunner;
+            if ( r == selectedRunner)
+            {
+                p_mainFrm.SetMaterialColorRecursively( r.@object, PLRunner.COLOR_COMMON );
+            }
+            else
+            {
+                p_mainFrm.SetMaterialAlphaRecursively( r.@object, 0 );
+            }
+        }
+        p_mainFrm.SetLayerRecursively( p_content.p_objectMaster, LayerMask.NameToLayer("Runner"));
+        p_mainFrm.SetMaterialColorRecursively( selectedRunner.@object, PLRunner.COLOR_COMMON );
+
+        Camera  cameraRunner = p_mainFrm.p_camRunner;
+        
+        cameraRunner.orthographicSize = 10.5f;
+        cameraRunner.transform.position = (Vector3)p_camRunnerPositionDefault[ selectedRunner.index ];
+        cameraRunner.transform.rotation = Quaternion.identity;
+        p_mainFrm.p_camBillboard.orthographicSize = 10.5f;
+    }
+    
+    override public IEnumerator Go()
+    {
+        p_spinRunner = 0;
+        p_status = PL_WORKBENCHSTATUS.VIEWRUNNER;
+        
+        // cancel selected slots
+        p_content.p_selectedSlot  = null;
+        p_content.p_selectedParts = null;
+        p_content.p_detachedPart  = null;
+        
+        p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
+        
+        if (Application.platform == RuntimePlatform.IPhonePlayer) {
+            InternalAPI.iOSShowSpinner(false);
+        } else if (Application.platform == RuntimePlatform.Android) {
+            EtceteraAndroid.hideProgressDialog();
+        }
+        
+        // ================================
+        // 処理が完了した時点でシーンロード待ち状態を解く
+        // ================================
+        
+        float wait1 = p_timeFadeIn + 0.05f * p_content.p_listSlot.length;
+        float wait2 = 0.3f;
+        float minmumValue = 1;
+        float wait = ( wait1 + wait2 > minmumValue)? wait1 + wait2 : minmumValue;
+        yield return new WaitForSeconds( wait );
+        
+        StartCoroutine( base.Go() );
+        StartCoroutine( FadeIO(PL_SCENE.WORKBENCH));
+    }
+    public override void Drop()
+    {
+        p_mainFrm.p_objBackground.layer = 0; // cleanup from the UI object
+        DropScene();
+        
+        Array l = p_content.p_listRunner;
+        for( int i=0; i<l.length; ++i)
+        {
+            PLRunner r = l[ i ] as PLRunner;
+            if ( r == p_content.p_selectedRunner)
+            {
+                p_mainFrm.p_sceneInformation.p_selectedRunnerIndex = i;
+                break;
+            }
+        }
+        
+        // will come into machine
+        if (p_mainFrm.p_scene != p_mainFrm.p_sceneInformation)
+        {
+            p_content.Drop();
+        }
+    }
+    
+    override public void UpdateGUI()
+    {
+        bool isDebug = true;
+        if (!p_enableUpdate) return;
+        
+        float alpha;
+        alpha= p_mainFrm.UI_SetFadeIO(p_mainFrm.p_timeScene, 0, p_timeFadeIn, null, true);
+        Color fadeColor = new Color(1, 1, 1, alpha );
+        
+        p_mainFrm.UI_DrawImage( 77, 14, p_mainFrm.p_texWorkbench[1], fadeColor); // title
+        
+        Color grayfadeColor = fadeColor;
+        grayfadeColor.a *= 0.3f;
+        
+        if ( ( p_status & PL_WORKBENCHSTATUS.VIEWENABLE ) != 0 )
+        {
+            if (p_mainFrm.UI_Button( 15, 14, p_mainFrm.p_texCollection[0], p_mainFrm.p_texCollection[1], fadeColor )) // collection
+                StartCoroutine( GotoScene( PL_SCENE.COLLECTION ) );
+            if (p_mainFrm.UI_Button( 141, 14, p_mainFrm.p_texShowroom[0], p_mainFrm.p_texShowroom[1], grayfadeColor )) // showroom
+                StartCoroutine( GotoScene( PL_SCENE.SHOWROOM ) );
+            if (p_mainFrm.UI_Button( 970, 14, p_mainFrm.p_texReset[0], p_mainFrm.p_texReset[1], fadeColor )) // reset
+                StartCoroutine(RestartContent());
+        }
+        else
+        {
+            p_mainFrm.UI_DrawImage( 15, 14, p_mainFrm.p_texCollection[0], fadeColor);
+            p_mainFrm.UI_DrawImage( 141, 14, p_mainFrm.p_texShowroom[0], grayfadeColor);
+            p_mainFrm.UI_DrawImage( 970, 14, p_mainFrm.p_texReset[0], fadeColor);
+        }
+        
+        if ( ( p_status & PL_WORKBENCHSTATUS.VIEWSLOT ) == 0 )
+        {
+            if (p_content.p_selectedRunner.index == 0)
+                p_mainFrm.UI_DrawImage( MainFrm.s_deviceWidth/2-31, 14, p_mainFrm.p_texRunnerLeft[0], fadeColor);
+            else if (p_mainFrm.UI_Button( MainFrm.s_deviceWidth/2-31, 14, p_mainFrm.p_texRunnerLeft[1], p_mainFrm.p_texRunnerLeft[0], fadeColor )) // previous runner
+            {
+                StartNavigationRunner(p_content.p_selectedRunner.index-1, true);
+                p_status &= ~PL_WORKBENCHSTATUS.VIEWSLOT;
+            }
+            if (p_content.p_selectedRunner.index == p_content.p_listRunner.length - 1)
+                p_mainFrm.UI_DrawImage( MainFrm.s_deviceWidth/2+31, 14, p_mainFrm.p_texRunnerRight[0], fadeColor);
+            else if (p_mainFrm.UI_Button( MainFrm.s_deviceWidth/2+31, 14, p_mainFrm.p_texRunnerRight[1], p_mainFrm.p_texRunnerRight[0], fadeColor )) // next runner
+            {
+                StartNavigationRunner(p_content.p_selectedRunner.index+1, true);
+                p_status &= ~PL_WORKBENCHSTATUS.VIEWSLOT;
+            }
+        }
+        
+        if (Application.isEditor == isDebug && ( p_status & PL_WORKBENCHSTATUS.VIEWSLOT ) != 0 )
+        {
+            if (GUI.Button(p_mainFrm.UI_RectOriginToScreen( 0, MainFrm.s_deviceHeight/2-210, 100, 40), "CheckAsm")) // Utility -> lever
+                SetLever();
+            if (GUI.Button(p_mainFrm.UI_RectOriginToScreen( 0, MainFrm.s_deviceHeight/2-140, 100, 40), "ZoomIn")) // Utility -> Zoom +
+                StartCoroutine(ZoomCamera( 0.2f ));
+            if (GUI.Button(p_mainFrm.UI_RectOriginToScreen( 0, MainFrm.s_deviceHeight/2- 70, 100, 40), "ZoomOut")) // Utility -> Zoom -
+                StartCoroutine(ZoomCamera( -0.2f ));
+            if (GUI.Button(p_mainFrm.UI_RectOriginToScreen( 0, MainFrm.s_deviceHeight/2+  0, 100, 40), "ZoomDef")) // Utility -> Zoom default
+                StartCoroutine(ZoomCamera( 0 ));
+        }
+    }
+    
+    public virtual IEnumerator GotoScene( PL_SCENE scene )
+    {
+        p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
+        
+        // if current status represents slot view, animated to runner view
+        if ( ( p_status & PL_WORKBENCHSTATUS.VIEWSLOT ) != 0)
+        {
+            StartCoroutine( GoAssemble(false, false) );
+            p_status &= ~PL_WORKBENCHSTATUS.VIEWSLOT;
+            p_status |= PL_WORKBENCHSTATUS.VIEWRUNNER;
+            float wait = 0.9f;
+            float timeSlotArrange = p_content.p_listSlot.length * 0.08f + 0.2f + 0.1f;
+            if ( wait < timeSlotArrange)
+                wait = timeSlotArrange;
+            yield return new WaitForSeconds( wait );
+        }
+        
+        if ( ( p_status & PL_WORKBENCHSTATUS.VIEWRUNNER ) != 0)
+        {
+            // call hide outlines
             PLSlot selectedSlot = p_content.p_selectedSlot;
-            if (selectedSlot != null && selectedSlot.mainFrm != null) {
-                if (selectedSlot.countOfFactor == 0) {
-                    DismissedSlot(selectedSlot);
-                } else {
-                    ShowParts(selectedSlot.parts, false);
-                }
+            if (selectedSlot != null && selectedSlot.mainFrm != null)
+            {
+                if (selectedSlot.countOfFactor == 0)
+                    DismissedSlot( selectedSlot );
+                else
+                    ShowParts( selectedSlot.parts, false ); // hide all outlines
                 selectedSlot = null;
                 p_content.p_selectedSlot = null;
-                p_content.p_selectedParts= null;
+                p_content.p_selectedParts = null;
                 p_content.p_selectedPart = null;
             }
         }
-        
-        switch (sceneNext) {
-            case PL_SCENE.COLLECTION:
-                p_mainFrm.SaveData();
-                StartCoroutine_Auto(FadeIO(PL_SCENE.COLLECTION));
-                p_mainFrm.IntoScene("PLSceneCollection");
-                break;
-            case PL_SCENE.INFORMATION:
-                if (Application.platform == RuntimePlatform.IPhonePlayer) {    
-                    InternalAPI.iOSShowSpinner(true);
-                    yield return new WaitForSeconds(0.3f);
-                }
-                p_mainFrm.SaveData();
-                p_mainFrm.p_sceneInformation.LoadScene();
-                if (Application.platform == RuntimePlatform.IPhonePlayer) {
-                    InternalAPI.iOSShowSpinner(false);
-                }
+
+        switch( scene ){
+        case PL_SCENE.COLLECTION:
+            p_mainFrm.SaveData();
+            StartCoroutine( FadeIO(PL_SCENE.COLLECTION));
+            p_mainFrm.IntoScene( "PLSceneCollection" );
+            break;
+        case PL_SCENE.INFORMATION:
+            if (Application.platform == RuntimePlatform.IPhonePlayer) {
+                InternalAPI.iOSShowSpinner(true);
                 yield return new WaitForSeconds(0.3f);
-                StartCoroutine_Auto(FadeIO(PL_SCENE.INFORMATION));
-                p_mainFrm.IntoScene("PLSceneInformation");
-                break;
-            case PL_SCENE.SHOWROOM:
-                p_mainFrm.SaveData(false, true);
-                StartCoroutine_Auto(FadeIO(PL_SCENE.SHOWROOM));
-                p_mainFrm.IntoScene("PLSceneShowroom");
-                break;
+            }
+            p_mainFrm.SaveData();
+            p_mainFrm.p_sceneInformation.LoadScene();
+            if (Application.platform == RuntimePlatform.IPhonePlayer) {
+                InternalAPI.iOSShowSpinner(false);
+            }
+            yield return new WaitForSeconds( 0.3f );
+            StartCoroutine( FadeIO(PL_SCENE.INFORMATION));
+            p_mainFrm.IntoScene( "PLSceneInformation" );
+            break;
+        case PL_SCENE.SHOWROOM:
+            p_mainFrm.SaveData(false, true);
+            StartCoroutine( FadeIO(PL_SCENE.SHOWROOM));
+            p_mainFrm.IntoScene( "PLSceneShowroom" );
+            break;
         }
     }
-
-    private System.Collections.IEnumerator Restart()
-    {
-        yield return StartCoroutine_Auto(p_mainFrm.RequestPopup(PL_POPUP.RESTARTCONTENT));
-        if (p_mainFrm.p_popupAnswer == PL_POPUP.OK) {  
-            p_content.p_countOfRunner = p_content.p_countOfRunnerDefault;
-            p_content.p_progress = false;
-            p_content.DeleteAssemble();
-            p_mainFrm.SaveData(true, false);
-            StartCoroutine_Auto(FadeIO(PL_SCENE.COLLECTION));
-            p_mainFrm.IntoScene("PLSceneCollection");
-        }
-     }
 }
