@@ -82,12 +82,11 @@ public class PLMaterial {
     /// <param name="moveAnimation">If set to <c>true</c> move animation.</param>
     /// <param name="screenPt">Screen pt.</param>
     public virtual void RestoreIcon(bool moveAnimation, Vector3 screenPt) {
-	    bool trueVal = true;
 	    Camera cam = mainFrm.p_camModelUI;
 	    Vector3 pos = cam.ScreenToWorldPoint(mainFrm.UI_Vector2OriginToScreenByRatioX(8 + index * 48 + 23, MainFrm.s_deviceHeight - 735));
 	    pos.z = objIcon.transform.position.z;
 
-	    if (moveAnimation == trueVal) {
+	    if (moveAnimation) {
 		    mainFrm.StartAnimationObject(objIcon, objIcon.transform.position, pos,
 					    0.0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 		    mainFrm.StartAnimationObject(objIcon, 0.7f, 1.0f, 0.0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.ALPHAONLY);
