@@ -418,14 +418,14 @@ public class PLSceneShowroom : PLScene {
 				int lengthOfData = InternalAPI.iOSGetPhotoSize(size);
 				byte[] stream = new byte[lengthOfData];
 				InternalAPI.iOSGetPhotoData(stream);
-				Texture2D texIcon = new Texture2D(1024, 1024);
-				texIcon.LoadImage(stream);
+				Texture2D texPhoto = new Texture2D(1024, 1024);
+				texPhoto.LoadImage(stream);
 				GC();
 				yield return p_mainFrm.p_async;
 				if(Application.platform == RuntimePlatform.IPhonePlayer)
 					InternalAPI.iOSShowSpinner(false);
 				GameObject objBg = p_mainFrm.p_objBackground;
-				objBg.guiTexture.texture = texIcon;
+				objBg.guiTexture.texture = texPhoto;
 				Color color = objBg.guiTexture.color;
 				color.a = 0;
 				objBg.guiTexture.color = color;
@@ -478,7 +478,7 @@ public class PLSceneShowroom : PLScene {
 	}
 
 	public override PLScene.PL_EVENT UpdateTouchEvent() {
-		PLScene.PL_EVENT iRet = base.UpdateTouchEvent();
+		PLScene.PL_EVENT touchEvent = base.UpdateTouchEvent();
 		if(p_enableUpdate == false)	return 0;
 		
 		GameObject model = p_content.p_objectModel;
@@ -489,7 +489,7 @@ public class PLSceneShowroom : PLScene {
 		PLMeshMaterialFactor pickedFactor = p_content.p_pickedFactor;
 		Rect rectTab;
 		
-		switch(iRet) {
+		switch(touchEvent) {
 			case PL_EVENT.TOUCH :
 					if(p_touchCount > 1 && (p_status & PL_SHOWROOMSTATUS.DRAGMATERIAL) != 0) {
 						// 2 finger doesn't need
@@ -731,7 +731,7 @@ public class PLSceneShowroom : PLScene {
 		GC();
 	}
 	
-	public virtual void BlendTexture(Texture2D texBlend, Texture2D tex0, Texture2D tex1, Texture2D tex2) {
+	public virtual void BlendTexture(Texture2D texBlend, Texture2D dirt, Texture2D sticker, Texture2D scratch) {
 		Camera cam = p_mainFrm.p_camRender;
 		
 		if(p_objBlendTexture == null) {
@@ -740,7 +740,7 @@ public class PLSceneShowroom : PLScene {
 			Transform trans = obj.transform;
 			trans.parent = cam.transform;
 			trans.localPosition = new Vector3(0, 0, 5);
-			MeshFilter mesh = (MeshFilter) obj.AddComponent(typeof(MeshFilter));
+			MeshFilter meshFilter = (MeshFilter) obj.AddComponent(typeof(MeshFilter));
 			obj.AddComponent(typeof(MeshRenderer));
 			
 			float border = cam.orthographicSize;
@@ -748,11 +748,11 @@ public class PLSceneShowroom : PLScene {
 			float right = border;
 			float bottom = -border;
 			float top = border;
-			mesh.mesh.vertices = new Vector3[] {
+			meshFilter.mesh.vertices = new Vector3[] {
 				new Vector3(left, bottom, 0), new Vector3(right, bottom, 0), new Vector3(left, top, 0), new Vector3(right, top, 0) };
-			mesh.mesh.uv = new Vector2[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
-			mesh.mesh.triangles = new int[] { 0, 2, 1, 1, 2, 3 };
-			mesh.mesh.RecalculateBounds();
+			meshFilter.mesh.uv = new Vector2[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
+			meshFilter.mesh.triangles = new int[] { 0, 2, 1, 1, 2, 3 };
+			meshFilter.mesh.RecalculateBounds();
 
 			string strShader = "\tShader \"Shaders/BlendTexture\" {" +
 				"\t\tProperties {" +
@@ -792,14 +792,14 @@ public class PLSceneShowroom : PLScene {
 		cam.orthographic = true;
 
 		Material materialObj = p_objBlendTexture.renderer.material;
-		materialObj.SetTexture("_Dirt", tex0);
-		materialObj.SetTexture("_Sticker", tex1);
-		materialObj.SetTexture("_Scratch", tex2);
+		materialObj.SetTexture("_Dirt", dirt);
+		materialObj.SetTexture("_Sticker", sticker);
+		materialObj.SetTexture("_Scratch", scratch);
 		
 		p_objBlendTexture.layer = LayerMask.NameToLayer("Render");
 		cam.backgroundColor = new Color(1.0f,1.0f,1.0f,0.0f);
 		
-		RenderTexture rtsave = cam.targetTexture;
+		RenderTexture rtRecord = cam.targetTexture;
 		
 		if(texBlend.width == 1024)
 			cam.targetTexture = p_renderTexture1024;
@@ -808,14 +808,14 @@ public class PLSceneShowroom : PLScene {
 		else
 			cam.targetTexture = p_renderTexture128;
 		
-		RenderTexture rtBlend = RenderTexture.active;
+		RenderTexture rtSave = RenderTexture.active;
 		RenderTexture.active = cam.targetTexture;
 		cam.enabled = true;
 		cam.Render();
 		texBlend.ReadPixels(new Rect(0, 0, texBlend.width, texBlend.height), 0, 0);
 		texBlend.Apply();
-		cam.targetTexture = rtsave;
-		RenderTexture.active = rtBlend;
+		cam.targetTexture = rtRecord;
+		RenderTexture.active = rtSave;
 		cam.enabled = false;
 		
 		p_objBlendTexture.layer = 0;
@@ -876,22 +876,22 @@ public class PLSceneShowroom : PLScene {
 	public virtual IEnumerator FadeAsset(Array listAssetRef, GameObject cursor, bool fadeIn) {
 		if(fadeIn == true) {
 			for(int i=0 ; i < listAssetRef.length ; i++) {
-				PLAsset dirtRef = (PLAsset) listAssetRef[i];
-				dirtRef.objIcon.layer = LayerMask.NameToLayer("ShowroomUI");
-				p_mainFrm.StartAnimationObject(dirtRef.objIcon, new Color(1,1,1,0), Color.white, 0.1f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+				PLAsset assetRef = (PLAsset) listAssetRef[i];
+				assetRef.objIcon.layer = LayerMask.NameToLayer("ShowroomUI");
+				p_mainFrm.StartAnimationObject(assetRef.objIcon, new Color(1,1,1,0), Color.white, 0.1f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 			}
 			p_mainFrm.StartAnimationObject(cursor, new Color(1,1,1,0), Color.white, 0.1f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
 		}
 		else {
 			for(int i=0 ; i < listAssetRef.length ; i++) {
-				PLAsset dirtRef = (PLAsset) listAssetRef[i];
-				p_mainFrm.StartAnimationObject(dirtRef.objIcon, Color.white, new Color(1,1,1,0), 0.0f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+				PLAsset assetRef = (PLAsset) listAssetRef[i];
+				p_mainFrm.StartAnimationObject(assetRef.objIcon, Color.white, new Color(1,1,1,0), 0.0f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 			}
 			p_mainFrm.StartAnimationObject(cursor, Color.white, new Color(1,1,1,0), 0.0f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
 			yield return new WaitForSeconds(0.1f);
 			for(int i=0 ; i < listAssetRef.length ; i++) {
-				PLAsset dirtRef = (PLAsset) listAssetRef[i];
-				dirtRef.objIcon.layer = 0;
+				PLAsset assetRef = (PLAsset) listAssetRef[i];
+				assetRef.objIcon.layer = 0;
 			}
 		}
 	}
@@ -1112,34 +1112,34 @@ public class PLSceneShowroom : PLScene {
 		Texture2D texFrame = (Texture2D) Resources.Load("UI/Showroom/palette_white", typeof(Texture2D));
 		p_objectAttributeFrame = p_mainFrm.CreatePlaneByRatioX("TabFrame", new Rect(-1024, 700, 1024, 68), texFrame, null, p_mainFrm.p_camModelUI, "Default", 90, false, true);
 		
-		Rect rectTab = new Rect(-1016, 712, 47, 47);
+		Rect rectCursor = new Rect(-1016, 712, 47, 47);
 		texFrame = (Texture2D) Resources.Load("UI/Showroom/check_box", typeof(Texture2D));
-		p_cursorDirt = p_mainFrm.CreatePlaneByRatioX("CursorDirt", rectTab, texFrame, null, p_mainFrm.p_camModelUI, "Default", 110, false, true);
+		p_cursorDirt = p_mainFrm.CreatePlaneByRatioX("CursorDirt", rectCursor, texFrame, null, p_mainFrm.p_camModelUI, "Default", 110, false, true);
 		p_cursorDirt.transform.parent = p_objectAttributeFrame.transform;
-		Vector3 posPV0 = p_cursorDirt.transform.localPosition;
-		float depth = posPV0.z - 0.1f;
-		posPV0.z = depth;
-		p_cursorDirt.transform.localPosition = posPV0;
-		p_cursorScratch = p_mainFrm.CreatePlaneByRatioX("CursorScratch", rectTab, texFrame, null, p_mainFrm.p_camModelUI, "Default", 110, false, true);
+		Vector3 posCursorDirt = p_cursorDirt.transform.localPosition;
+		float depth = posCursorDirt.z - 0.1f;
+		posCursorDirt.z = depth;
+		p_cursorDirt.transform.localPosition = posCursorDirt;
+		p_cursorScratch = p_mainFrm.CreatePlaneByRatioX("CursorScratch", rectCursor, texFrame, null, p_mainFrm.p_camModelUI, "Default", 110, false, true);
 		p_cursorScratch.transform.parent = p_objectAttributeFrame.transform;
 		depth = p_cursorScratch.transform.localPosition.z - 0.1f;
-		Vector3 posPV3 = p_cursorScratch.transform.localPosition;
-		posPV3.z = depth;
-		p_cursorScratch.transform.localPosition = posPV3;
-		p_cursorSticker = p_mainFrm.CreatePlaneByRatioX("CursorSticker", rectTab, texFrame, null, p_mainFrm.p_camModelUI, "Default", 110, false, true);
+		Vector3 posCursorScratch = p_cursorScratch.transform.localPosition;
+		posCursorScratch.z = depth;
+		p_cursorScratch.transform.localPosition = posCursorScratch;
+		p_cursorSticker = p_mainFrm.CreatePlaneByRatioX("CursorSticker", rectCursor, texFrame, null, p_mainFrm.p_camModelUI, "Default", 110, false, true);
 		p_cursorSticker.transform.parent = p_objectAttributeFrame.transform;
 		depth = p_cursorSticker.transform.localPosition.z - 0.1f;
-		Vector3 posPV6 = p_cursorSticker.transform.localPosition;
-		posPV6.z = depth;
-		p_cursorSticker.transform.localPosition = posPV6;
+		Vector3 posCursorSticker = p_cursorSticker.transform.localPosition;
+		posCursorSticker.z = depth;
+		p_cursorSticker.transform.localPosition = posCursorSticker;
 		
 		for(int i=0 ; i < 4 ; ++i) {
 			texFrame = (Texture2D) p_texShowroomTab[i];
 			GameObject objTab = p_mainFrm.CreatePlaneByRatioX("Tab" + (i+1).ToString("d2"), new Rect(-100, 673, 82, 28), texFrame, null, p_mainFrm.p_camModelUI, "Default", 90, false, true);
 			depth = objTab.transform.position.z + 0.5f;
-			Vector3 posPV10 = objTab.transform.position;
-			posPV10.z = depth;
-			objTab.transform.position = posPV10;
+			Vector3 posTab = objTab.transform.position;
+			posTab.z = depth;
+			objTab.transform.position = posTab;
 			objTab.transform.parent = p_objectAttributeFrame.transform;
 			p_objectAttributeTab.Push(objTab);
 		}
@@ -1250,7 +1250,7 @@ public class PLSceneShowroom : PLScene {
 	}
 	
 	public virtual byte[] MakeShortcut(Texture targetTexture, PL_MENUEXPORT exportMenu) {
-		Camera camModel = p_mainFrm.p_camRender;
+		Camera camRender = p_mainFrm.p_camRender;
 
 		// Keep state
 		PLContent content = p_content;
@@ -1258,38 +1258,38 @@ public class PLSceneShowroom : PLScene {
 		int layer = model.layer;
 		Vector3 pos = model.transform.position;
 		Quaternion rot = model.transform.rotation;
-		Vector3 posCam = camModel.transform.position;
-		Quaternion rotCam = camModel.transform.rotation;
-		bool orthoso = camModel.orthographic;
-		float fov = camModel.fieldOfView;
-		float size = camModel.orthographicSize;
-		CameraClearFlags camClearFlags = camModel.clearFlags;
-		camModel.orthographic = false;
+		Vector3 posCam = camRender.transform.position;
+		Quaternion rotCam = camRender.transform.rotation;
+		bool orthoso = camRender.orthographic;
+		float fov = camRender.fieldOfView;
+		float size = camRender.orthographicSize;
+		CameraClearFlags camClearFlags = camRender.clearFlags;
+		camRender.orthographic = false;
 		
 		// Setting state
 		if(exportMenu == PL_MENUEXPORT.ICON) {
 			PLObjRef modelRef = content.p_objectModelReference;
 			model.transform.position = modelRef.translate;
 			model.transform.rotation = modelRef.rotate;
-			camModel.transform.position = new Vector3(0.5f, 1.0f, -6.5f);
-			camModel.transform.rotation = Quaternion.identity;
-			camModel.fieldOfView = 18;
+			camRender.transform.position = new Vector3(0.5f, 1.0f, -6.5f);
+			camRender.transform.rotation = Quaternion.identity;
+			camRender.fieldOfView = 18;
 		}
 		else {	
 			Camera camModelMain = p_mainFrm.p_camModel;
 			if(exportMenu == PL_MENUEXPORT.INFORMATION) {
-				camModel.transform.position = p_camModelPosDefault;
-				camModel.transform.rotation = Quaternion.identity;
-				camModel.fieldOfView = PLScene.s_camFOVDefault;
+				camRender.transform.position = p_camModelPosDefault;
+				camRender.transform.rotation = Quaternion.identity;
+				camRender.fieldOfView = PLScene.s_camFOVDefault;
 				
 				PLObjRef modelRef = p_content.p_objectModelReference;
 				model.transform.position = modelRef.translate;
 				model.transform.rotation = modelRef.rotate;
 			}
 			else {
-				camModel.transform.position = camModelMain.transform.position;
-				camModel.transform.rotation = camModelMain.transform.rotation;
-				camModel.fieldOfView = camModelMain.fieldOfView;
+				camRender.transform.position = camModelMain.transform.position;
+				camRender.transform.rotation = camModelMain.transform.rotation;
+				camRender.fieldOfView = camModelMain.fieldOfView;
 			}
 		}
 		
@@ -1302,18 +1302,18 @@ public class PLSceneShowroom : PLScene {
 		if(exportMenu == PL_MENUEXPORT.ICON) {
 			p_mainFrm.SetLayerRecursively(content.p_objectModel, LayerMask.NameToLayer("Render"));
 			RenderTexture.active = (RenderTexture) targetTexture;
-			camModel.targetTexture = (RenderTexture) targetTexture;
-			camModel.enabled = true;
-			camModel.Render();
+			camRender.targetTexture = (RenderTexture) targetTexture;
+			camRender.enabled = true;
+			camRender.Render();
 			encodedPng = null;
 		}
 		else if(exportMenu == PL_MENUEXPORT.INFORMATION) {
 			texRecord = new Texture2D(targetTexture.width, targetTexture.height, TextureFormat.ARGB32, false);
 			p_mainFrm.SetLayerRecursively(content.p_objectModel, LayerMask.NameToLayer("Render"));
 			RenderTexture.active = (RenderTexture) targetTexture;
-			camModel.targetTexture = (RenderTexture) targetTexture;
-			camModel.enabled = true;
-			camModel.Render();
+			camRender.targetTexture = (RenderTexture) targetTexture;
+			camRender.enabled = true;
+			camRender.Render();
 			texRecord.ReadPixels(new Rect(0, 0, targetTexture.width, targetTexture.height), 0, 0);
 			texRecord.Apply();
 			encodedPng = texRecord.EncodeToPNG();
@@ -1357,36 +1357,36 @@ public class PLSceneShowroom : PLScene {
 			Vector3 posModel = model.transform.position;
 			posModel.z += 2.2f;
 			model.transform.position = posModel;
-			rtRecord = camModel.targetTexture;
-			camModel.clearFlags = CameraClearFlags.Nothing;
-			camModel.targetTexture = (RenderTexture) targetTexture;
-			camModel.enabled = true;
-			camModel.Render();
+			rtRecord = camRender.targetTexture;
+			camRender.clearFlags = CameraClearFlags.Nothing;
+			camRender.targetTexture = (RenderTexture) targetTexture;
+			camRender.enabled = true;
+			camRender.Render();
 			if(Application.platform == RuntimePlatform.IPhonePlayer)
 				texSave.ReadPixels(new Rect(0, (targetTexture.height-heightSave)/2, targetTexture.width, heightSave), 0, 0);
 			else if(Application.platform == RuntimePlatform.Android)
 				texSave.ReadPixels(new Rect(0, (targetTexture.height-heightSave)/2, targetTexture.width, heightSave), 0, 0);
 			texSave.Apply();
-			camModel.targetTexture = rtRecord;
+			camRender.targetTexture = rtRecord;
 			
 			encodedPng = texSave.EncodeToPNG();
 			DestroyImmediate(texSave);
 		}
 
 		// Restore state
-		camModel.targetTexture = null;
+		camRender.targetTexture = null;
 		RenderTexture.active = null;
 		RenderTexture.active = rtSave;
-		camModel.enabled = false;
+		camRender.enabled = false;
 		p_mainFrm.SetLayerRecursively(model, layer);
 		model.transform.position = pos;
 		model.transform.rotation = rot;
-		camModel.transform.position = posCam;
-		camModel.transform.rotation = rotCam;
-		camModel.orthographic = orthoso;
-		camModel.fieldOfView = fov;
-		camModel.orthographicSize = size;
-		camModel.clearFlags = camClearFlags;
+		camRender.transform.position = posCam;
+		camRender.transform.rotation = rotCam;
+		camRender.orthographic = orthoso;
+		camRender.fieldOfView = fov;
+		camRender.orthographicSize = size;
+		camRender.clearFlags = camClearFlags;
 		return encodedPng;
 	}
 	
