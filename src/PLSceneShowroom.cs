@@ -155,7 +155,7 @@ public class PLSceneShowroom : PLScene {
 		Camera camBackground = p_mainFrm.p_camBackground;
 		p_backgroundColor = camBackground.backgroundColor;
 
-		p_selectedTab = ((object)p_objectAttributeTab[0]) as GameObject;
+		p_selectedTab = p_objectAttributeTab[0] as GameObject;
 		p_selectedTab.renderer.material.mainTexture = p_texShowroomTab[p_objectAttributeTab.length + 0];
 		p_camModelPosDefault = new Vector3(0, 0, s_depthCamModel);
 		p_mainFrm.p_camModel.transform.position = p_camModelPosDefault;
@@ -631,7 +631,7 @@ public class PLSceneShowroom : PLScene {
 		if(p_selectedTab == tabRef)	StartCoroutine(FadeAsset(listAssetRef, p_cursorSticker, false));
 		else if(tabUp == tabRef)	StartCoroutine(FadeAsset(listAssetRef, p_cursorSticker, true));
 
-		p_selectedTab = (GameObject) tabUp;
+		p_selectedTab = tabUp;
 		
 		return true;
 	}
@@ -952,7 +952,7 @@ public class PLSceneShowroom : PLScene {
 		Transform trsModel = model.transform;
 
 		if(toZero == true)
-			p_mainFrm.StartAnimationObject(model, (PLObjRef)null, p_content.p_objectModelReference, 0.0f, 0.4f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
+			p_mainFrm.StartAnimationObject(model, null, p_content.p_objectModelReference, 0.0f, 0.4f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
 		else {
 			Vector3 posStart = trsModel.position;
 			Vector3 pos = Vector3.zero;
