@@ -155,7 +155,7 @@ public class PLSceneShowroom : PLScene {
 		Camera camBackground = p_mainFrm.p_camBackground;
 		p_backgroundColor = camBackground.backgroundColor;
 
-		p_selectedTab = p_objectAttributeTab[0] as GameObject;
+		p_selectedTab = p_objectAttributeTab[(int)PL_ATTRIBTAB.MATERIAL] as GameObject;
 		p_selectedTab.renderer.material.mainTexture = p_texShowroomTab[p_objectAttributeTab.length + 0];
 		p_camModelPosDefault = new Vector3(0, 0, s_depthCamModel);
 		p_mainFrm.p_camModel.transform.position = p_camModelPosDefault;
@@ -612,21 +612,21 @@ public class PLSceneShowroom : PLScene {
 		if(tabUp == p_selectedTab)	return true;
 
 		GameObject tabRef;
-		tabRef = (GameObject) p_objectAttributeTab[0];
+		tabRef = (GameObject) p_objectAttributeTab[(int)PL_ATTRIBTAB.MATERIAL];
 		if(p_selectedTab == tabRef)	StartCoroutine(FadeListMaterial(false));
 		else if(tabUp == tabRef)	StartCoroutine(FadeListMaterial(true));
 
-		tabRef = (GameObject) p_objectAttributeTab[1];
+		tabRef = (GameObject) p_objectAttributeTab[(int)PL_ATTRIBTAB.DIRT];
 		Array listAssetRef = p_content.p_listDirt;
 		if(p_selectedTab == tabRef)	StartCoroutine(FadeAsset(listAssetRef, p_cursorDirt, false));
 		else if(tabUp == tabRef)	StartCoroutine(FadeAsset(listAssetRef, p_cursorDirt, true));
 
-		tabRef = (GameObject) p_objectAttributeTab[2];
+		tabRef = (GameObject) p_objectAttributeTab[(int)PL_ATTRIBTAB.SCRATCH];
 		listAssetRef = p_content.p_listScratch;
 		if(p_selectedTab == tabRef)	StartCoroutine(FadeAsset(listAssetRef, p_cursorScratch, false));
 		else if(tabUp == tabRef)	StartCoroutine(FadeAsset(listAssetRef, p_cursorScratch, true));
 
-		tabRef = (GameObject) p_objectAttributeTab[3];
+		tabRef = (GameObject) p_objectAttributeTab[(int)PL_ATTRIBTAB.STICKER];
 		listAssetRef = p_content.p_listSticker;
 		if(p_selectedTab == tabRef)	StartCoroutine(FadeAsset(listAssetRef, p_cursorSticker, false));
 		else if(tabUp == tabRef)	StartCoroutine(FadeAsset(listAssetRef, p_cursorSticker, true));
@@ -642,7 +642,7 @@ public class PLSceneShowroom : PLScene {
 		
 		// Input event
 		// When attribute is metal
-		if(p_selectedTab == ((GameObject)p_objectAttributeTab[0])) {
+		if(p_selectedTab == ((GameObject)p_objectAttributeTab[(int)PL_ATTRIBTAB.MATERIAL])) {
 			PLMaterial selectedMaterialOld = p_selectedMaterial;
 			for(i=0 ; i < p_listMaterial.length ; i++) {
 				PLMaterial material = (PLMaterial) p_listMaterial[i];
@@ -659,7 +659,7 @@ public class PLSceneShowroom : PLScene {
 				p_selectedMaterial.SelectIcon(true);
 		}
 		// When attribute is Dirt
-		else if(p_selectedTab == ((GameObject)p_objectAttributeTab[1])) {
+		else if(p_selectedTab == ((GameObject)p_objectAttributeTab[(int)PL_ATTRIBTAB.DIRT])) {
 			PLAsset targetAsset = ButtonAsset(p_content.p_listDirt, screenPt);
 			if(targetAsset != null) {
 				userData.dirt = targetAsset;
@@ -670,7 +670,7 @@ public class PLSceneShowroom : PLScene {
 			}
 		}
 		// When attribute is scratch
-		else if(p_selectedTab == ((GameObject)p_objectAttributeTab[2])) {
+		else if(p_selectedTab == ((GameObject)p_objectAttributeTab[(int)PL_ATTRIBTAB.SCRATCH])) {
 			PLAsset targetAsset = ButtonAsset(p_content.p_listScratch, screenPt);
 			if(targetAsset != null) {
 				userData.scratch = targetAsset;
@@ -1133,7 +1133,7 @@ public class PLSceneShowroom : PLScene {
 		posCursorSticker.z = depth;
 		p_cursorSticker.transform.localPosition = posCursorSticker;
 		
-		for(int i=0 ; i < 4 ; ++i) {
+		for(int i=0 ; i < (int)PL_ATTRIBTAB.MAX ; ++i) {
 			texFrame = (Texture2D) p_texShowroomTab[i];
 			GameObject objTab = p_mainFrm.CreatePlaneByRatioX("Tab" + (i+1).ToString("d2"), new Rect(-100, 673, 82, 28), texFrame, null, p_mainFrm.p_camModelUI, "Default", 90, false, true);
 			depth = objTab.transform.position.z + 0.5f;
