@@ -92,16 +92,16 @@ public partial class PLContent
 			p_texSlotDim[0] = (Texture2D)Resources.Load("UI/Workbench/dim_bar_off", typeof(Texture2D));
 			p_texSlotDim[1] = (Texture2D)Resources.Load("UI/Workbench/dim_bar_on", typeof(Texture2D));
 		}
-		Camera camera = p_mainFrm.p_camRunner;
-		camera.orthographicSize = PLScene.s_camOrthoSizeMax;
-		camera.transform.position = Vector3.zero;
+		Camera camRunner = p_mainFrm.p_camRunner;
+		camRunner.orthographicSize = PLScene.s_camOrthoSizeMax;
+		camRunner.transform.position = Vector3.zero;
 		LoadAssembleEssence();
 		LoadObjectRunner();
 		AnalysisRunner();
 		LoadAssembleData(!p_progress);
 		Array positions = new Array();
-		camera.orthographicSize = 10.5f;
-		camera.transform.position = new Vector3(0, 0, -10);
+		camRunner.orthographicSize = 10.5f;
+		camRunner.transform.position = new Vector3(0, 0, -10);
 		object firstObject = p_listRunner[0];
 		if (!(firstObject is PLRunner))
 		{
@@ -110,9 +110,9 @@ public partial class PLContent
 		PLRunner firstRunner = (PLRunner)firstObject;
 		for (int i = 0; i < 12; i++)
 		{
-			GameObject gameObject = p_sceneWorkbench.p_objects[i + 8];
-			Vector3 screenPoint = p_mainFrm.camera.WorldToScreenPoint(gameObject.renderer.bounds.center);
-			Vector3 worldPoint = camera.ScreenToWorldPoint(screenPoint);
+			GameObject runnerObject = p_sceneWorkbench.p_objects[i + 8];
+			Vector3 screenPoint = p_mainFrm.camera.WorldToScreenPoint(runnerObject.renderer.bounds.center);
+			Vector3 worldPoint = camRunner.ScreenToWorldPoint(screenPoint);
 			positions.Push(new Vector3(-worldPoint.x + firstRunner.@object.transform.position.x + p_intervalRunner * i, -worldPoint.y, -10));
 		}
 		p_sceneWorkbench.p_camRunnerPositionDefault = positions;
@@ -389,28 +389,28 @@ public partial class PLContent
 			}
 			xmlTextWriter.WriteStartElement("Parts");
 			xmlTextWriter.WriteAttributeString("Name", parts.id);
-			string value;
+			string status;
 			if (parts.complete == isTrue)
 			{
-				value = "Complete";
+				status = "Complete";
 			}
 			else if (!RuntimeServices.EqualityOperator(slot, null) && slot.interim == isTrue)
 			{
-				value = "Interim";
+				status = "Interim";
 			}
 			else
 			{
-				value = "Progress";
+				status = "Progress";
 			}
-			xmlTextWriter.WriteAttributeString("Status", value);
+			xmlTextWriter.WriteAttributeString("Status", status);
 			if (transform.parent != null)
 			{
 				parentName = transform.parent.name;
 				if (Extensions.get_length(parentName) > 4 && parentName.Substring(0, 4) == "Tray")
 				{
-					Array listPart = assembledPart.runner.listParts;
+					Array listParts = assembledPart.runner.listParts;
 					int j;
-					for (j = 0; j < listPart.length && !RuntimeServices.EqualityOperator(listPart[j], parts); j++)
+					for (j = 0; j < listParts.length && !RuntimeServices.EqualityOperator(listParts[j], parts); j++)
 					{
 					}
 					parentName = RuntimeServices.op_Addition(parentName, RuntimeServices.op_Addition("#", j.ToString("d2")));
@@ -892,8 +892,8 @@ public partial class PLContent
 			{
 				item = RuntimeServices.Coerce(item, typeof(GameObject));
 			}
-			GameObject x = (GameObject)item;
-			if (x == @object)
+			GameObject existing = (GameObject)item;
+			if (existing == @object)
 			{
 				return;
 			}
@@ -1230,10 +1230,10 @@ public partial class PLContent
 						{
 							materialItem = RuntimeServices.Coerce(materialItem, typeof(PLMaterial));
 						}
-						PLMaterial factor = (PLMaterial)materialItem;
+						PLMaterial material = (PLMaterial)materialItem;
 						if (createFactors)
 						{
-							factors.Push(new PLMeshMaterialFactor(factor, mesh));
+							factors.Push(new PLMeshMaterialFactor(material, mesh));
 						}
 						else
 						{
@@ -1243,7 +1243,7 @@ public partial class PLContent
 								factorItem = RuntimeServices.Coerce(factorItem, typeof(PLMeshMaterialFactor));
 							}
 							PLMeshMaterialFactor existing = (PLMeshMaterialFactor)factorItem;
-							existing.Copy(factor);
+							existing.Copy(material);
 						}
 					}
 					else
@@ -1565,8 +1565,8 @@ public partial class PLContent
 			material.SetTexture("_Diffuse", texture);
 			mesh.renderer.material = material;
 		}
-		Transform transform = default(Transform);
-		GameObject gameObject = default(GameObject);
+		Transform child = default(Transform);
+		GameObject childObject = default(GameObject);
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(mesh.transform);
 		while (enumerator.MoveNext())
 		{
@@ -1575,12 +1575,12 @@ public partial class PLContent
 			{
 				current = RuntimeServices.Coerce(current, typeof(Transform));
 			}
-			transform = (Transform)current;
-			gameObject = transform.gameObject;
-			UnityRuntimeServices.Update(enumerator, transform);
-			if ((bool)gameObject)
+			child = (Transform)current;
+			childObject = child.gameObject;
+			UnityRuntimeServices.Update(enumerator, child);
+			if ((bool)childObject)
 			{
-				SetMaterialRecursively(shader, gameObject);
+				SetMaterialRecursively(shader, childObject);
 			}
 		}
 	}
@@ -1626,7 +1626,7 @@ public partial class PLContent
 		p_listDirt = new Array();
 		p_listScratch = new Array();
 		p_listSticker = new Array();
-		GameObject gameObject = p_sceneShowroom.p_objectAttributeFrame;
+		GameObject attributeFrame = p_sceneShowroom.p_objectAttributeFrame;
 		TextAsset textAsset = (TextAsset)Resources.Load(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Contents/", p_name), "/AssetReference"));
 		StringReader input = new StringReader(textAsset.text);
 		XmlTextReader xmlTextReader = new XmlTextReader(input);
@@ -1642,10 +1642,10 @@ public partial class PLContent
 				if (xmlTextReader.Name == "Event")
 				{
 					string eventType = xmlTextReader.GetAttribute("Type");
-					GameObject @object = p_mainFrm.FindObjectByName(p_objectModel, xmlTextReader.GetAttribute("Mesh"));
+					GameObject mesh = p_mainFrm.FindObjectByName(p_objectModel, xmlTextReader.GetAttribute("Mesh"));
 					string action1 = string.Empty;
 					string action2 = string.Empty;
-					string soundname = string.Empty;
+					string sound1 = string.Empty;
 					string sound2 = string.Empty;
 					PL_MODELEVENT modelEvent = PL_MODELEVENT.NONE;
 					if (eventType == "oneshot")
@@ -1672,28 +1672,28 @@ public partial class PLContent
 					{
 						action1 = xmlTextReader.GetAttribute("Action1");
 						action2 = xmlTextReader.GetAttribute("Action2");
-						soundname = xmlTextReader.GetAttribute("Sound1");
+						sound1 = xmlTextReader.GetAttribute("Sound1");
 						sound2 = xmlTextReader.GetAttribute("Sound2");
 					}
-					p_listModelevent.Push(new PLModelevent(@object, modelEvent, action1, action2, soundname, sound2, p_mainFrm));
+					p_listModelevent.Push(new PLModelevent(mesh, modelEvent, action1, action2, sound1, sound2, p_mainFrm));
 				}
 				else if (xmlTextReader.Name == "Dirt")
 				{
 					assetName = xmlTextReader.GetAttribute("Name");
 					iconName = xmlTextReader.GetAttribute("Icon");
-					p_listDirt.Push(new PLAsset(p_listDirt.length, assetName, iconName, gameObject, p_sceneShowroom));
+					p_listDirt.Push(new PLAsset(p_listDirt.length, assetName, iconName, attributeFrame, p_sceneShowroom));
 				}
 				else if (xmlTextReader.Name == "Scratch")
 				{
 					assetName = xmlTextReader.GetAttribute("Name");
 					iconName = xmlTextReader.GetAttribute("Icon");
-					p_listScratch.Push(new PLAsset(p_listScratch.length, assetName, iconName, gameObject, p_sceneShowroom));
+					p_listScratch.Push(new PLAsset(p_listScratch.length, assetName, iconName, attributeFrame, p_sceneShowroom));
 				}
 				else if (xmlTextReader.Name == "Sticker")
 				{
 					assetName = xmlTextReader.GetAttribute("Name");
 					iconName = xmlTextReader.GetAttribute("Icon");
-					p_listSticker.Push(new PLAsset(p_listSticker.length, assetName, iconName, gameObject, p_sceneShowroom));
+					p_listSticker.Push(new PLAsset(p_listSticker.length, assetName, iconName, attributeFrame, p_sceneShowroom));
 				}
 			}
 		}
