@@ -110,7 +110,7 @@ public partial class PLContent
 		PLRunner firstRunner = (PLRunner)firstObject;
 		for (int i = 0; i < 12; i++)
 		{
-			GameObject runnerObject = p_sceneWorkbench.p_objects[i + 8];
+			GameObject runnerObject = p_sceneWorkbench.p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01];
 			Vector3 screenPoint = p_mainFrm.camera.WorldToScreenPoint(runnerObject.renderer.bounds.center);
 			Vector3 worldPoint = camRunner.ScreenToWorldPoint(screenPoint);
 			positions.Push(new Vector3(-worldPoint.x + firstRunner.@object.transform.position.x + p_intervalRunner * i, -worldPoint.y, -10));
