@@ -346,7 +346,6 @@ public partial class PLContent
 	
 	public virtual void SaveAssemble(bool updateRunnermap)
 	{
-		bool isTrue = true;
 		if (p_sceneWorkbench == null)
 		{
 			return;
@@ -390,11 +389,11 @@ public partial class PLContent
 			xmlTextWriter.WriteStartElement("Parts");
 			xmlTextWriter.WriteAttributeString("Name", parts.id);
 			string status;
-			if (parts.complete == isTrue)
+			if (parts.complete)
 			{
 				status = "Complete";
 			}
-			else if (!RuntimeServices.EqualityOperator(slot, null) && slot.interim == isTrue)
+			else if (!RuntimeServices.EqualityOperator(slot, null) && slot.interim)
 			{
 				status = "Interim";
 			}
@@ -421,7 +420,7 @@ public partial class PLContent
 				parentName = slot.name;
 			}
 			xmlTextWriter.WriteAttributeString("Parent", parentName);
-			if (viewSlot == isTrue)
+			if (viewSlot)
 			{
 				WriteTransform(xmlTextWriter, true, slot.ConvertWorldToSlot(transform.localPosition), transform.rotation, Vector3.one * 0.15f);
 			}
@@ -429,7 +428,7 @@ public partial class PLContent
 			{
 				WriteTransform(xmlTextWriter, true, transform.localPosition, transform.localRotation, transform.localScale);
 			}
-			if (!RuntimeServices.EqualityOperator(slot, null) && slot.interim == isTrue)
+			if (!RuntimeServices.EqualityOperator(slot, null) && slot.interim)
 			{
 				partList = parts.slot.listPart;
 				for (int k = 0; k < partList.length; k++)
@@ -459,7 +458,7 @@ public partial class PLContent
 					WriteFactor(xmlTextWriter, (PLPart)part, "Yes", null);
 				}
 				PLParts slotParts = null;
-				if (viewSlot == isTrue)
+				if (viewSlot)
 				{
 					slotParts = parts;
 				}
@@ -514,11 +513,10 @@ public partial class PLContent
 	
 	public virtual void WriteTransform(XmlTextWriter writer, bool isParts, Vector3 pos, Quaternion rot, Vector3 scl)
 	{
-		bool isTrue = true;
 		string positionName = null;
 		string rotateName = null;
 		string scaleName = null;
-		if (isParts == isTrue)
+		if (isParts)
 		{
 			positionName = "PartsPosition";
 			rotateName = "PartsRotate";
@@ -550,7 +548,6 @@ public partial class PLContent
 	
 	public virtual void LoadAssembleData(bool reset)
 	{
-		bool isTrue = true;
 		PLParts parts = null;
 		p_listSlot = new Array();
 		int i = 0;
@@ -570,7 +567,7 @@ public partial class PLContent
 				current.unassembledListPart.Push(partList[j]);
 			}
 		}
-		if (reset == isTrue)
+		if (reset)
 		{
 			return;
 		}
@@ -583,7 +580,7 @@ public partial class PLContent
 		{
 			filename = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.persistentDataPath, "/"), p_name), "_Assemble.xml");
 		}
-		if (File.Exists(filename) == isTrue)
+		if (File.Exists(filename))
 		{
 			PLParts parentParts = null;
 			bool interim = default(bool);
@@ -638,7 +635,7 @@ public partial class PLContent
 							}
 							parentName = xmlTextReader.GetAttribute("Parent");
 							slot = null;
-							if (parts.complete == isTrue)
+							if (parts.complete)
 							{
 								parentParts = FindPartsByName(parentName);
 								if (!RuntimeServices.EqualityOperator(parentParts, null))
@@ -649,7 +646,7 @@ public partial class PLContent
 							else
 							{
 								int index = UnityBuiltins.parseInt(parentName.Substring(5, 2));
-								if (interim == isTrue)
+								if (interim)
 								{
 									slot = new PLSlot(parts, index, true, false, p_mainFrm);
 								}
@@ -691,7 +688,7 @@ public partial class PLContent
 								continue;
 							}
 							part = FindPartByName(parts, xmlTextReader.GetAttribute("Name"));
-							if (interim == isTrue)
+							if (interim)
 							{
 								slot.Add(part, true, true);
 								continue;
@@ -1042,7 +1039,6 @@ public partial class PLContent
 	
 	public virtual void LoadObjectRunner()
 	{
-		bool isTrue = true;
 		p_objectMaster = (GameObject)Object.Instantiate((GameObject)Resources.Load(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Contents/", p_name), "/runners"), typeof(GameObject)));
 		p_objectMaster.name = "runners";
 		p_objectMaster.transform.position = new Vector3(0f, -0.2f, 0f);
@@ -1056,7 +1052,7 @@ public partial class PLContent
 		position.z = PLScene.s_depthRunner;
 		p_objectMaster.transform.position = position;
 		Material material = p_mainFrm.GenerateRunnerMaterial();
-		if (MainFrm.s_enableHighPerformance == isTrue)
+		if (MainFrm.s_enableHighPerformance)
 		{
 			Texture2D texture = (Texture2D)Resources.Load(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Contents/", p_name), "/normal"), typeof(Texture2D));
 			material.SetTexture("_BumpMap", texture);
