@@ -244,7 +244,7 @@ public partial class PLContent
 		p_sceneWorkbench.p_content = p_mainFrm.p_content;
 		p_sceneShowroom.p_content = p_mainFrm.p_content;
 		int result;
-		if ((bool)p_objectModel)
+		if (p_objectModel)
 		{
 			result = 0;
 		}
@@ -264,7 +264,7 @@ public partial class PLContent
 					current = RuntimeServices.Coerce(current, typeof(Transform));
 				}
 				Transform child = (Transform)current;
-				if ((bool)child.gameObject)
+				if (child.gameObject)
 				{
 					Material mat = new Material(Shader.Find("Shaders/Model"));
 					p_mainFrm.SetMaterialRecursively(child.gameObject, mat);
@@ -487,7 +487,7 @@ public partial class PLContent
 		Vector3 localScale = default(Vector3);
 		Transform transform = part.@object.transform;
 		string parentName = "Slot";
-		if ((bool)transform.parent)
+		if (transform.parent)
 		{
 			parentName = transform.parent.name;
 		}
@@ -1574,7 +1574,7 @@ public partial class PLContent
 			child = (Transform)current;
 			childObject = child.gameObject;
 			UnityRuntimeServices.Update(enumerator, child);
-			if ((bool)childObject)
+			if (childObject)
 			{
 				SetMaterialRecursively(shader, childObject);
 			}
@@ -1595,7 +1595,7 @@ public partial class PLContent
 		{
 			shader = Shader.Find("Shaders/Model");
 		}
-		if ((bool)shader)
+		if (shader)
 		{
 			p_mainFrm.SetMaterialRecursively(mesh, new Material(shader));
 		}
