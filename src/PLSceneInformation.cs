@@ -76,9 +76,9 @@ public class PLSceneInformation : PLScene
 	p_objects = new GameObject[23];
 	for (int i = 0; i < 23; i++)
 	{
-	GameObject obj3 = p_mainFrm.FindObjectByName(p_objectInformation, (string) objectNames[i]);
-	obj3.renderer.material = p_mainFrm.GenerateUIMaterial(materialIndexes[i]);
-	p_objects[i] = obj3;
+	GameObject item = p_mainFrm.FindObjectByName(p_objectInformation, (string) objectNames[i]);
+	item.renderer.material = p_mainFrm.GenerateUIMaterial(materialIndexes[i]);
+	p_objects[i] = item;
 	}
 	Shader sh = Shader.Find("Shaders/UI/Multi texture");
 	p_objects[4].renderer.material.shader = sh;
@@ -88,43 +88,43 @@ public class PLSceneInformation : PLScene
 	}
 	if (p_texInstruction == null)
 	{
-	string str = ("Contents/" + content.p_name) + "/";
+	string contentFolder = ("Contents/" + content.p_name) + "/";
 	p_texInstruction = new UnityScript.Lang.Array();
-	p_texInstruction.Push((Texture2D)Resources.Load(str + "instruction01", typeof(Texture2D)));
-	p_texInstruction.Push((Texture2D)Resources.Load(str + "instruction02", typeof(Texture2D)));
+	p_texInstruction.Push((Texture2D)Resources.Load(contentFolder + "instruction01", typeof(Texture2D)));
+	p_texInstruction.Push((Texture2D)Resources.Load(contentFolder + "instruction02", typeof(Texture2D)));
 	for (int j = 0; j < content.p_countOfRunner; j++)
 	{
-	p_texInstruction.Push((Texture2D)Resources.Load(str + "index" + (j + 1).ToString("d2"), typeof(Texture2D)));
+	p_texInstruction.Push((Texture2D)Resources.Load(contentFolder + "index" + (j + 1).ToString("d2"), typeof(Texture2D)));
 	}
 	p_objects[4].renderer.material.mainTexture = (Texture)p_texInstruction[0];
 	p_objects[5].renderer.material.mainTexture = (Texture)p_texInstruction[0];
 	p_objects[6].renderer.material.mainTexture = (Texture)p_texInstruction[0];
-	p_objects[3].renderer.material.mainTexture = ((Texture2D)Resources.Load(str + "goal", typeof(Texture2D)));
-	p_objects[2].renderer.material.mainTexture = ((Texture2D)Resources.Load(str + "description", typeof(Texture2D)));
-	p_objects[21].renderer.material.mainTexture = ((Texture2D)Resources.Load(str + "illust", typeof(Texture2D)));
+	p_objects[3].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "goal", typeof(Texture2D)));
+	p_objects[2].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "description", typeof(Texture2D)));
+	p_objects[21].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "illust", typeof(Texture2D)));
 	p_objects[22].renderer.material.mainTexture = (Texture)p_texInstruction[1];
-	p_objects[0].renderer.material.mainTexture = ((Texture2D)Resources.Load(str + "sticker", typeof(Texture2D)));
+	p_objects[0].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "sticker", typeof(Texture2D)));
 	}
 	this.MakeShortcut(false);
-	INFORMATION_COMPONENT information_component = INFORMATION_COMPONENT.RUNNER01;
+	INFORMATION_COMPONENT firstUnusedRunner = INFORMATION_COMPONENT.RUNNER01;
 	if (p_gotoWorkbench == true)
 	{
-	information_component += content.p_countOfRunner;
+	firstUnusedRunner += content.p_countOfRunner;
 	}
 	else
 	{
-	information_component++;
+	firstUnusedRunner++;
 	}
-	int num6 = LayerMask.NameToLayer("UI");
+	int layerUI = LayerMask.NameToLayer("UI");
 	for (int k = 0; k < 23; k++)
 	{
-	if (((k >= ((int) information_component)) && (k < 20)) || (k == 7))
+	if (((k >= ((int) firstUnusedRunner)) && (k < 20)) || (k == 7))
 	{
 	p_objects[k].layer = 0;
 	}
 	else
 	{
-	p_objects[k].layer = num6;
+	p_objects[k].layer = layerUI;
 	}
 	float num7 = 0f;
 	Color color = p_objects[k].renderer.material.color;
@@ -235,7 +235,7 @@ public class PLSceneInformation : PLScene
 	
 	virtual public void FadeIO(PL_SCENE scene)
 	{
-	int num;
+	int i;
 	PLObjRef objRef = null;
 	PLObjRef ref3 = null;
 	PLContent content = p_mainFrm.p_content;
@@ -252,19 +252,19 @@ public class PLSceneInformation : PLScene
 	p_timeButtonEnabled = 2.5f;
 	p_mainFrm.StartAnimationObject(p_objects[20], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	p_mainFrm.StartAnimationObject(p_objects[3], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	for (num = 0; num < 3; num++)
+	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + num];
+	item = p_objects[4 + i];
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 1.7f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
 	p_mainFrm.StartAnimationObject(p_objects[0], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0.8f, 1.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	p_mainFrm.StartAnimationObject(p_objects[21], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0.9f, 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	p_mainFrm.StartAnimationObject(p_objects[2], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 1.3f, 0.8f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	p_mainFrm.StartAnimationObject(p_objects[1], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 1.6f, 0.8f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	for (num = 0; num < content.p_countOfRunner; num++)
+	for (i = 0; i < content.p_countOfRunner; i++)
 	{
-	item = p_objects[num + 8];
-	if (num != p_selectedRunnerIndex)
+	item = p_objects[i + 8];
+	if (i != p_selectedRunnerIndex)
 	{
 	p_mainFrm.StartAnimationObject(item, new Color(0.6f, 0.6f, 0.6f, 0f), new Color(0.6f, 0.6f, 0.6f, 1f), 0.3f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
@@ -278,10 +278,10 @@ public class PLSceneInformation : PLScene
 	else
 	{
 	p_timeButtonEnabled = p_timeFadeIn;
-	for (num = 0; num < 0x17; num++)
+	for (i = 0; i < 0x17; i++)
 	{
-	item = p_objects[num];
-	if (num == 0x16)
+	item = p_objects[i];
+	if (i == 0x16)
 	{
 	item.renderer.material.color = new Color(1f, 1f, 1f, 0f);
 	}
@@ -302,19 +302,19 @@ public class PLSceneInformation : PLScene
 	p_mainFrm.StartAnimationObject(p_objects[21], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	p_mainFrm.StartAnimationObject(p_objects[2], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	p_mainFrm.StartAnimationObject(p_objects[1], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	for (num = 0; num < content.p_countOfRunner; num++)
+	for (i = 0; i < content.p_countOfRunner; i++)
 	{
-	item = p_objects[num + 8];
+	item = p_objects[i + 8];
 	item.renderer.material.color = new Color(0.6f, 0.6f, 0.6f, 1f);
 	}
 	}
 	else
 	{
 	p_timeButtonEnabled = p_timeFadeIn;
-	for (num = 0; num < 0x17; num++)
+	for (i = 0; i < 0x17; i++)
 	{
-	item = p_objects[num];
-	if (num == 0x16)
+	item = p_objects[i];
+	if (i == 0x16)
 	{
 	item.renderer.material.color = new Color(1f, 1f, 1f, 0f);
 	}
@@ -334,9 +334,9 @@ public class PLSceneInformation : PLScene
 	{
 	if (p_selectedRunnerIndex >= 0)
 	{
-	for (num = 0; num < 3; num++)
+	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + num];
+	item = p_objects[4 + i];
 	if (p_selectedRunnerIndex < content.p_countOfRunnerDefault)
 	{
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn * 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
@@ -346,9 +346,9 @@ public class PLSceneInformation : PLScene
 	}
 	else
 	{
-	for (num = 0; num < 3; num++)
+	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + num];
+	item = p_objects[4 + i];
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
 	}
@@ -362,17 +362,17 @@ public class PLSceneInformation : PLScene
 	else if (scene == PL_SCENE.SHOWROOM)
 	{
 	p_timeButtonEnabled = 0f;
-	for (num = 0; num < 0x17; num++)
+	for (i = 0; i < 0x17; i++)
 	{
-	if (num == 0x16)
-	{
-	continue;
-	}
-	if ((num >= 4) && (num <= 6))
+	if (i == 0x16)
 	{
 	continue;
 	}
-	p_mainFrm.StartAnimationObject(p_objects[num], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	if ((i >= 4) && (i <= 6))
+	{
+	continue;
+	}
+	p_mainFrm.StartAnimationObject(p_objects[i], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
 	item = p_objects[0x16];
 	if (item.renderer.material.color.a > 0.9f)
@@ -381,9 +381,9 @@ public class PLSceneInformation : PLScene
 	}
 	else
 	{
-	for (num = 0; num < 3; num++)
+	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + num];
+	item = p_objects[4 + i];
 	Color color = item.renderer.material.GetColor("_BlendColor");
 	if (color.a > 0.9f)
 	{
@@ -404,9 +404,9 @@ public class PLSceneInformation : PLScene
 	{
 	if (p_selectedRunnerIndex >= 0)
 	{
-	for (num = 0; num < 3; num++)
+	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + num];
+	item = p_objects[4 + i];
 	if (p_selectedRunnerIndex < content.p_countOfRunnerDefault)
 	{
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut * 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
@@ -416,9 +416,9 @@ public class PLSceneInformation : PLScene
 	}
 	else
 	{
-	for (num = 0; num < 3; num++)
+	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + num];
+	item = p_objects[4 + i];
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
 	}
@@ -435,25 +435,25 @@ public class PLSceneInformation : PLScene
 	p_mainFrm.StartAnimationObject(p_objects[1], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	if (p_gotoWorkbench == true)
 	{
-	for (num = 0; num < content.p_countOfRunner; num++)
+	for (i = 0; i < content.p_countOfRunner; i++)
 	{
-	if ((num != p_selectedRunnerIndex) || (scene != PL_SCENE.WORKBENCH))
+	if ((i != p_selectedRunnerIndex) || (scene != PL_SCENE.WORKBENCH))
 	{
-	item = p_objects[num + 8];
-	Color color2 = item.renderer.material.color;
-	p_mainFrm.StartAnimationObject(item, color2, new Color(color2.r, color2.g, color2.b, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	item = p_objects[i + 8];
+	Color color = item.renderer.material.color;
+	p_mainFrm.StartAnimationObject(item, color, new Color(color.r, color.g, color.b, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
 	}
 	}
 	else
 	{
-	for (num = 0; num < content.p_countOfRunner; num++)
+	for (i = 0; i < content.p_countOfRunner; i++)
 	{
 	int alpha = 0;
-	Color a = p_objects[num + 8].renderer.material.color;
+	Color a = p_objects[i + 8].renderer.material.color;
 	float num6 = a.a = alpha;
 	Color color;
-	p_objects[num + 8].renderer.material.color = color = a;
+	p_objects[i + 8].renderer.material.color = color = a;
 	}
 	}
 	}
@@ -463,8 +463,8 @@ public class PLSceneInformation : PLScene
 	{
 	if (p_enableUpdate && p_enableTouch)
 	{
-	int num2;
-	GameObject obj2 = null;
+	int i;
+	GameObject item = null;
 	Color white;
 	Color color2;
 	PLContent content = p_mainFrm.p_content;
@@ -473,15 +473,15 @@ public class PLSceneInformation : PLScene
 	case PLScene.PL_EVENT.TOUCH:
 	if (p_mainFrm.p_timeScene > 1.7f)
 	{
-	for (num2 = 0; num2 < 3; num2++)
+	for (i = 0; i < 3; i++)
 	{
-	obj2 = p_objects[4 + num2];
-	if (p_mainFrm.PLButton(obj2, p_touchPoint, false))
+	item = p_objects[4 + i];
+	if (p_mainFrm.PLButton(item, p_touchPoint, false))
 	{
 	break;
 	}
 	}
-	if ((num2 < 3) || p_mainFrm.PLButton(p_objects[0x16], p_touchPoint))
+	if ((i < 3) || p_mainFrm.PLButton(p_objects[0x16], p_touchPoint))
 	{
 	this.ShowInstruction();
 	}
@@ -490,17 +490,17 @@ public class PLSceneInformation : PLScene
 	{
 	if (p_gotoWorkbench == true)
 	{
-	for (num2 = 0; num2 < content.p_countOfRunner; num2++)
+	for (i = 0; i < content.p_countOfRunner; i++)
 	{
-	if (p_mainFrm.PLButton(p_objects[num2 + 8], p_touchPoint))
+	if (p_mainFrm.PLButton(p_objects[i + 8], p_touchPoint))
 	{
-	if (p_selectedRunnerIndex == num2)
+	if (p_selectedRunnerIndex == i)
 	{
 	this.StartCoroutine_Auto(this.GotoScene(PL_SCENE.WORKBENCH));
 	}
 	else
 	{
-	this.StartCoroutine_Auto(this.SwitchOnRunner(num2, false));
+	this.StartCoroutine_Auto(this.SwitchOnRunner(i, false));
 	}
 	}
 	}
@@ -511,11 +511,11 @@ public class PLSceneInformation : PLScene
 	p_mainFrm.IntoScene("PLSceneShowroom");
 	}
 	}
-	obj2 = p_objects[1];
-	Material material = obj2.renderer.material;
-	if (((material.color.a > 0.5f) && (material.mainTexture == p_texRestart[0])) && p_mainFrm.PLButton(obj2, p_touchPoint))
+	item = p_objects[1];
+	Material material = item.renderer.material;
+	if (((material.color.a > 0.5f) && (material.mainTexture == p_texRestart[0])) && p_mainFrm.PLButton(item, p_touchPoint))
 	{
-	obj2.renderer.material.mainTexture = p_texRestart[1];
+	item.renderer.material.mainTexture = p_texRestart[1];
 	this.StartCoroutine_Auto(this.RestartContent());
 	}
 	break;
@@ -531,15 +531,15 @@ public class PLSceneInformation : PLScene
 	virtual public void MakeShortcut(bool reset)
 	{
 	PLContent content = p_mainFrm.p_content;
-	Texture2D textured = null;
-	string str = null;
+	Texture2D texShortcut = null;
+	string filePrefix = null;
 	if (Application.isEditor)
 	{
-	str = content.p_name;
+	filePrefix = content.p_name;
 	}
 	else
 	{
-	str = Application.persistentDataPath + "/" + content.p_name;
+	filePrefix = Application.persistentDataPath + "/" + content.p_name;
 	}
 	if (reset == true)
 	{
@@ -547,7 +547,7 @@ public class PLSceneInformation : PLScene
 	{
 	try
 	{
-	File.Delete(str + "_Model.png");
+	File.Delete(filePrefix + "_Model.png");
 	}
 	catch (Exception)
 	{
@@ -559,7 +559,7 @@ public class PLSceneInformation : PLScene
 	{
 	try
 	{
-	File.Delete(str + "_Runner" + j.ToString("d2") + ".png");
+	File.Delete(filePrefix + "_Runner" + j.ToString("d2") + ".png");
 	}
 	catch (Exception)
 	{
@@ -570,39 +570,39 @@ public class PLSceneInformation : PLScene
 	string path;
 	if (p_gotoWorkbench == false)
 	{
-	path = str + "_Model.png";
+	path = filePrefix + "_Model.png";
 	if (File.Exists(path) == true)
 	{
-	textured = new Texture2D(0x100, 0x100);
-	textured.LoadImage(File.ReadAllBytes(path));
+	texShortcut = new Texture2D(0x100, 0x100);
+	texShortcut.LoadImage(File.ReadAllBytes(path));
 	}
 	else
 	{
-	textured = (Texture2D)Resources.Load("UI/Information/default", typeof(Texture2D));
+	texShortcut = (Texture2D)Resources.Load("UI/Information/default", typeof(Texture2D));
 	}
-	p_objects[8].renderer.material.mainTexture = textured;
+	p_objects[8].renderer.material.mainTexture = texShortcut;
 	}
 	else
 	{
-	Texture2D textured2 = (Texture2D)Resources.Load("UI/Information/default", typeof(Texture2D));
+	Texture2D texDefault = (Texture2D)Resources.Load("UI/Information/default", typeof(Texture2D));
 	for (int i = 0; i < content.p_countOfRunner; i++)
 	{
-	string str4 = "_Runner" + i.ToString("d2") + ".png";
-	path = str + str4;
+	string fileName = "_Runner" + i.ToString("d2") + ".png";
+	path = filePrefix + fileName;
 	if (!File.Exists(path))
 	{
-	textured = (Texture2D)Resources.Load("Contents/" + content.p_name + "/shortcut" + i.ToString("d2"), typeof(Texture2D));
-	if (textured == null)
+	texShortcut = (Texture2D)Resources.Load("Contents/" + content.p_name + "/shortcut" + i.ToString("d2"), typeof(Texture2D));
+	if (texShortcut == null)
 	{
-	textured = textured2;
+	texShortcut = texDefault;
 	}
 	}
 	else
 	{
-	textured = new Texture2D(0x100, 0x100);
-	textured.LoadImage(File.ReadAllBytes(path));
+	texShortcut = new Texture2D(0x100, 0x100);
+	texShortcut.LoadImage(File.ReadAllBytes(path));
 	}
-	p_objects[i + 8].renderer.material.mainTexture = textured;
+	p_objects[i + 8].renderer.material.mainTexture = texShortcut;
 	}
 	}
 	}
@@ -695,14 +695,14 @@ public class PLSceneInformation : PLScene
 	}
 	for (int i = 0; i < 3; i++)
 	{
-	GameObject obj3 = p_objects[4 + i];
-	Material material = obj3.renderer.material;
+	GameObject item = p_objects[4 + i];
+	Material material = item.renderer.material;
 	if (idx < p_mainFrm.p_content.p_countOfRunnerDefault)
 	{
 	material.SetTexture("_SubTex", p_texInstruction[2 + idx] as Texture2D);
 	if (p_onSwitch0 == true)
 	{
-	p_mainFrm.StartAnimationObject(obj3, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
 	}
 	continue;
 	}
@@ -714,7 +714,7 @@ public class PLSceneInformation : PLScene
 	}
 	if (material.GetTexture("_SubTex") != null)
 	{
-	p_mainFrm.StartAnimationObject(obj3, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
+	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, 0.1f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
 	yield return new WaitForSeconds(0.1f);
 	material.SetTexture("_SubTex", null);
 	continue;
@@ -735,7 +735,7 @@ public class PLSceneInformation : PLScene
 	virtual public void ShowInstruction(bool onSwitch)
 	{
 	p_onSwitch0 = onSwitch;
-	GameObject obj2 = null;
+	GameObject item = null;
 	Color w1 = new Color(1f, 1f, 1f, 1f);
 	Color w2 = new Color(1f, 1f, 1f, 0f);
 	Color w3 = new Color(1f, 1f, 1f, 0f);
@@ -748,11 +748,11 @@ public class PLSceneInformation : PLScene
 	PLContent content = p_mainFrm.p_content;
 	for (int i = 0; i < 3; i++)
 	{
-	obj2 = p_objects[4 + i];
-	p_mainFrm.StartAnimationObject(obj2, w1, w2, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	item = p_objects[4 + i];
+	p_mainFrm.StartAnimationObject(item, w1, w2, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	if ((p_selectedRunnerIndex >= 0) && (p_selectedRunnerIndex < content.p_countOfRunnerDefault))
 	{
-	p_mainFrm.StartAnimationObject(obj2, w1, w2, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
+	p_mainFrm.StartAnimationObject(item, w1, w2, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
 	}
 	}
 	p_mainFrm.StartAnimationObject(p_objects[0x16], w3, w4, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
