@@ -439,10 +439,10 @@ public class PLAnimationControl
 	    
 		if( ( p_aniFactor & PL_ANIATTRIB.ALPHA ) != 0 )
 		{
-			float	a = p_beginFactor.color.a * ( 1.0f - ratio ) + p_endFactor.color.a * ratio;
+			float	alpha = p_beginFactor.color.a * ( 1.0f - ratio ) + p_endFactor.color.a * ratio;
 
 			p_mainFrm.SetMaterialAlphaRecursively
-				( p_component.gameObject, a );
+				( p_component.gameObject, alpha );
 		}
 		
 		p_time += p_mainFrm.p_timeDelta;
