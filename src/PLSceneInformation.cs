@@ -73,18 +73,18 @@ public class PLSceneInformation : PLScene
 	}
 	if (p_objects == null)
 	{
-	p_objects = new GameObject[23];
-	for (int i = 0; i < 23; i++)
+	p_objects = new GameObject[(int)INFORMATION_COMPONENT.COUNT];
+	for (int i = 0; i < (int)INFORMATION_COMPONENT.COUNT; i++)
 	{
 	GameObject item = p_mainFrm.FindObjectByName(p_objectInformation, (string) objectNames[i]);
 	item.renderer.material = p_mainFrm.GenerateUIMaterial(materialIndexes[i]);
 	p_objects[i] = item;
 	}
 	Shader sh = Shader.Find("Shaders/UI/Multi texture");
-	p_objects[4].renderer.material.shader = sh;
-	p_objects[5].renderer.material.shader = sh;
-	p_objects[6].renderer.material.shader = sh;
-	p_objects[20].renderer.material.mainTexture = ((Texture2D)Resources.Load("UI/Information/gray_layer", typeof(Texture2D)));
+	p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1].renderer.material.shader = sh;
+	p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA2].renderer.material.shader = sh;
+	p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA3].renderer.material.shader = sh;
+	p_objects[(int)INFORMATION_COMPONENT.GRAY_LAYER].renderer.material.mainTexture = ((Texture2D)Resources.Load("UI/Information/gray_layer", typeof(Texture2D)));
 	}
 	if (p_texInstruction == null)
 	{
@@ -96,14 +96,14 @@ public class PLSceneInformation : PLScene
 	{
 	p_texInstruction.Push((Texture2D)Resources.Load(contentFolder + "index" + (j + 1).ToString("d2"), typeof(Texture2D)));
 	}
-	p_objects[4].renderer.material.mainTexture = (Texture)p_texInstruction[0];
-	p_objects[5].renderer.material.mainTexture = (Texture)p_texInstruction[0];
-	p_objects[6].renderer.material.mainTexture = (Texture)p_texInstruction[0];
-	p_objects[3].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "goal", typeof(Texture2D)));
-	p_objects[2].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "description", typeof(Texture2D)));
-	p_objects[21].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "illust", typeof(Texture2D)));
-	p_objects[22].renderer.material.mainTexture = (Texture)p_texInstruction[1];
-	p_objects[0].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "sticker", typeof(Texture2D)));
+	p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1].renderer.material.mainTexture = (Texture)p_texInstruction[0];
+	p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA2].renderer.material.mainTexture = (Texture)p_texInstruction[0];
+	p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA3].renderer.material.mainTexture = (Texture)p_texInstruction[0];
+	p_objects[(int)INFORMATION_COMPONENT.GOAL].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "goal", typeof(Texture2D)));
+	p_objects[(int)INFORMATION_COMPONENT.INFO].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "description", typeof(Texture2D)));
+	p_objects[(int)INFORMATION_COMPONENT.ILLUST_BOARD].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "illust", typeof(Texture2D)));
+	p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONB1].renderer.material.mainTexture = (Texture)p_texInstruction[1];
+	p_objects[(int)INFORMATION_COMPONENT.STICKER].renderer.material.mainTexture = ((Texture2D)Resources.Load(contentFolder + "sticker", typeof(Texture2D)));
 	}
 	this.MakeShortcut(false);
 	INFORMATION_COMPONENT firstUnusedRunner = INFORMATION_COMPONENT.RUNNER01;
@@ -116,9 +116,9 @@ public class PLSceneInformation : PLScene
 	firstUnusedRunner++;
 	}
 	int layerUI = LayerMask.NameToLayer("UI");
-	for (int k = 0; k < 23; k++)
+	for (int k = 0; k < (int)INFORMATION_COMPONENT.COUNT; k++)
 	{
-	if (((k >= ((int) firstUnusedRunner)) && (k < 20)) || (k == 7))
+	if (((k >= ((int) firstUnusedRunner)) && (k < 20)) || (k == (int)INFORMATION_COMPONENT.BACKGROUND))
 	{
 	p_objects[k].layer = 0;
 	}
@@ -144,11 +144,11 @@ public class PLSceneInformation : PLScene
 	}
 	if (((content.p_progress == true) && (p_gotoWorkbench == true)) || (((content.p_completeAssemble == true) && (content.p_progress != true)) && (p_gotoWorkbench != true)))
 	{
-	p_objects[1].renderer.material.mainTexture = p_texRestart[0];
+	p_objects[(int)INFORMATION_COMPONENT.RESTART].renderer.material.mainTexture = p_texRestart[0];
 	}
 	else
 	{
-	p_objects[1].renderer.material.mainTexture = p_texRestart[2];
+	p_objects[(int)INFORMATION_COMPONENT.RESTART].renderer.material.mainTexture = p_texRestart[2];
 	}
 	 p_onSwitch0 = true;
 	}
@@ -250,20 +250,20 @@ public class PLSceneInformation : PLScene
 	if (p_gotoWorkbench == true)
 	{
 	p_timeButtonEnabled = 2.5f;
-	p_mainFrm.StartAnimationObject(p_objects[20], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[3], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.GRAY_LAYER], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.GOAL], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + i];
+	item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1 + i];
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, 1.7f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
-	p_mainFrm.StartAnimationObject(p_objects[0], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0.8f, 1.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[21], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0.9f, 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[2], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 1.3f, 0.8f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[1], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 1.6f, 0.8f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.STICKER], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0.8f, 1.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.ILLUST_BOARD], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0.9f, 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.INFO], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 1.3f, 0.8f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.RESTART], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 1.6f, 0.8f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	for (i = 0; i < content.p_countOfRunner; i++)
 	{
-	item = p_objects[i + 8];
+	item = p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01];
 	if (i != p_selectedRunnerIndex)
 	{
 	p_mainFrm.StartAnimationObject(item, new Color(0.6f, 0.6f, 0.6f, 0f), new Color(0.6f, 0.6f, 0.6f, 1f), 0.3f, 0.6f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
@@ -278,10 +278,10 @@ public class PLSceneInformation : PLScene
 	else
 	{
 	p_timeButtonEnabled = p_timeFadeIn;
-	for (i = 0; i < 0x17; i++)
+	for (i = 0; i < (int)INFORMATION_COMPONENT.COUNT; i++)
 	{
 	item = p_objects[i];
-	if (i == 0x16)
+	if (i == (int)INFORMATION_COMPONENT.INSTRUCTIONB1)
 	{
 	item.renderer.material.color = new Color(1f, 1f, 1f, 0f);
 	}
@@ -296,25 +296,25 @@ public class PLSceneInformation : PLScene
 	else if (p_mainFrm.p_scenePrev == p_mainFrm.p_sceneWorkbench)
 	{
 	p_timeButtonEnabled = p_timeFadeIn + 0.1f;
-	p_mainFrm.StartAnimationObject(p_objects[20], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[3], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[0], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[21], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[2], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[1], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.GRAY_LAYER], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.GOAL], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.STICKER], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.ILLUST_BOARD], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.INFO], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.RESTART], new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	for (i = 0; i < content.p_countOfRunner; i++)
 	{
-	item = p_objects[i + 8];
+	item = p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01];
 	item.renderer.material.color = new Color(0.6f, 0.6f, 0.6f, 1f);
 	}
 	}
 	else
 	{
 	p_timeButtonEnabled = p_timeFadeIn;
-	for (i = 0; i < 0x17; i++)
+	for (i = 0; i < (int)INFORMATION_COMPONENT.COUNT; i++)
 	{
 	item = p_objects[i];
-	if (i == 0x16)
+	if (i == (int)INFORMATION_COMPONENT.INSTRUCTIONB1)
 	{
 	item.renderer.material.color = new Color(1f, 1f, 1f, 0f);
 	}
@@ -336,7 +336,7 @@ public class PLSceneInformation : PLScene
 	{
 	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + i];
+	item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1 + i];
 	if (p_selectedRunnerIndex < content.p_countOfRunnerDefault)
 	{
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn * 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
@@ -348,33 +348,33 @@ public class PLSceneInformation : PLScene
 	{
 	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + i];
+	item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1 + i];
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 0f), new Color(1f, 1f, 1f, 1f), 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
 	}
 	}
 	else
 	{
-	p_mainFrm.StartAnimationObject(p_objects[22], new Color(1f, 1f, 1f, 0f), Color.white, 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONB1], new Color(1f, 1f, 1f, 0f), Color.white, 0f, p_timeFadeIn, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
 	}
 	}
 	else if (scene == PL_SCENE.SHOWROOM)
 	{
 	p_timeButtonEnabled = 0f;
-	for (i = 0; i < 0x17; i++)
+	for (i = 0; i < (int)INFORMATION_COMPONENT.COUNT; i++)
 	{
-	if (i == 0x16)
+	if (i == (int)INFORMATION_COMPONENT.INSTRUCTIONB1)
 	{
 	continue;
 	}
-	if ((i >= 4) && (i <= 6))
+	if ((i >= (int)INFORMATION_COMPONENT.INSTRUCTIONA1) && (i <= (int)INFORMATION_COMPONENT.INSTRUCTIONA3))
 	{
 	continue;
 	}
 	p_mainFrm.StartAnimationObject(p_objects[i], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
-	item = p_objects[0x16];
+	item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONB1];
 	if (item.renderer.material.color.a > 0.9f)
 	{
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
@@ -383,7 +383,7 @@ public class PLSceneInformation : PLScene
 	{
 	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + i];
+	item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1 + i];
 	Color color = item.renderer.material.GetColor("_BlendColor");
 	if (color.a > 0.9f)
 	{
@@ -406,7 +406,7 @@ public class PLSceneInformation : PLScene
 	{
 	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + i];
+	item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1 + i];
 	if (p_selectedRunnerIndex < content.p_countOfRunnerDefault)
 	{
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut * 0.5f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
@@ -418,28 +418,28 @@ public class PLSceneInformation : PLScene
 	{
 	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + i];
+	item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1 + i];
 	p_mainFrm.StartAnimationObject(item, new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
 	}
 	}
 	else
 	{
-	p_mainFrm.StartAnimationObject(p_objects[22], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONB1], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
-	p_mainFrm.StartAnimationObject(p_objects[20], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[3], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[0], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[21], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[2], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-	p_mainFrm.StartAnimationObject(p_objects[1], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.GRAY_LAYER], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.GOAL], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.STICKER], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.ILLUST_BOARD], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.INFO], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.RESTART], new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	if (p_gotoWorkbench == true)
 	{
 	for (i = 0; i < content.p_countOfRunner; i++)
 	{
 	if ((i != p_selectedRunnerIndex) || (scene != PL_SCENE.WORKBENCH))
 	{
-	item = p_objects[i + 8];
+	item = p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01];
 	Color color = item.renderer.material.color;
 	p_mainFrm.StartAnimationObject(item, color, new Color(color.r, color.g, color.b, 0f), 0f, p_timeFadeOut, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
@@ -450,10 +450,10 @@ public class PLSceneInformation : PLScene
 	for (i = 0; i < content.p_countOfRunner; i++)
 	{
 	int alpha = 0;
-	Color a = p_objects[i + 8].renderer.material.color;
+	Color a = p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01].renderer.material.color;
 	float num6 = a.a = alpha;
 	Color color;
-	p_objects[i + 8].renderer.material.color = color = a;
+	p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01].renderer.material.color = color = a;
 	}
 	}
 	}
@@ -475,13 +475,13 @@ public class PLSceneInformation : PLScene
 	{
 	for (i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + i];
+	item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1 + i];
 	if (p_mainFrm.PLButton(item, p_touchPoint, false))
 	{
 	break;
 	}
 	}
-	if ((i < 3) || p_mainFrm.PLButton(p_objects[0x16], p_touchPoint))
+	if ((i < 3) || p_mainFrm.PLButton(p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONB1], p_touchPoint))
 	{
 	this.ShowInstruction();
 	}
@@ -492,7 +492,7 @@ public class PLSceneInformation : PLScene
 	{
 	for (i = 0; i < content.p_countOfRunner; i++)
 	{
-	if (p_mainFrm.PLButton(p_objects[i + 8], p_touchPoint))
+	if (p_mainFrm.PLButton(p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01], p_touchPoint))
 	{
 	if (p_selectedRunnerIndex == i)
 	{
@@ -505,13 +505,13 @@ public class PLSceneInformation : PLScene
 	}
 	}
 	}
-	else if (p_mainFrm.PLButton(p_objects[8], p_touchPoint))
+	else if (p_mainFrm.PLButton(p_objects[(int)INFORMATION_COMPONENT.RUNNER01], p_touchPoint))
 	{
 	this.FadeIO(PL_SCENE.SHOWROOM);
 	p_mainFrm.IntoScene("PLSceneShowroom");
 	}
 	}
-	item = p_objects[1];
+	item = p_objects[(int)INFORMATION_COMPONENT.RESTART];
 	Material material = item.renderer.material;
 	if (((material.color.a > 0.5f) && (material.mainTexture == p_texRestart[0])) && p_mainFrm.PLButton(item, p_touchPoint))
 	{
@@ -580,7 +580,7 @@ public class PLSceneInformation : PLScene
 	{
 	texShortcut = (Texture2D)Resources.Load("UI/Information/default", typeof(Texture2D));
 	}
-	p_objects[8].renderer.material.mainTexture = texShortcut;
+	p_objects[(int)INFORMATION_COMPONENT.RUNNER01].renderer.material.mainTexture = texShortcut;
 	}
 	else
 	{
@@ -602,7 +602,7 @@ public class PLSceneInformation : PLScene
 	texShortcut = new Texture2D(0x100, 0x100);
 	texShortcut.LoadImage(File.ReadAllBytes(path));
 	}
-	p_objects[i + 8].renderer.material.mainTexture = texShortcut;
+	p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01].renderer.material.mainTexture = texShortcut;
 	}
 	}
 	}
@@ -622,10 +622,10 @@ public class PLSceneInformation : PLScene
 	}
 	for (int i = 0; i < outCount; i++)
 	{
-	p_mainFrm.StartAnimationObject(p_objects[i + 8], 1f, 0f, i * 0.05f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.ALPHAONLY);
+	p_mainFrm.StartAnimationObject(p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01], 1f, 0f, i * 0.05f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.ALPHAONLY);
 	}
 	yield return new WaitForSeconds(((outCount - 1) * 0.05f) + 0.3f);
-	for (int j = 8; j < (8 + outCount); j++)
+	for (int j = (int)INFORMATION_COMPONENT.RUNNER01; j < ((int)INFORMATION_COMPONENT.RUNNER01 + outCount); j++)
 	{
 	p_objects[j].layer = 0;
 	}
@@ -635,7 +635,7 @@ public class PLSceneInformation : PLScene
 	int layerUI = LayerMask.NameToLayer("UI");
 	for (int k = 0; k < content.p_countOfRunner; k++)
 	{
-	r = p_objects[k + 8];
+	r = p_objects[k + (int)INFORMATION_COMPONENT.RUNNER01];
 	r.layer = layerUI;
 	r.renderer.material.color = new Color(0.6f, 0.6f, 0.6f, 0f);
 	if (k != p_selectedRunnerIndex)
@@ -648,7 +648,7 @@ public class PLSceneInformation : PLScene
 	}
 	}
 	yield return new WaitForSeconds(0.3f);
-	r = p_objects[1];
+	r = p_objects[(int)INFORMATION_COMPONENT.RESTART];
 	Material mat = r.renderer.material;
 	mat.mainTexture = p_texRestart[2];
 	int a = 0;
@@ -666,13 +666,13 @@ public class PLSceneInformation : PLScene
 	}
 	else
 	{
-	p_objects[1].renderer.material.mainTexture = p_texRestart[0];
+	p_objects[(int)INFORMATION_COMPONENT.RESTART].renderer.material.mainTexture = p_texRestart[0];
 	}
 	}
 	
 	virtual public IEnumerator SwitchOnRunner(int idx, bool immediate)
 	{
-	GameObject runnerUI = p_objects[idx + 8];
+	GameObject runnerUI = p_objects[idx + (int)INFORMATION_COMPONENT.RUNNER01];
 	if (immediate == true)
 	{
 	p_mainFrm.SetMaterialColorRecursively(runnerUI, Color.white);
@@ -683,7 +683,7 @@ public class PLSceneInformation : PLScene
 	}
 	if (p_selectedRunnerIndex != -1)
 	{
-	runnerUI = p_objects[p_selectedRunnerIndex + 8];
+	runnerUI = p_objects[p_selectedRunnerIndex + (int)INFORMATION_COMPONENT.RUNNER01];
 	if (immediate == true)
 	{
 	p_mainFrm.SetMaterialColorRecursively(runnerUI, new Color(0.6f, 0.6f, 0.6f, 1f));
@@ -695,7 +695,7 @@ public class PLSceneInformation : PLScene
 	}
 	for (int i = 0; i < 3; i++)
 	{
-	GameObject item = p_objects[4 + i];
+	GameObject item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1 + i];
 	Material material = item.renderer.material;
 	if (idx < p_mainFrm.p_content.p_countOfRunnerDefault)
 	{
@@ -748,14 +748,14 @@ public class PLSceneInformation : PLScene
 	PLContent content = p_mainFrm.p_content;
 	for (int i = 0; i < 3; i++)
 	{
-	item = p_objects[4 + i];
+	item = p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONA1 + i];
 	p_mainFrm.StartAnimationObject(item, w1, w2, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	if ((p_selectedRunnerIndex >= 0) && (p_selectedRunnerIndex < content.p_countOfRunnerDefault))
 	{
 	p_mainFrm.StartAnimationObject(item, w1, w2, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SUBCOLOR);
 	}
 	}
-	p_mainFrm.StartAnimationObject(p_objects[0x16], w3, w4, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+	p_mainFrm.StartAnimationObject(p_objects[(int)INFORMATION_COMPONENT.INSTRUCTIONB1], w3, w4, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	}
 	
 	override public void UpdateGUI()
@@ -788,7 +788,7 @@ public class PLSceneInformation : PLScene
 	{
 	this.StartCoroutine_Auto(this.SwitchOnRunner(0, false));
 	}
-	r = p_objects[p_selectedRunnerIndex + 8];
+	r = p_objects[p_selectedRunnerIndex + (int)INFORMATION_COMPONENT.RUNNER01];
 	p_mainFrm.StartAnimationObject(r, r.renderer.material.color, Color.white, 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 	this.StartCoroutine_Auto(this.GotoScene(PL_SCENE.WORKBENCH));
 	}
