@@ -67,9 +67,8 @@ public class PLSceneInformation : PLScene
 	p_objectInformation.transform.parent = p_mainFrm.p_camMain.transform;
 	float z = 6.656f;
 	Vector3 localPosition = p_objectInformation.transform.localPosition;
-	float num5 = localPosition.z = z;
-	Vector3 local;
-	 p_objectInformation.transform.localPosition = local = localPosition;
+	localPosition.z = z;
+	 p_objectInformation.transform.localPosition = localPosition;
 	}
 	if (p_objects == null)
 	{
@@ -126,11 +125,9 @@ public class PLSceneInformation : PLScene
 	{
 	p_objects[k].layer = layerUI;
 	}
-	float num7 = 0f;
 	Color color = p_objects[k].renderer.material.color;
-	float num8 = color.a = num7;
-	Color color2;
-	p_objects[k].renderer.material.color = color2 = color;
+	color.a = 0f;
+	p_objects[k].renderer.material.color = color;
 	}
 	p_objectInformation.animation.Play();
 	if ((p_mainFrm.p_scenePrev != p_mainFrm.p_sceneCollection) || (p_gotoWorkbench != true))
@@ -189,9 +186,8 @@ public class PLSceneInformation : PLScene
 	p_objectInformation.transform.parent = p_mainFrm.p_camMain.transform;
 	float z = 6.656f;
 	Vector3 localPosition = p_objectInformation.transform.localPosition;
-	float num5 = localPosition.z = z;
-	Vector3 local;
-	 p_objectInformation.transform.localPosition = local = localPosition;
+	localPosition.z = z;
+	 p_objectInformation.transform.localPosition = localPosition;
 	}
 	}
 	
@@ -449,11 +445,9 @@ public class PLSceneInformation : PLScene
 	{
 	for (i = 0; i < content.p_countOfRunner; i++)
 	{
-	int alpha = 0;
-	Color a = p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01].renderer.material.color;
-	float num6 = a.a = alpha;
-	Color color;
-	p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01].renderer.material.color = color = a;
+	Color color = p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01].renderer.material.color;
+	color.a = 0;
+	p_objects[i + (int)INFORMATION_COMPONENT.RUNNER01].renderer.material.color = color;
 	}
 	}
 	}
@@ -651,11 +645,9 @@ public class PLSceneInformation : PLScene
 	r = p_objects[(int)INFORMATION_COMPONENT.RESTART];
 	Material mat = r.renderer.material;
 	mat.mainTexture = p_texRestart[2];
-	int a = 0;
 	Color color = mat.color;
-	float num7 = color.a = a;
-	Color color2;
-	mat.color = color2 = color;
+	color.a = 0;
+	mat.color = color;
 	p_mainFrm.StartAnimationObject(r, 0f, 1f, 0f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.ALPHAONLY);
 	yield return new WaitForSeconds(0.3f);
 	p_enableTouch = true;
@@ -764,7 +756,7 @@ public class PLSceneInformation : PLScene
 	{
 	GameObject r = null;
 	PLContent content = p_mainFrm.p_content;
-	float alpha = p_mainFrm.UI_SetFadeIO(p_mainFrm.p_timeScene, 0f, p_timeFadeIn, (GameObject)null, true);
+	float alpha = p_mainFrm.UI_SetFadeIO(p_mainFrm.p_timeScene, 0f, p_timeFadeIn, null, true);
 	Color col = new Color(1f, 1f, 1f, alpha);
 	if (p_mainFrm.UI_Button(15f, 14f, p_mainFrm.p_texCollection[0], p_mainFrm.p_texCollection[1], col))
 	{
@@ -804,8 +796,7 @@ public class PLSceneInformation : PLScene
 	{
 	p_enableTouch = false;
 	PLContent content = p_mainFrm.p_content;
-	PL_SCENE pl_scene = scene;
-	if (pl_scene == PL_SCENE.WORKBENCH)
+	if (scene == PL_SCENE.WORKBENCH)
 	{
 	if (Application.platform == RuntimePlatform.IPhonePlayer)
 	{
@@ -814,8 +805,7 @@ public class PLSceneInformation : PLScene
 	}
 	p_mainFrm.p_sceneWorkbench.p_content = content;
 	p_mainFrm.p_sceneWorkbench.LoadScene();
-	object obj3 = content.p_listRunner[p_selectedRunnerIndex];
-	PLRunner runner = content.p_selectedRunner = (PLRunner)obj3;
+	content.p_selectedRunner = (PLRunner)content.p_listRunner[p_selectedRunnerIndex];
 	this.FadeIO(PL_SCENE.WORKBENCH);
 	p_mainFrm.IntoScene("PLSceneWorkbench");
 	}
