@@ -26,7 +26,7 @@ public class PLContentbox
 		float	zPlane = cam.transform.position.z + 5.0f;
 
 		Texture2D	tex = (Texture2D)Resources.Load( "Contents/" + content.p_name + "/box", typeof(Texture2D) );
-		Rect		rect = new Rect( 113 + ( index % 3 * 300 ), 109 + ( index / 3 * 200), (float)tex.width, (float)tex.height );
+		Rect		rect = new Rect( 113 + ( index % 3 * 300 ), 109 + ( index / 3 * 200), tex.width, tex.height );
 		box = mainFrm.CreatePlane( "Box_" + content.p_name, rect, tex, cam, "UI", 102 );
 	
 		Transform	tr = box.transform;
@@ -36,7 +36,7 @@ public class PLContentbox
 		posDefault = tr.position;
 		
 		float	ratio = 11.0f;
-		Rect	rectRef = new Rect( rect.x, rect.y + rect.height, (float)tex.width, ratio );
+		Rect	rectRef = new Rect( rect.x, rect.y + rect.height, tex.width, ratio );
 		reflect = mainFrm.CreatePlane( "Reflect_" + content.p_name, rectRef, tex, cam, "UI", 102 );
 		
 		MeshFilter	mf = (MeshFilter)reflect.GetComponent( typeof(MeshFilter) );
@@ -62,7 +62,7 @@ public class PLContentbox
 		
 		if( texRibon != null )
 		{
-			Rect	ribbonRect = new Rect( rect.x + tex.width - 63 + 3, rect.y - 2, (float)texRibon.width, (float)texRibon.height );
+			Rect	ribbonRect = new Rect( rect.x + tex.width - 63 + 3, rect.y - 2, texRibon.width, texRibon.height );
 			ribbon = mainFrm.CreatePlane( "Ribbon_" + content.p_name, ribbonRect, texRibon, cam, "UI", 103 );
 		
 			Transform	ribTr = ribbon.transform;
@@ -91,7 +91,7 @@ public class PLContentbox
 	public virtual	void	Arrange( int index, bool immediate )
 	{
 		Texture		tex = box.renderer.material.mainTexture;
-		Rect		rect = new Rect( 113 + ( index % 3 * 300 ), 109 + ( index / 3 * 200 ), (float)tex.width, (float)tex.height );
+		Rect		rect = new Rect( 113 + ( index % 3 * 300 ), 109 + ( index / 3 * 200 ), tex.width, tex.height );
 
 		Rect	worldRect = mainFrm.UI_RectOriginToWorld( mainFrm.p_camMain, new Rect( rect.x, MainFrm.s_deviceHeight - (rect.y + rect.height), rect.width, rect.height ) );
 		
