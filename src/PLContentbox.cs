@@ -169,17 +169,12 @@ public class PLContentbox
 	{	
 		Vector3	vec = mainFrm.p_camMain.ScreenToWorldPoint( point );
 		
-		float	x;
-		x = vec.x;
-		float	y;
-		y = vec.y;
-		
 		Vector3	temp;
 		temp = box.transform.position;
-		temp.x = x;
+		temp.x = vec.x;
 		box.transform.position = temp;
 		temp = box.transform.position;
-		temp.y = y;
+		temp.y = vec.y;
 		box.transform.position = temp;
 	}
 
