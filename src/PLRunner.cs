@@ -100,9 +100,9 @@ using Array = UnityScript.Lang.Array;
 			{
 				id = RuntimeServices.op_Addition("R", (index + 1).ToString("d2"));
 				@object = GameObject.Find(id).gameObject;
-				string text = RuntimeServices.op_Addition("Reflect", (index + 1).ToString("d2"));
-				GameObject gameObject = @object.transform.Find(text).gameObject;
-				gameObject.transform.localScale = Vector3.zero;
+				string reflectName = RuntimeServices.op_Addition("Reflect", (index + 1).ToString("d2"));
+				GameObject reflect = @object.transform.Find(reflectName).gameObject;
+				reflect.transform.localScale = Vector3.zero;
 			}
 			int width = mainFrm.texRenderRunner.width;
 			int height = mainFrm.texRenderRunner.height;
@@ -115,26 +115,26 @@ using Array = UnityScript.Lang.Array;
 		public virtual void AddMap(bool visible)
 		{
 			bool a = true;
-			int num = default(int);
-			int num2 = default(int);
+			int mapsLeft = default(int);
+			int mapY = default(int);
 			if (visible == a)
 			{
-				num2 = HEIGHTVISIBLE;
+				mapY = HEIGHTVISIBLE;
 			}
 			else
 			{
-				num2 = HEIGHTINVISIBLE;
+				mapY = HEIGHTINVISIBLE;
 			}
-			float num4 = WIDTHMAPRUNNER * 1.3f * (float)listRunner.length;
-			if (num4 <= (float)WIDTHMAX)
+			float mapsWidth = WIDTHMAPRUNNER * 1.3f * (float)listRunner.length;
+			if (mapsWidth <= (float)WIDTHMAX)
 			{
-				num = (int)((MainFrm.s_deviceWidth - num4) / 2);
+				mapsLeft = (int)((MainFrm.s_deviceWidth - mapsWidth) / 2);
 			}
 			else
 			{
-				num = (MainFrm.s_deviceWidth - WIDTHMAX) / 2;
+				mapsLeft = (MainFrm.s_deviceWidth - WIDTHMAX) / 2;
 			}
-			CreateMap(new Rect((float)num + num4 + (float)(WIDTHMAPRUNNER / 2), (float)num2, (float)WIDTHMAPRUNNER, 52f));
+			CreateMap(new Rect((float)mapsLeft + mapsWidth + (float)(WIDTHMAPRUNNER / 2), (float)mapY, (float)WIDTHMAPRUNNER, 52f));
 			RelocateListMap();
 		}
 
@@ -142,9 +142,9 @@ using Array = UnityScript.Lang.Array;
 		{
 			objectMap = mainFrm.CreatePlane(RuntimeServices.op_Addition("Map#", index.ToString("d2")), rc, (Texture)(object)texShortcut, mainFrm.p_camRunnerUI, "Hide", 100);
 			mainFrm.StartAnimationObject((object)objectMap, Color.clear, Color.white, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-			float num = PLScene.s_depthRunnerMap - PLScene.s_depthCamRunner;
+			float depth = PLScene.s_depthRunnerMap - PLScene.s_depthCamRunner;
 			Vector3 position = objectMap.transform.position;
-			position.z = num;
+			position.z = depth;
 			objectMap.transform.position = position;
 			objectMap_y = mainFrm.p_camRunnerUI.ScreenToWorldPoint((Vector3)mainFrm.UI_Vector2OriginToScreen(0f, HEIGHTVISIBLE + 26)).y;
 			MeshFilter meshFilter = (MeshFilter)objectMap.GetComponent(typeof(MeshFilter));
@@ -156,53 +156,53 @@ using Array = UnityScript.Lang.Array;
 				new Vector2(0.06f, 0.76f),
 				new Vector2(0.94f, 0.76f)
 			};
-			float num5 = 0.5f;
+			float alpha = 0.5f;
 			Color color = objectMap.renderer.material.color;
-			color.a = num5;
+			color.a = alpha;
 			objectMap.renderer.material.color = color;
 		}
 
 		public virtual void AddSubparts(PLParts addSubparts)
 		{
-			int num;
+			int i;
 			if (RuntimeServices.EqualityOperator((object)listParts, (object)null))
 			{
 				listParts = new Array(RUNNER_MAX_PARTS);
-				num = 0;
-				for (; num < RUNNER_MAX_PARTS; num++)
+				i = 0;
+				for (; i < RUNNER_MAX_PARTS; i++)
 				{
-					listParts[num] = null;
+					listParts[i] = null;
 				}
 			}
-			num = 0;
-			for (; num < listParts.length; num++)
+			i = 0;
+			for (; i < listParts.length; i++)
 			{
-				if (RuntimeServices.EqualityOperator((object)listParts[num], (object)null))
+				if (RuntimeServices.EqualityOperator((object)listParts[i], (object)null))
 				{
 					break;
 				}
 			}
-			if (num != listParts.length)
+			if (i != listParts.length)
 			{
-				AddSubparts(addSubparts, num);
+				AddSubparts(addSubparts, i);
 			}
 		}
 
 		public virtual void AddSubparts(PLParts addSubparts, int addIndex)
 		{
-			int num;
+			int i;
 			if (RuntimeServices.EqualityOperator((object)listParts, (object)null))
 			{
 				listParts = new Array(RUNNER_MAX_PARTS);
-				for (num = 0; num < RUNNER_MAX_PARTS; num++)
+				for (i = 0; i < RUNNER_MAX_PARTS; i++)
 				{
-					listParts[num] = null;
+					listParts[i] = null;
 				}
 			}
 			PLPart assembledPart = addSubparts.assembledPart;
 			Transform transform = assembledPart.@object.transform;
-			string text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(((UnityEngine.Object)@object).name, "pivot"), addIndex.ToString());
-			GameObject gameObject = @object.transform.Find(text).gameObject;
+			string pivotName = RuntimeServices.op_Addition(RuntimeServices.op_Addition(((UnityEngine.Object)@object).name, "pivot"), addIndex.ToString());
+			GameObject pivot = @object.transform.Find(pivotName).gameObject;
 			Vector3 position = transform.position;
 			Quaternion rotation = transform.rotation;
 			Vector3 localScale = transform.localScale;
@@ -210,14 +210,14 @@ using Array = UnityScript.Lang.Array;
 			transform.rotation = Quaternion.identity;
 			transform.localScale = Vector3.one;
 			workbench.UpdatePartBounds(assembledPart);
-			assembledPart.reference = new PLObjRef(gameObject.transform.position, Quaternion.identity, Vector3.one * 2 / assembledPart.bounds.size.magnitude);
+			assembledPart.reference = new PLObjRef(pivot.transform.position, Quaternion.identity, Vector3.one * 2 / assembledPart.bounds.size.magnitude);
 			transform.position = position;
 			transform.rotation = rotation;
 			transform.localScale = localScale;
 			workbench.UpdatePartBounds(assembledPart);
 			assembledPart.runner = (PLRunner)this;
 			assembledPart.detached = false;
-			transform.parent = gameObject.transform.parent;
+			transform.parent = pivot.transform.parent;
 			listParts[addIndex] = (PLParts)addSubparts;
 			countOfParts++;
 		}
@@ -229,57 +229,57 @@ using Array = UnityScript.Lang.Array;
 
 		public virtual void DeleteSubparts(PLPart assembledPart)
 		{
-			PLPart pLPart = assembledPart;
-			pLPart.@object.transform.parent = (Transform)null;
-			int num = FindPartIndexInTray(pLPart);
-			if (num >= 0)
+			PLPart part = assembledPart;
+			part.@object.transform.parent = (Transform)null;
+			int trayIndex = FindPartIndexInTray(part);
+			if (trayIndex >= 0)
 			{
-				listParts[FindPartIndexInTray(pLPart)] = null;
+				listParts[FindPartIndexInTray(part)] = null;
 				countOfParts--;
 			}
 		}
 
 		public virtual void RelocateListMap()
 		{
-			object obj = listRunner[0];
-			if (!(obj is PLRunner))
+			object first = listRunner[0];
+			if (!(first is PLRunner))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(PLRunner));
+				first = RuntimeServices.Coerce(first, typeof(PLRunner));
 			}
-			PLRunner pLRunner = (PLRunner)obj;
-			float y = pLRunner.objectMap.transform.localPosition.y;
+			PLRunner firstRunner = (PLRunner)first;
+			float y = firstRunner.objectMap.transform.localPosition.y;
 			int length = listRunner.length;
-			float num = WIDTHMAPRUNNER * 1.3f * (float)length;
-			int num4 = default(int);
-			if (num <= (float)WIDTHMAX)
+			float mapsWidth = WIDTHMAPRUNNER * 1.3f * (float)length;
+			int mapX = default(int);
+			if (mapsWidth <= (float)WIDTHMAX)
 			{
-				num4 = (int)((MainFrm.s_deviceWidth - num) / 2);
+				mapX = (int)((MainFrm.s_deviceWidth - mapsWidth) / 2);
 			}
 			else
 			{
-				num4 = (MainFrm.s_deviceWidth - WIDTHMAX) / 2;
+				mapX = (MainFrm.s_deviceWidth - WIDTHMAX) / 2;
 			}
 			Camera p_camRunner = mainFrm.p_camRunner;
 			Vector3 position = ((Component)p_camRunner).transform.position;
-			PL_ANIPARAM pL_ANIPARAM = (PL_ANIPARAM)40;
+			PL_ANIPARAM aniParam = (PL_ANIPARAM)40;
 			for (int i = 0; i < length; i++)
 			{
-				object obj2 = listRunner[i];
-				if (!(obj2 is PLRunner))
+				object item = listRunner[i];
+				if (!(item is PLRunner))
 				{
-					obj2 = RuntimeServices.Coerce(obj2, typeof(PLRunner));
+					item = RuntimeServices.Coerce(item, typeof(PLRunner));
 				}
-				PLRunner pLRunner2 = (PLRunner)obj2;
-				if ((UnityEngine.Object)pLRunner2.objectMap != (UnityEngine.Object)null)
+				PLRunner runner = (PLRunner)item;
+				if ((UnityEngine.Object)runner.objectMap != (UnityEngine.Object)null)
 				{
-					Vector2 vector = mainFrm.UI_Vector2OriginToScreen(num4 + WIDTHMAPRUNNER / 2, MainFrm.s_deviceHeight - (HEIGHTVISIBLE + 26));
-					Vector3 vector2 = p_camRunner.ScreenToWorldPoint((Vector3)vector) - position;
-					Vector3 localPosition = pLRunner2.objectMap.transform.localPosition;
-					vector2.y = y;
-					vector2.z = localPosition.z;
-					mainFrm.StartAnimationObject((object)pLRunner2.objectMap, localPosition, vector2, (float)i * 0.05f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, pL_ANIPARAM);
+					Vector2 screenPos = mainFrm.UI_Vector2OriginToScreen(mapX + WIDTHMAPRUNNER / 2, MainFrm.s_deviceHeight - (HEIGHTVISIBLE + 26));
+					Vector3 mapPos = p_camRunner.ScreenToWorldPoint((Vector3)screenPos) - position;
+					Vector3 localPosition = runner.objectMap.transform.localPosition;
+					mapPos.y = y;
+					mapPos.z = localPosition.z;
+					mainFrm.StartAnimationObject((object)runner.objectMap, localPosition, mapPos, (float)i * 0.05f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, aniParam);
 				}
-				num4 = (int)((float)num4 + WIDTHMAPRUNNER * 1.3f);
+				mapX = (int)((float)mapX + WIDTHMAPRUNNER * 1.3f);
 			}
 		}
 
@@ -307,20 +307,20 @@ using Array = UnityScript.Lang.Array;
 
 		public virtual bool ExistPartInTray(PLPart part)
 		{
-			int num = 0;
-			for (; num < listParts.length; num++)
+			int i = 0;
+			for (; i < listParts.length; i++)
 			{
-				object obj = listParts[num];
-				if (!(obj is PLParts))
+				object item = listParts[i];
+				if (!(item is PLParts))
 				{
-					obj = RuntimeServices.Coerce(obj, typeof(PLParts));
+					item = RuntimeServices.Coerce(item, typeof(PLParts));
 				}
-				PLParts pLParts = (PLParts)obj;
-				if (RuntimeServices.EqualityOperator((object)pLParts, (object)null))
+				PLParts parts = (PLParts)item;
+				if (RuntimeServices.EqualityOperator((object)parts, (object)null))
 				{
 					continue;
 				}
-				if (RuntimeServices.EqualityOperator((object)part, (object)pLParts.assembledPart))
+				if (RuntimeServices.EqualityOperator((object)part, (object)parts.assembledPart))
 				{
 					return true;
 				}
@@ -330,22 +330,22 @@ using Array = UnityScript.Lang.Array;
 
 		public virtual int FindPartIndexInTray(PLPart assembledPart)
 		{
-			int num = 0;
-			for (; num < listParts.length; num++)
+			int i = 0;
+			for (; i < listParts.length; i++)
 			{
-				object obj = listParts[num];
-				if (!(obj is PLParts))
+				object item = listParts[i];
+				if (!(item is PLParts))
 				{
-					obj = RuntimeServices.Coerce(obj, typeof(PLParts));
+					item = RuntimeServices.Coerce(item, typeof(PLParts));
 				}
-				PLParts pLParts = (PLParts)obj;
-				if (RuntimeServices.EqualityOperator((object)pLParts, (object)null))
+				PLParts parts = (PLParts)item;
+				if (RuntimeServices.EqualityOperator((object)parts, (object)null))
 				{
 					continue;
 				}
-				if (RuntimeServices.EqualityOperator((object)assembledPart, (object)pLParts.assembledPart))
+				if (RuntimeServices.EqualityOperator((object)assembledPart, (object)parts.assembledPart))
 				{
-					return num;
+					return i;
 				}
 			}
 			return -1;
@@ -376,10 +376,10 @@ using Array = UnityScript.Lang.Array;
 			{
 				mainFrm.StartAnimationObject((object)@object, Color.clear, new Color(1, 1, 1, 0), 0f, 0.15f, PL_ANICTRLTYPE.TRIGONAL, (PL_ANIPARAM)36);
 				mainFrm.StartAnimationObject((object)objectMap, 1f, 0.1f, 0f, 0.15f, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.DESTROY);
-				int num = listRunner.length - 1;
-				if (num >= 0)
+				int lastIndex = listRunner.length - 1;
+				if (lastIndex >= 0)
 				{
-					workbench.StartNavigationRunner(num, true);
+					workbench.StartNavigationRunner(lastIndex, true);
 				}
 				if (!RuntimeServices.EqualityOperator((object)listParts, (object)null))
 				{
