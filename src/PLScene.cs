@@ -156,7 +156,7 @@ using UnityEngine;
 		public virtual PL_EVENT UpdateTouchEvent()
 		{
 			bool a = true;
-			PL_EVENT pL_EVENT = PL_EVENT.NONE;
+			PL_EVENT touchEvent = PL_EVENT.NONE;
 			if (Application.isEditor == a)
 			{
 				p_tapCount = 1;
@@ -165,32 +165,32 @@ using UnityEngine;
 					p_touchPrev = (Vector2)Input.mousePosition;
 					p_touchPoint = p_touchPrev;
 					p_touchDelta = new Vector2(0f, 0f);
-					pL_EVENT = PL_EVENT.TOUCH;
+					touchEvent = PL_EVENT.TOUCH;
 				}
 				else if (Input.GetMouseButton(0) == a)
 				{
 					p_touchPrev = p_touchPoint;
 					p_touchPoint = (Vector2)Input.mousePosition;
 					p_touchDelta = p_touchPoint - p_touchPrev;
-					pL_EVENT = ((!(p_touchDelta == Vector2.zero)) ? PL_EVENT.MOVE : PL_EVENT.NONE);
+					touchEvent = ((!(p_touchDelta == Vector2.zero)) ? PL_EVENT.MOVE : PL_EVENT.NONE);
 				}
 				else if (Input.GetMouseButtonUp(0) == a)
 				{
-					pL_EVENT = PL_EVENT.RELEASE;
+					touchEvent = PL_EVENT.RELEASE;
 				}
 				else if (Input.GetMouseButtonDown(1) == a)
 				{
 					p_touchPrev = (Vector2)Input.mousePosition;
 					p_touchPoint = p_touchPrev;
 					p_touchDelta = new Vector2(0f, 0f);
-					pL_EVENT = PL_EVENT.TOUCH;
+					touchEvent = PL_EVENT.TOUCH;
 					p_tapCount = 2;
 				}
 				p_touchCount = 1;
 			}
 			else if (p_mainFrm.orientation != Screen.orientation)
 			{
-				pL_EVENT = PL_EVENT.RELEASE;
+				touchEvent = PL_EVENT.RELEASE;
 				p_mainFrm.orientation = Screen.orientation;
 			}
 			else
@@ -213,66 +213,66 @@ using UnityEngine;
 					switch (touchPhase)
 					{
 					case TouchPhase.Began:
-						pL_EVENT = PL_EVENT.TOUCH;
+						touchEvent = PL_EVENT.TOUCH;
 						break;
 					case TouchPhase.Moved:
-						pL_EVENT = ((!(p_touchDelta == Vector2.zero)) ? PL_EVENT.MOVE : PL_EVENT.NONE);
+						touchEvent = ((!(p_touchDelta == Vector2.zero)) ? PL_EVENT.MOVE : PL_EVENT.NONE);
 						break;
 					case TouchPhase.Stationary:
-						pL_EVENT = PL_EVENT.STANDING;
+						touchEvent = PL_EVENT.STANDING;
 						break;
 					case TouchPhase.Ended:
-						pL_EVENT = PL_EVENT.RELEASE;
+						touchEvent = PL_EVENT.RELEASE;
 						break;
 					case TouchPhase.Canceled:
-						pL_EVENT = PL_EVENT.RELEASE;
+						touchEvent = PL_EVENT.RELEASE;
 						break;
 					}
 				}
 				else if (p_touchCount == 2)
 				{
-					Touch touch2 = Input.GetTouch(0);
-					Touch touch3 = Input.GetTouch(1);
-					Vector3 vector = default(Vector3);
-					pL_EVENT = ((touch2.phase == TouchPhase.Began || touch3.phase == TouchPhase.Began) ? PL_EVENT.TOUCH : ((touch2.phase == TouchPhase.Ended || touch3.phase == TouchPhase.Ended || touch2.phase == TouchPhase.Canceled || touch3.phase == TouchPhase.Canceled) ? PL_EVENT.RELEASE : ((touch2.phase == TouchPhase.Moved || touch3.phase == TouchPhase.Moved) ? PL_EVENT.MOVE : PL_EVENT.NONE)));
-					switch (pL_EVENT)
+					Touch firstTouch = Input.GetTouch(0);
+					Touch secondTouch = Input.GetTouch(1);
+					Vector3 middle = default(Vector3);
+					touchEvent = ((firstTouch.phase == TouchPhase.Began || secondTouch.phase == TouchPhase.Began) ? PL_EVENT.TOUCH : ((firstTouch.phase == TouchPhase.Ended || secondTouch.phase == TouchPhase.Ended || firstTouch.phase == TouchPhase.Canceled || secondTouch.phase == TouchPhase.Canceled) ? PL_EVENT.RELEASE : ((firstTouch.phase == TouchPhase.Moved || secondTouch.phase == TouchPhase.Moved) ? PL_EVENT.MOVE : PL_EVENT.NONE)));
+					switch (touchEvent)
 					{
 					case PL_EVENT.TOUCH:
-						p_touchPointMiddle = (touch2.position + touch3.position) * 0.5f;
+						p_touchPointMiddle = (firstTouch.position + secondTouch.position) * 0.5f;
 						p_touchPoint = p_touchPointMiddle;
 						p_touchDelta = (Vector2)Vector3.one;
 						p_touchPrev = (Vector2)Vector3.one;
 						p_touchMove = (Vector2)Vector3.one;
 						break;
 					case PL_EVENT.MOVE:
-						vector = (Vector3)((touch2.position + touch3.position) * 0.5f);
-						p_touchMove = (Vector2)(vector - (Vector3)p_touchPointMiddle);
+						middle = (Vector3)((firstTouch.position + secondTouch.position) * 0.5f);
+						p_touchMove = (Vector2)(middle - (Vector3)p_touchPointMiddle);
 						p_touchPrev = p_touchPointMiddle;
-						p_touchPointMiddle = (Vector2)vector;
+						p_touchPointMiddle = (Vector2)middle;
 						p_touchPoint = p_touchPointMiddle;
 						p_touchDelta = p_touchMove;
 						break;
 					}
-					Vector2 vector2 = touch2.position - touch3.position;
-					Vector2 vector3 = vector2 - (touch2.deltaPosition - touch3.deltaPosition);
-					p_touchPinch = (0f - (vector3.magnitude - vector2.magnitude)) / 150f;
-					float num = (vector3.y * vector2.x - vector3.x * vector2.y) / (vector3.magnitude * vector2.magnitude);
-					p_touchTwist = Mathf.Asin(num) * 57.29578f;
+					Vector2 span = firstTouch.position - secondTouch.position;
+					Vector2 prevSpan = span - (firstTouch.deltaPosition - secondTouch.deltaPosition);
+					p_touchPinch = (0f - (prevSpan.magnitude - span.magnitude)) / 150f;
+					float sinTwist = (prevSpan.y * span.x - prevSpan.x * span.y) / (prevSpan.magnitude * span.magnitude);
+					p_touchTwist = Mathf.Asin(sinTwist) * 57.29578f;
 				}
 				else if (p_touchCount > 2)
 				{
-					pL_EVENT = PL_EVENT.RELEASE;
+					touchEvent = PL_EVENT.RELEASE;
 				}
 			}
-			if (pL_EVENT == PL_EVENT.RELEASE)
+			if (touchEvent == PL_EVENT.RELEASE)
 			{
 				p_mainFrm.PLButtonDeactivate();
 			}
 			if (p_mainFrm.p_popup.length > 0)
 			{
-				pL_EVENT = PL_EVENT.NONE;
+				touchEvent = PL_EVENT.NONE;
 			}
-			return pL_EVENT;
+			return touchEvent;
 		}
 
 		public virtual void GC()
