@@ -76,7 +76,6 @@ using Array = UnityScript.Lang.Array;
 
 		public PLRunner(Array _listRunner, bool setData, bool visible, MainFrm _mainFrm)
 		{
-			bool a = true;
 			id = string.Empty;
 			this.mainFrm = _mainFrm;
 			workbench = this.mainFrm.p_sceneWorkbench;
@@ -84,10 +83,10 @@ using Array = UnityScript.Lang.Array;
 			index = listRunner.length;
 			listParts = null;
 			countOfParts = 0;
-			listRunner.Push((PLRunner)this);
-			@object = (GameObject)null;
-			texShortcut = (Texture2D)null;
-			if (setData == a)
+			listRunner.Push(this);
+			@object = null;
+			texShortcut = null;
+			if (setData)
 			{
 				Set(visible);
 			}
@@ -107,17 +106,16 @@ using Array = UnityScript.Lang.Array;
 			int width = mainFrm.texRenderRunner.width;
 			int height = mainFrm.texRenderRunner.height;
 			texShortcut = new Texture2D(width, height, TextureFormat.ARGB32, true);
-			((Texture)texShortcut).mipMapBias = 0f;
+			texShortcut.mipMapBias = 0f;
 			Transform transform = @object.transform;
-			reference = new PLObjRef(transform.position, transform.rotation, transform.localScale, @object.renderer.material.color, (GameObject)null);
+			reference = new PLObjRef(transform.position, transform.rotation, transform.localScale, @object.renderer.material.color, null);
 		}
 
 		public virtual void AddMap(bool visible)
 		{
-			bool a = true;
 			int mapsLeft = default(int);
 			int mapY = default(int);
-			if (visible == a)
+			if (visible)
 			{
 				mapY = HEIGHTVISIBLE;
 			}
@@ -125,8 +123,8 @@ using Array = UnityScript.Lang.Array;
 			{
 				mapY = HEIGHTINVISIBLE;
 			}
-			float mapsWidth = WIDTHMAPRUNNER * 1.3f * (float)listRunner.length;
-			if (mapsWidth <= (float)WIDTHMAX)
+			float mapsWidth = WIDTHMAPRUNNER * 1.3f * listRunner.length;
+			if (mapsWidth <= WIDTHMAX)
 			{
 				mapsLeft = (int)((MainFrm.s_deviceWidth - mapsWidth) / 2);
 			}
@@ -134,22 +132,22 @@ using Array = UnityScript.Lang.Array;
 			{
 				mapsLeft = (MainFrm.s_deviceWidth - WIDTHMAX) / 2;
 			}
-			CreateMap(new Rect((float)mapsLeft + mapsWidth + (float)(WIDTHMAPRUNNER / 2), (float)mapY, (float)WIDTHMAPRUNNER, 52f));
+			CreateMap(new Rect(mapsLeft + mapsWidth + WIDTHMAPRUNNER / 2, mapY, WIDTHMAPRUNNER, 52f));
 			RelocateListMap();
 		}
 
 		public virtual void CreateMap(Rect rc)
 		{
-			objectMap = mainFrm.CreatePlane(RuntimeServices.op_Addition("Map#", index.ToString("d2")), rc, (Texture)(object)texShortcut, mainFrm.p_camRunnerUI, "Hide", 100);
-			mainFrm.StartAnimationObject((object)objectMap, Color.clear, Color.white, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
+			objectMap = mainFrm.CreatePlane(RuntimeServices.op_Addition("Map#", index.ToString("d2")), rc, texShortcut, mainFrm.p_camRunnerUI, "Hide", 100);
+			mainFrm.StartAnimationObject(objectMap, Color.clear, Color.white, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
 			float depth = PLScene.s_depthRunnerMap - PLScene.s_depthCamRunner;
 			Vector3 position = objectMap.transform.position;
 			position.z = depth;
 			objectMap.transform.position = position;
-			objectMap_y = mainFrm.p_camRunnerUI.ScreenToWorldPoint((Vector3)mainFrm.UI_Vector2OriginToScreen(0f, HEIGHTVISIBLE + 26)).y;
+			objectMap_y = mainFrm.p_camRunnerUI.ScreenToWorldPoint(mainFrm.UI_Vector2OriginToScreen(0f, HEIGHTVISIBLE + 26)).y;
 			MeshFilter meshFilter = (MeshFilter)objectMap.GetComponent(typeof(MeshFilter));
 			Mesh mesh = meshFilter.mesh;
-			mesh.uv = (Vector2[])new Vector2[4]
+			mesh.uv = new Vector2[4]
 			{
 				new Vector2(0.06f, 0.235f),
 				new Vector2(0.94f, 0.235f),
@@ -165,7 +163,7 @@ using Array = UnityScript.Lang.Array;
 		public virtual void AddSubparts(PLParts addSubparts)
 		{
 			int i;
-			if (RuntimeServices.EqualityOperator((object)listParts, (object)null))
+			if (RuntimeServices.EqualityOperator(listParts, null))
 			{
 				listParts = new Array(RUNNER_MAX_PARTS);
 				i = 0;
@@ -177,7 +175,7 @@ using Array = UnityScript.Lang.Array;
 			i = 0;
 			for (; i < listParts.length; i++)
 			{
-				if (RuntimeServices.EqualityOperator((object)listParts[i], (object)null))
+				if (RuntimeServices.EqualityOperator(listParts[i], null))
 				{
 					break;
 				}
@@ -191,7 +189,7 @@ using Array = UnityScript.Lang.Array;
 		public virtual void AddSubparts(PLParts addSubparts, int addIndex)
 		{
 			int i;
-			if (RuntimeServices.EqualityOperator((object)listParts, (object)null))
+			if (RuntimeServices.EqualityOperator(listParts, null))
 			{
 				listParts = new Array(RUNNER_MAX_PARTS);
 				for (i = 0; i < RUNNER_MAX_PARTS; i++)
@@ -201,7 +199,7 @@ using Array = UnityScript.Lang.Array;
 			}
 			PLPart assembledPart = addSubparts.assembledPart;
 			Transform transform = assembledPart.@object.transform;
-			string pivotName = RuntimeServices.op_Addition(RuntimeServices.op_Addition(((UnityEngine.Object)@object).name, "pivot"), addIndex.ToString());
+			string pivotName = RuntimeServices.op_Addition(RuntimeServices.op_Addition(@object.name, "pivot"), addIndex.ToString());
 			GameObject pivot = @object.transform.Find(pivotName).gameObject;
 			Vector3 position = transform.position;
 			Quaternion rotation = transform.rotation;
@@ -215,10 +213,10 @@ using Array = UnityScript.Lang.Array;
 			transform.rotation = rotation;
 			transform.localScale = localScale;
 			workbench.UpdatePartBounds(assembledPart);
-			assembledPart.runner = (PLRunner)this;
+			assembledPart.runner = this;
 			assembledPart.detached = false;
 			transform.parent = pivot.transform.parent;
-			listParts[addIndex] = (PLParts)addSubparts;
+			listParts[addIndex] = addSubparts;
 			countOfParts++;
 		}
 
@@ -229,12 +227,11 @@ using Array = UnityScript.Lang.Array;
 
 		public virtual void DeleteSubparts(PLPart assembledPart)
 		{
-			PLPart part = assembledPart;
-			part.@object.transform.parent = (Transform)null;
-			int trayIndex = FindPartIndexInTray(part);
+			assembledPart.@object.transform.parent = null;
+			int trayIndex = FindPartIndexInTray(assembledPart);
 			if (trayIndex >= 0)
 			{
-				listParts[FindPartIndexInTray(part)] = null;
+				listParts[FindPartIndexInTray(assembledPart)] = null;
 				countOfParts--;
 			}
 		}
@@ -249,9 +246,9 @@ using Array = UnityScript.Lang.Array;
 			PLRunner firstRunner = (PLRunner)first;
 			float y = firstRunner.objectMap.transform.localPosition.y;
 			int length = listRunner.length;
-			float mapsWidth = WIDTHMAPRUNNER * 1.3f * (float)length;
+			float mapsWidth = WIDTHMAPRUNNER * 1.3f * length;
 			int mapX = default(int);
-			if (mapsWidth <= (float)WIDTHMAX)
+			if (mapsWidth <= WIDTHMAX)
 			{
 				mapX = (int)((MainFrm.s_deviceWidth - mapsWidth) / 2);
 			}
@@ -260,7 +257,7 @@ using Array = UnityScript.Lang.Array;
 				mapX = (MainFrm.s_deviceWidth - WIDTHMAX) / 2;
 			}
 			Camera p_camRunner = mainFrm.p_camRunner;
-			Vector3 position = ((Component)p_camRunner).transform.position;
+			Vector3 position = p_camRunner.transform.position;
 			PL_ANIPARAM aniParam = (PL_ANIPARAM)40;
 			for (int i = 0; i < length; i++)
 			{
@@ -270,24 +267,23 @@ using Array = UnityScript.Lang.Array;
 					item = RuntimeServices.Coerce(item, typeof(PLRunner));
 				}
 				PLRunner runner = (PLRunner)item;
-				if ((UnityEngine.Object)runner.objectMap != (UnityEngine.Object)null)
+				if (runner.objectMap != null)
 				{
 					Vector2 screenPos = mainFrm.UI_Vector2OriginToScreen(mapX + WIDTHMAPRUNNER / 2, MainFrm.s_deviceHeight - (HEIGHTVISIBLE + 26));
-					Vector3 mapPos = p_camRunner.ScreenToWorldPoint((Vector3)screenPos) - position;
+					Vector3 mapPos = p_camRunner.ScreenToWorldPoint(screenPos) - position;
 					Vector3 localPosition = runner.objectMap.transform.localPosition;
 					mapPos.y = y;
 					mapPos.z = localPosition.z;
-					mainFrm.StartAnimationObject((object)runner.objectMap, localPosition, mapPos, (float)i * 0.05f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, aniParam);
+					mainFrm.StartAnimationObject(runner.objectMap, localPosition, mapPos, i * 0.05f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, aniParam);
 				}
-				mapX = (int)((float)mapX + WIDTHMAPRUNNER * 1.3f);
+				mapX = (int)(mapX + WIDTHMAPRUNNER * 1.3f);
 			}
 		}
 
 		public virtual void ShowMap(bool show, float begin, float sec)
 		{
-			bool b = true;
 			Vector3 localPosition = objectMap.transform.localPosition;
-			if (show == b)
+			if (show)
 			{
 				localPosition.y = objectMap_y;
 			}
@@ -301,7 +297,7 @@ using Array = UnityScript.Lang.Array;
 			}
 			else
 			{
-				mainFrm.StartAnimationObject((object)objectMap, objectMap.transform.localPosition, localPosition, begin, sec, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.LOCALPOS);
+				mainFrm.StartAnimationObject(objectMap, objectMap.transform.localPosition, localPosition, begin, sec, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.LOCALPOS);
 			}
 		}
 
@@ -316,11 +312,11 @@ using Array = UnityScript.Lang.Array;
 					item = RuntimeServices.Coerce(item, typeof(PLParts));
 				}
 				PLParts parts = (PLParts)item;
-				if (RuntimeServices.EqualityOperator((object)parts, (object)null))
+				if (RuntimeServices.EqualityOperator(parts, null))
 				{
 					continue;
 				}
-				if (RuntimeServices.EqualityOperator((object)part, (object)parts.assembledPart))
+				if (RuntimeServices.EqualityOperator(part, parts.assembledPart))
 				{
 					return true;
 				}
@@ -339,11 +335,11 @@ using Array = UnityScript.Lang.Array;
 					item = RuntimeServices.Coerce(item, typeof(PLParts));
 				}
 				PLParts parts = (PLParts)item;
-				if (RuntimeServices.EqualityOperator((object)parts, (object)null))
+				if (RuntimeServices.EqualityOperator(parts, null))
 				{
 					continue;
 				}
-				if (RuntimeServices.EqualityOperator((object)assembledPart, (object)parts.assembledPart))
+				if (RuntimeServices.EqualityOperator(assembledPart, parts.assembledPart))
 				{
 					return i;
 				}
@@ -353,43 +349,42 @@ using Array = UnityScript.Lang.Array;
 
 		public virtual void Destroy(bool immediate)
 		{
-			bool a = true;
-			if (immediate == a)
+			if (immediate)
 			{
-				if ((UnityEngine.Object)@object != (UnityEngine.Object)null)
+				if (@object != null)
 				{
-					UnityEngine.Object.DestroyImmediate((UnityEngine.Object)@object);
-					@object = (GameObject)null;
+					UnityEngine.Object.DestroyImmediate(@object);
+					@object = null;
 				}
-				if ((UnityEngine.Object)objectMap != (UnityEngine.Object)null)
+				if (objectMap != null)
 				{
-					UnityEngine.Object.DestroyImmediate((UnityEngine.Object)objectMap);
-					objectMap = (GameObject)null;
+					UnityEngine.Object.DestroyImmediate(objectMap);
+					objectMap = null;
 				}
-				if ((UnityEngine.Object)texShortcut != (UnityEngine.Object)null)
+				if (texShortcut != null)
 				{
-					UnityEngine.Object.DestroyImmediate((UnityEngine.Object)texShortcut);
-					texShortcut = (Texture2D)null;
+					UnityEngine.Object.DestroyImmediate(texShortcut);
+					texShortcut = null;
 				}
 			}
 			else
 			{
-				mainFrm.StartAnimationObject((object)@object, Color.clear, new Color(1, 1, 1, 0), 0f, 0.15f, PL_ANICTRLTYPE.TRIGONAL, (PL_ANIPARAM)36);
-				mainFrm.StartAnimationObject((object)objectMap, 1f, 0.1f, 0f, 0.15f, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.DESTROY);
+				mainFrm.StartAnimationObject(@object, Color.clear, new Color(1, 1, 1, 0), 0f, 0.15f, PL_ANICTRLTYPE.TRIGONAL, (PL_ANIPARAM)36);
+				mainFrm.StartAnimationObject(objectMap, 1f, 0.1f, 0f, 0.15f, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.DESTROY);
 				int lastIndex = listRunner.length - 1;
 				if (lastIndex >= 0)
 				{
 					workbench.StartNavigationRunner(lastIndex, true);
 				}
-				if (!RuntimeServices.EqualityOperator((object)listParts, (object)null))
+				if (!RuntimeServices.EqualityOperator(listParts, null))
 				{
 					listParts.Clear();
 					listParts = null;
 				}
-				if ((UnityEngine.Object)texShortcut != (UnityEngine.Object)null)
+				if (texShortcut != null)
 				{
-					UnityEngine.Object.Destroy((UnityEngine.Object)texShortcut, 0.3f);
-					texShortcut = (Texture2D)null;
+					UnityEngine.Object.Destroy(texShortcut, 0.3f);
+					texShortcut = null;
 				}
 			}
 		}
