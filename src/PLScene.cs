@@ -111,7 +111,7 @@ using UnityEngine;
 
 		public virtual void First()
 		{
-			p_mainFrm = (MainFrm)(object)((Component)this).GetComponent(typeof(MainFrm));
+			p_mainFrm = (MainFrm)GetComponent(typeof(MainFrm));
 			p_timeFadeIn = 0.8f;
 			p_timeFadeOut = 0.8f;
 			p_timeButtonEnabled = 0.8f;
@@ -124,9 +124,8 @@ using UnityEngine;
 
 		public virtual IEnumerator Go()
 		{
-			bool a = true;
 			float sec = 0.1f;
-			if (p_mainFrm.p_scene == p_mainFrm.p_sceneInformation && p_mainFrm.p_scenePrev == p_mainFrm.p_sceneCollection && p_mainFrm.p_sceneInformation.p_gotoWorkbench == a)
+			if (p_mainFrm.p_scene == p_mainFrm.p_sceneInformation && p_mainFrm.p_scenePrev == p_mainFrm.p_sceneCollection && p_mainFrm.p_sceneInformation.p_gotoWorkbench)
 			{
 				sec += 2.5f;
 			}
@@ -135,7 +134,7 @@ using UnityEngine;
 				sec = (float)(sec + p_timeFadeIn);
 			}
 			p_enableUpdate = true;
-			yield return (object)new WaitForSeconds(sec);
+			yield return new WaitForSeconds(sec);
 			GC();
 		}
 
@@ -155,32 +154,31 @@ using UnityEngine;
 
 		public virtual PL_EVENT UpdateTouchEvent()
 		{
-			bool a = true;
 			PL_EVENT touchEvent = PL_EVENT.NONE;
-			if (Application.isEditor == a)
+			if (Application.isEditor)
 			{
 				p_tapCount = 1;
-				if (Input.GetMouseButtonDown(0) == a)
+				if (Input.GetMouseButtonDown(0))
 				{
-					p_touchPrev = (Vector2)Input.mousePosition;
+					p_touchPrev = Input.mousePosition;
 					p_touchPoint = p_touchPrev;
 					p_touchDelta = new Vector2(0f, 0f);
 					touchEvent = PL_EVENT.TOUCH;
 				}
-				else if (Input.GetMouseButton(0) == a)
+				else if (Input.GetMouseButton(0))
 				{
 					p_touchPrev = p_touchPoint;
-					p_touchPoint = (Vector2)Input.mousePosition;
+					p_touchPoint = Input.mousePosition;
 					p_touchDelta = p_touchPoint - p_touchPrev;
 					touchEvent = ((!(p_touchDelta == Vector2.zero)) ? PL_EVENT.MOVE : PL_EVENT.NONE);
 				}
-				else if (Input.GetMouseButtonUp(0) == a)
+				else if (Input.GetMouseButtonUp(0))
 				{
 					touchEvent = PL_EVENT.RELEASE;
 				}
-				else if (Input.GetMouseButtonDown(1) == a)
+				else if (Input.GetMouseButtonDown(1))
 				{
-					p_touchPrev = (Vector2)Input.mousePosition;
+					p_touchPrev = Input.mousePosition;
 					p_touchPoint = p_touchPrev;
 					p_touchDelta = new Vector2(0f, 0f);
 					touchEvent = PL_EVENT.TOUCH;
@@ -240,15 +238,15 @@ using UnityEngine;
 					case PL_EVENT.TOUCH:
 						p_touchPointMiddle = (firstTouch.position + secondTouch.position) * 0.5f;
 						p_touchPoint = p_touchPointMiddle;
-						p_touchDelta = (Vector2)Vector3.one;
-						p_touchPrev = (Vector2)Vector3.one;
-						p_touchMove = (Vector2)Vector3.one;
+						p_touchDelta = Vector3.one;
+						p_touchPrev = Vector3.one;
+						p_touchMove = Vector3.one;
 						break;
 					case PL_EVENT.MOVE:
-						middle = (Vector3)((firstTouch.position + secondTouch.position) * 0.5f);
-						p_touchMove = (Vector2)(middle - (Vector3)p_touchPointMiddle);
+						middle = (firstTouch.position + secondTouch.position) * 0.5f;
+						p_touchMove = middle - (Vector3)p_touchPointMiddle;
 						p_touchPrev = p_touchPointMiddle;
-						p_touchPointMiddle = (Vector2)middle;
+						p_touchPointMiddle = middle;
 						p_touchPoint = p_touchPointMiddle;
 						p_touchDelta = p_touchMove;
 						break;
