@@ -258,7 +258,7 @@ using Array = UnityScript.Lang.Array;
 			}
 			Camera p_camRunner = mainFrm.p_camRunner;
 			Vector3 position = p_camRunner.transform.position;
-			PL_ANIPARAM aniParam = (PL_ANIPARAM)40;
+			PL_ANIPARAM aniParam = PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS;
 			for (int i = 0; i < length; i++)
 			{
 				object item = listRunner[i];
@@ -369,7 +369,7 @@ using Array = UnityScript.Lang.Array;
 			}
 			else
 			{
-				mainFrm.StartAnimationObject(@object, Color.clear, new Color(1, 1, 1, 0), 0f, 0.15f, PL_ANICTRLTYPE.TRIGONAL, (PL_ANIPARAM)36);
+				mainFrm.StartAnimationObject(@object, Color.clear, new Color(1, 1, 1, 0), 0f, 0.15f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.DESTROY);
 				mainFrm.StartAnimationObject(objectMap, 1f, 0.1f, 0f, 0.15f, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.DESTROY);
 				int lastIndex = listRunner.length - 1;
 				if (lastIndex >= 0)

@@ -367,7 +367,7 @@ public class PLSlot : object
         Vector3 localPos;
         Color color;
         Color specular;
-        PL_ANIPARAM aniParam = (PL_ANIPARAM)2088;
+        PL_ANIPARAM aniParam = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH | PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS;
         PLObjRef reference = null;
     
         if (RuntimeServices.EqualityOperator(this.parts.assembledPart, part))
@@ -748,7 +748,7 @@ public class PLSlot : object
         }
         else
         {
-            PL_ANIPARAM aniParam = (PL_ANIPARAM)2088;
+            PL_ANIPARAM aniParam = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH | PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS;
             int slotLayer = LayerMask.NameToLayer("Slot");
             Array unassembledParts = this.parts.unassembledListPart;
     
@@ -861,7 +861,7 @@ public class PLSlot : object
         PLSceneWorkbench sceneWorkbench = this.mainFrm.p_sceneWorkbench;
         PLContent content = this.mainFrm.p_content;
         PLObjRef reference = null;
-        PL_ANIPARAM aniParam = (PL_ANIPARAM)2080;
+        PL_ANIPARAM aniParam = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH | PL_ANIPARAM.SRCBEGIN;
         i = 0;
     
         PLParts foundParts;
@@ -910,7 +910,7 @@ public class PLSlot : object
             ++i;
         }
     
-        PL_ANIPARAM colorParam = (PL_ANIPARAM)2080;
+        PL_ANIPARAM colorParam = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH | PL_ANIPARAM.SRCBEGIN;
         Color color = PLRunner.COLOR_COMMON;
         Color specular = PLRunner.SPECULAR_COMMON;
         i = 0;
@@ -954,7 +954,7 @@ public class PLSlot : object
                     {
                         this.mainFrm.StartAnimationObject(obj, Color.clear, PLRunner.COLOR_DISABLEDFACTOR, 0F, 0.3F, PL_ANICTRLTYPE.TRIGONAL, aniParam);
                         this.mainFrm.StartAnimationObject(obj, Color.clear, PLRunner.SPECULAR_DISABLEDFACTOR, 0F, 0.3F, PL_ANICTRLTYPE.TRIGONAL, aniParam | PL_ANIPARAM.SPECULAR);
-                        this.mainFrm.StartAnimationObject(otherSlot.shape, Color.clear, Color.white, 0F, 0.3F, PL_ANICTRLTYPE.TRIGONAL, (PL_ANIPARAM)96);
+                        this.mainFrm.StartAnimationObject(otherSlot.shape, Color.clear, Color.white, 0F, 0.3F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.COLORONLYSELF);
                     }
                 }
             }
@@ -962,7 +962,7 @@ public class PLSlot : object
             ++i;
         }
     
-        aniParam = (PL_ANIPARAM)68;
+        aniParam = PL_ANIPARAM.COLORONLYSELF | PL_ANIPARAM.DESTROY;
         i = 0;
     
         while (i < this.interimSlotPartOn.length)
@@ -1055,8 +1055,8 @@ public class PLSlot : object
     
         Material oldMaterial = this.shape.renderer.material;
         oldMaterial.shader = Shader.Find("Shaders/Color Add");
-        this.mainFrm.StartAnimationObject(this.shape, Color.white, new Color(1F, 1F, 1F, 0F), 0F, 0.3F, PL_ANICTRLTYPE.TRIGONAL, (PL_ANIPARAM)68);
-        this.mainFrm.StartAnimationObject(this.shapeFrame, Color.white, new Color(1F, 1F, 1F, 0F), 0F, 0.3F, PL_ANICTRLTYPE.TRIGONAL, (PL_ANIPARAM)68);
+        this.mainFrm.StartAnimationObject(this.shape, Color.white, new Color(1F, 1F, 1F, 0F), 0F, 0.3F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.COLORONLYSELF | PL_ANIPARAM.DESTROY);
+        this.mainFrm.StartAnimationObject(this.shapeFrame, Color.white, new Color(1F, 1F, 1F, 0F), 0F, 0.3F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.COLORONLYSELF | PL_ANIPARAM.DESTROY);
         GameObject newShape = this.mainFrm.CreatePlaneByRatioX(this.name, new Rect((float)(this.s_slotFirstPosX + this.index * this.s_slotInterval), (float)this.s_slotFirstPosY, 128F, 88F), this.mainFrm.p_content.p_texSlot[1], this.mainFrm.p_camRunnerUI, "Slot", 200, false);
         GameObject newFrame = this.mainFrm.CreatePlaneByRatioX(RuntimeServices.op_Addition(this.name, "Frame"), new Rect((float)(this.s_slotFirstPosX + this.index * this.s_slotInterval), (float)this.s_slotFirstPosY, 128F, 88F), this.mainFrm.p_content.p_texSlot[3], this.mainFrm.p_camRunnerUI, "Slot", 201, false);
         Transform newShapeTransform = newShape.transform;
