@@ -194,7 +194,7 @@ public class PLSlot : object
     
     public virtual PLSlot FindPartHasDummyTop(Array listSlot)
     {
-        if ((bool)this.shapeMaskTop)
+        if (this.shapeMaskTop)
         {
             return this;
         }
@@ -212,7 +212,7 @@ public class PLSlot : object
     
             PLSlot slot = (PLSlot)item;
     
-            if ((bool)slot.shapeMaskTop)
+            if (slot.shapeMaskTop)
             {
                 return slot;
             }
@@ -225,7 +225,7 @@ public class PLSlot : object
     
     public virtual PLSlot FindPartHasDummyBottom(Array listSlot)
     {
-        if ((bool)this.shapeMaskBottom)
+        if (this.shapeMaskBottom)
         {
             return this;
         }
@@ -243,7 +243,7 @@ public class PLSlot : object
     
             PLSlot slot = (PLSlot)item;
     
-            if ((bool)slot.shapeMaskBottom)
+            if (slot.shapeMaskBottom)
             {
                 return slot;
             }
@@ -663,19 +663,19 @@ public class PLSlot : object
         {
             this.CloseInterim(immediately);
     
-            if ((bool)this.shapeMask)
+            if (this.shapeMask)
             {
                 UnityEngine.Object.DestroyImmediate(this.shapeMask);
                 this.shapeMask = null;
             }
     
-            if ((bool)this.shapeMaskTop)
+            if (this.shapeMaskTop)
             {
                 UnityEngine.Object.DestroyImmediate(this.shapeMaskTop);
                 this.shapeMaskTop = null;
             }
     
-            if ((bool)this.shapeMaskBottom)
+            if (this.shapeMaskBottom)
             {
                 UnityEngine.Object.DestroyImmediate(this.shapeMaskBottom);
                 this.shapeMaskBottom = null;
@@ -684,7 +684,7 @@ public class PLSlot : object
     
         GameObject slotCursor = this.workbench.p_objSlotCursor;
     
-        if ((bool)slotCursor)
+        if (slotCursor)
         {
             Transform cursorParent = slotCursor.transform.parent;
     
