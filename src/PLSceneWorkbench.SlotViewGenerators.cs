@@ -2,30 +2,30 @@ using UnityEngine;
 using System.Collections;
 
 public partial class PLSceneWorkbench : PLScene {
-	internal sealed partial class bo : Boo.Lang.GenericGenerator<WaitForSeconds> {
-		internal sealed partial class bp : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator {
-			internal PLSceneWorkbench ns;
-			internal Transform np;
-			internal PLParts nq;
-			internal Vector3 nr;
+	internal sealed partial class ResetLeverGenerator : Boo.Lang.GenericGenerator<WaitForSeconds> {
+		internal sealed partial class ResetLeverEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator {
+			internal PLSceneWorkbench workbench;
+			internal Transform lever;
+			internal PLParts parts;
+			internal Vector3 position;
 			public override bool MoveNext() {
 				switch (_state) {
 				case 1:
 					return false;
 				case 2:
-					ns.UpdateLink();
+					workbench.UpdateLink();
 					YieldDefault(1);
 					return false;
 				}
-				np = ns.p_objLeverSwitch.transform;
-				if (np.localPosition.y != ns.p_leverHigh && np.localPosition.y != ns.p_leverLow) {
-					nq = ns.p_content.p_selectedParts;
-					nr = np.localPosition;
-					nr.y = ns.p_leverLow;
-					ns.p_mainFrm.StartAnimationObject(ns.p_objLeverSwitch, np.localPosition, nr, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS);
-					ns.p_mainFrm.StartAnimationObject(nq.handlingPart0.@object, (PLObjRef)null, nq.handlingSrc0, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
-					ns.p_mainFrm.StartAnimationObject(nq.handlingPart1.@object, (PLObjRef)null, nq.handlingSrc1, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
-					ns.AnimationLinkLine(0f, 0.2f);
+				lever = workbench.p_objLeverSwitch.transform;
+				if (lever.localPosition.y != workbench.p_leverHigh && lever.localPosition.y != workbench.p_leverLow) {
+					parts = workbench.p_content.p_selectedParts;
+					position = lever.localPosition;
+					position.y = workbench.p_leverLow;
+					workbench.p_mainFrm.StartAnimationObject(workbench.p_objLeverSwitch, lever.localPosition, position, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS);
+					workbench.p_mainFrm.StartAnimationObject(parts.handlingPart0.@object, (PLObjRef)null, parts.handlingSrc0, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
+					workbench.p_mainFrm.StartAnimationObject(parts.handlingPart1.@object, (PLObjRef)null, parts.handlingSrc1, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
+					workbench.AnimationLinkLine(0f, 0.2f);
 					return Yield(2, new WaitForSeconds(0.2f));
 				}
 				YieldDefault(1);
@@ -34,18 +34,18 @@ public partial class PLSceneWorkbench : PLScene {
 		}
 	}
 	[System.Serializable]
-	internal sealed class bq : Boo.Lang.GenericGenerator<WaitForSeconds> {
+	internal sealed class UpdateSlotTouchEventGenerator : Boo.Lang.GenericGenerator<WaitForSeconds> {
 		internal PLScene.PL_EVENT eventType;
 		internal PLSceneWorkbench workbench;
-		public bq(PLScene.PL_EVENT @event, PLSceneWorkbench self_) {
+		public UpdateSlotTouchEventGenerator(PLScene.PL_EVENT @event, PLSceneWorkbench self_) {
 			eventType = @event;
 			workbench = self_;
 		}
 		public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() {
-			return new bq.br(eventType, workbench);
+			return new UpdateSlotTouchEventGenerator.UpdateSlotTouchEventEnumerator(eventType, workbench);
 		}
 		[System.Serializable]
-		internal sealed class br : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator {
+		internal sealed class UpdateSlotTouchEventEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator {
 			internal int partIndex;
 			internal int linkIndex;
 			internal UnityEngine.Camera camRunner;
@@ -88,7 +88,7 @@ public partial class PLSceneWorkbench : PLScene {
 			internal UnityEngine.Color hiddenColor;
 			internal PLScene.PL_EVENT eventType;
 			internal PLSceneWorkbench workbench;
-			public br(PLScene.PL_EVENT @event, PLSceneWorkbench self_) {
+			public UpdateSlotTouchEventEnumerator(PLScene.PL_EVENT @event, PLSceneWorkbench self_) {
 				eventType = @event;
 				workbench = self_;
 			}
@@ -419,18 +419,18 @@ public partial class PLSceneWorkbench : PLScene {
 		}
 	}
 	[System.Serializable]
-	internal sealed class bs : Boo.Lang.GenericGenerator<WaitForSeconds> {
+	internal sealed class ZoomCameraGenerator : Boo.Lang.GenericGenerator<WaitForSeconds> {
 		internal float zoomAdd;
 		internal PLSceneWorkbench workbench;
-		public bs(float zoomAdd, PLSceneWorkbench self_) {
+		public ZoomCameraGenerator(float zoomAdd, PLSceneWorkbench self_) {
 			this.zoomAdd = zoomAdd;
 			workbench = self_;
 		}
 		public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() {
-			return new bs.bt(zoomAdd, workbench);
+			return new ZoomCameraGenerator.ZoomCameraEnumerator(zoomAdd, workbench);
 		}
 		[System.Serializable]
-		internal sealed class bt : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator {
+		internal sealed class ZoomCameraEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator {
 			internal UnityEngine.Camera camRunner;
 			internal UnityEngine.Camera camBillboard;
 			internal bool changed;
@@ -439,7 +439,7 @@ public partial class PLSceneWorkbench : PLScene {
 			internal float newSize;
 			internal float zoomAdd;
 			internal PLSceneWorkbench workbench;
-			public bt(float zoomAdd, PLSceneWorkbench self_) {
+			public ZoomCameraEnumerator(float zoomAdd, PLSceneWorkbench self_) {
 				this.zoomAdd = zoomAdd;
 				workbench = self_;
 			}
