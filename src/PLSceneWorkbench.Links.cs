@@ -68,10 +68,10 @@ public partial class PLSceneWorkbench : PLScene
     public virtual PLPart FindPartBySource (GameObject srcPoint) {
         Array listPart = this.p_content.p_selectedSlot.parts.listPart;
         for(int idxPart=0; idxPart<listPart.length; idxPart++) {
-            PLPart selecetdPart = ((PLPart)listPart[idxPart]);
-            Transform transformPart = selecetdPart.@object.transform;
+            PLPart part = ((PLPart)listPart[idxPart]);
+            Transform transformPart = part.@object.transform;
             for (Transform transform=srcPoint.transform; transform != null; transform=transform.transform.parent) {
-                if (transform == transformPart) return selecetdPart;
+                if (transform == transformPart) return part;
             }
         }
         return null;

@@ -136,7 +136,7 @@ public partial class PLSceneWorkbench : PLScene
 			GameObject		obj;
 			PLPart			factor0, factor1;
 			UnityScript.Lang.Array		listLink = null;
-			PLLink			link, linkCouter;
+			PLLink			link, counterLink;
 			
 			counter = 0;
 			for(int i=0; i<listPart.length; i++) {
@@ -159,8 +159,8 @@ public partial class PLSceneWorkbench : PLScene
 					if(link.complete == true){
 						continue;
 					}
-					PLPart collejob = FindPartByPoint0(link.counter);
-					if(factor1 == collejob){
+					PLPart counterPart = FindPartByPoint0(link.counter);
+					if(factor1 == counterPart){
 						linked.Push(link);
 						link.type = inType;
 						if(link.complete == false){
@@ -177,11 +177,11 @@ public partial class PLSceneWorkbench : PLScene
 								s_colorStrong[link.type-1], s_colorStrongTrans,
 								elapse+elapse0, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE
 							);
-							linkCouter = FindLinkByPoint0(link.counter);
-							if(linkCouter != null){
-								linkCouter.type = inType;
+							counterLink = FindLinkByPoint0(link.counter);
+							if(counterLink != null){
+								counterLink.type = inType;
 								// visible point
-								obj = linkCouter.shape0;
+								obj = counterLink.shape0;
 								obj.renderer.material.mainTexture = p_texAssemPointNormal[inType-1];
 								srcFactor = new PLObjRef(obj.transform.position, Quaternion.identity, new Vector3(1,1,1), s_colorStrong[inType-1]);
 

@@ -123,9 +123,9 @@ public partial class PLSceneWorkbench : PLScene {
 		if(tr.localPosition.y != p_leverHigh && tr.localPosition.y != p_leverLow) {
 			PLParts parts = p_content.p_selectedParts;
 			{
-				Vector3 _ = tr.localPosition;
-				_.y = p_leverLow;
-				p_mainFrm.StartAnimationObject(p_objLeverSwitch, tr.localPosition, _, 0, 0.2F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS);
+				Vector3 position = tr.localPosition;
+				position.y = p_leverLow;
+				p_mainFrm.StartAnimationObject(p_objLeverSwitch, tr.localPosition, position, 0, 0.2F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS);
 			}
 			p_mainFrm.StartAnimationObject(parts.handlingPart0.@object, null, parts.handlingSrc0, 0, 0.2F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
 			p_mainFrm.StartAnimationObject(parts.handlingPart1.@object, null, parts.handlingSrc1, 0, 0.2F, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
@@ -413,9 +413,9 @@ public partial class PLSceneWorkbench : PLScene {
 								for(j = 0 ; j < tmpListCollidePart.length ; j++) {
 									curPart = (PLPart) tmpListCollidePart[j];
 									tr = curPart.@object.transform;
-									var _ = (PLObjRef) tmpListTransform[j];
-									tr.rotation = _.rotate;
-									tr.position = _.translate;
+									var savedRef = (PLObjRef) tmpListTransform[j];
+									tr.rotation = savedRef.rotate;
+									tr.position = savedRef.translate;
 								}
 								if(tr.renderer == null)
 									UpdatePartBounds(curPart);

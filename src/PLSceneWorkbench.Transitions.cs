@@ -88,10 +88,10 @@ public partial class PLSceneWorkbench : PLScene
                 }  
             }
 
-            int runner = LayerMask.NameToLayer("Runner");
+            int layerRunner = LayerMask.NameToLayer("Runner");
 
-            foreach (PLRunner runner1 in list) {
-                p_mainFrm.SetLayerRecursively(runner1.@object, runner);
+            foreach (PLRunner runner in list) {
+                p_mainFrm.SetLayerRecursively(runner.@object, layerRunner);
             }
             timeOfAnimation = ShowListSlot(true);
             yield return new WaitForSeconds(timeOfAnimation);
@@ -112,14 +112,14 @@ public partial class PLSceneWorkbench : PLScene
 
             PL_ANIPARAM aniparam = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH;
 
-            foreach (PLRunner runner1 in list) {
-                obj       = runner1.@object;
-                reference = runner1.reference;
+            foreach (PLRunner runner in list) {
+                obj       = runner.@object;
+                reference = runner.reference;
                 PLObjRef objref = new PLObjRef(new Vector3(0, -100, 0), reference.rotate, obj.transform.localScale);
                 p_mainFrm.StartAnimationObject(obj , objref, new PLObjRef(reference.translate, reference.rotate, reference.scale), 0.3f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
                 p_mainFrm.SetMaterialColorRecursively(obj, PLRunner.COLOR_UNFOCUSEDRUNNER, PL_COLOR.MAIN, true);
                 p_mainFrm.SetMaterialColorRecursively(obj, PLRunner.SPECULAR_UNFOCUSEDRUNNER, PL_COLOR.SPECULAR, true);
-                if (selectedRunner == runner1) {
+                if (selectedRunner == runner) {
                     p_mainFrm.StartAnimationObject(obj, Color.clear, PLRunner.COLOR_COMMON, 0.3f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, aniparam);
                     p_mainFrm.StartAnimationObject(obj, Color.clear, PLRunner.SPECULAR_COMMON, 0.3f, 0.3f, PL_ANICTRLTYPE.TRIGONAL, aniparam|PL_ANIPARAM.SPECULAR);
                 }

@@ -344,12 +344,12 @@ public partial class PLSceneWorkbench : PLScene
             p_objSlotCursor.renderer.material.color = c;
         }
         
-        INFORMATION_COMPONENT part = INFORMATION_COMPONENT.RUNNER01;
-        part += p_content.p_countOfRunner;
+        INFORMATION_COMPONENT firstHiddenRunner = INFORMATION_COMPONENT.RUNNER01;
+        firstHiddenRunner += p_content.p_countOfRunner;
         int layerUI = LayerMask.NameToLayer("UI");
         for( int i=0; i<23; ++i)
             if (( i == 7 ) ||  // background
-                ((part <= (INFORMATION_COMPONENT)i ) && ( i < 20 ))
+                ((firstHiddenRunner <= (INFORMATION_COMPONENT)i ) && ( i < 20 ))
                )
                 p_objects[i].layer = 0; // hide       
             else
