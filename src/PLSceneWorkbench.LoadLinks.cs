@@ -29,7 +29,7 @@ public partial class PLSceneWorkbench : PLScene
 					StartCoroutine(UpdateSlotTouchEvent(ret));
 			}
 		}		
-		return 0;
+		return PL_EVENT.NONE;
 	}
 	
 	// function ---------------------------

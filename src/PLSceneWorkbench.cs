@@ -178,8 +178,8 @@ public partial class PLSceneWorkbench : PLScene
         // structure
         if (p_objects == null)
         {
-            p_objects = new GameObject[23];
-            for( int i=0; i<23; ++i){
+            p_objects = new GameObject[(int)INFORMATION_COMPONENT.COUNT];
+            for( int i=0; i<(int)INFORMATION_COMPONENT.COUNT; ++i){
                 GameObject go = p_mainFrm.FindObjectByName( p_objectInformation, names[i]);
                 go.renderer.material = p_mainFrm.GenerateUIMaterial(materials[i]);
                 p_objects[i] = go;
@@ -347,8 +347,8 @@ public partial class PLSceneWorkbench : PLScene
         INFORMATION_COMPONENT firstHiddenRunner = INFORMATION_COMPONENT.RUNNER01;
         firstHiddenRunner += p_content.p_countOfRunner;
         int layerUI = LayerMask.NameToLayer("UI");
-        for( int i=0; i<23; ++i)
-            if (( i == 7 ) ||  // background
+        for( int i=0; i<(int)INFORMATION_COMPONENT.COUNT; ++i)
+            if (( i == (int)INFORMATION_COMPONENT.BACKGROUND ) ||  // background
                 ((firstHiddenRunner <= (INFORMATION_COMPONENT)i ) && ( i < 20 ))
                )
                 p_objects[i].layer = 0; // hide       
