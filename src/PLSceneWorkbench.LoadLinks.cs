@@ -109,7 +109,7 @@ public partial class PLSceneWorkbench : PLScene
 					lineRenderer.material.color = new Color(lineRenderer.material.color.r, lineRenderer.material.color.g,
 															lineRenderer.material.color.b, 0);
 					if(link.weak == false)
-						color = s_colorStrong[(int)link.type-1];
+						color = s_colorStrong[link.type-1];
 					else
 						color = s_colorWeak;
 					p_mainFrm.StartAnimationObject(	link.shape0, s_colorStrongTrans, color,
@@ -242,7 +242,7 @@ public partial class PLSceneWorkbench : PLScene
 				shape.renderer.material.color = new Color(shape.renderer.material.color.r, shape.renderer.material.color.g, shape.renderer.material.color.b, 0);
 				shape.transform.localScale = Vector3.one * 0.1f;
 
-				PLLink link = new PLLink(shapeAttached as GameObject, null, shape, null, obj as GameObject);
+				PLLink link = new PLLink(shapeAttached, null, shape, null, obj);
 				part.links.Push(link);
  
 				if(selfIsAssembledPart == true){

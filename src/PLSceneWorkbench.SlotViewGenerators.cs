@@ -23,8 +23,8 @@ public partial class PLSceneWorkbench : PLScene {
 					position = lever.localPosition;
 					position.y = workbench.p_leverLow;
 					workbench.p_mainFrm.StartAnimationObject(workbench.p_objLeverSwitch, lever.localPosition, position, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS);
-					workbench.p_mainFrm.StartAnimationObject(parts.handlingPart0.@object, (PLObjRef)null, parts.handlingSrc0, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
-					workbench.p_mainFrm.StartAnimationObject(parts.handlingPart1.@object, (PLObjRef)null, parts.handlingSrc1, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
+					workbench.p_mainFrm.StartAnimationObject(parts.handlingPart0.@object, null, parts.handlingSrc0, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
+					workbench.p_mainFrm.StartAnimationObject(parts.handlingPart1.@object, null, parts.handlingSrc1, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
 					workbench.AnimationLinkLine(0f, 0.2f);
 					return Yield(2, new WaitForSeconds(0.2f));
 				}

@@ -45,7 +45,7 @@ public partial class PLSceneWorkbench : PLScene
                 run       = list[index] as PLRunner;
                 tr        = run.@object.transform;
                 reference = new PLObjRef(new Vector3(0, -100, 0), tr.rotation, tr.localScale*0.1f, new Color(1, 1, 1, 0)); 
-                p_mainFrm.StartAnimationObject(run.@object, (PLObjRef)null, reference, 0, timeModel, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
+                p_mainFrm.StartAnimationObject(run.@object, null, reference, 0, timeModel, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN);
             }
             selectedSlot.Spread(true);
             timeOfAnimation    = ShowListSlot(false);
