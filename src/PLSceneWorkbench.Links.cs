@@ -90,15 +90,14 @@ public partial class PLSceneWorkbench : PLScene
     }
 
     public virtual void EnableLink (PLLink link, bool enable) {
-        bool TRUE = true;
         GameObject shapePoint = link.shape0;
         LineRenderer lineRenderer = null; 
 
         LineRenderer lineRendererPoint0 = shapePoint.GetComponent(typeof(LineRenderer)) as LineRenderer;
         LineRenderer lineRendererPoint1 = shapePoint.GetComponent(typeof(LineRenderer)) as LineRenderer;
 
-        if (enable == TRUE) {
-            if (lineRendererPoint0.enabled == TRUE || lineRendererPoint1.enabled == TRUE) return;
+        if (enable) {
+            if (lineRendererPoint0.enabled || lineRendererPoint1.enabled) return;
             lineRenderer = lineRendererPoint0;
             Camera camBillboard = this.p_mainFrm.p_camBillboard;
             float lengthX = (camBillboard.ScreenToWorldPoint(this.p_extentsOfPoint2D) - camBillboard.ScreenToWorldPoint(Vector3.zero)).x;
@@ -131,12 +130,12 @@ public partial class PLSceneWorkbench : PLScene
             lineRenderer.SetWidth(lengthX, lengthX);
             lineRenderer.SetPosition(0, posPoint);
             lineRenderer.SetPosition(1, posPoint);
-            lineRenderer.enabled = TRUE;
+            lineRenderer.enabled = true;
             link.timeLinked = 0.001f;
         }
         else {
             if (!lineRendererPoint0.enabled && !lineRendererPoint1.enabled) return;
-            if (lineRendererPoint0.enabled == TRUE) lineRenderer = lineRendererPoint0; else lineRenderer = lineRendererPoint1;
+            if (lineRendererPoint0.enabled) lineRenderer = lineRendererPoint0; else lineRenderer = lineRendererPoint1;
             shapePoint.renderer.material.mainTexture = this.p_texAssemPointNormal[link.type - 1];
             shapePoint.renderer.material.color = s_colorStrong[link.type - 1];
             Color colorDrag = this.p_objAssemPointDrag.renderer.material.color;
@@ -301,7 +300,6 @@ public partial class PLSceneWorkbench : PLScene
     }
 
     public virtual IEnumerator ChangeWeakLink (PLLink link, bool weak) {
-        bool TRUE = true;
         if (link == null || link.point1 == null) yield break;
         GameObject shape = link.shape0;
         LineRenderer lineRenderer = shape.GetComponent(typeof(LineRenderer)) as LineRenderer;
@@ -321,7 +319,7 @@ public partial class PLSceneWorkbench : PLScene
         var scaleSrc = 1.0f;
         var scaleDst = 0.0f;
 
-        if (weak == TRUE) {
+        if (weak) {
             colorSrc = s_colorStrong[link.type - 1];
             colorDst = s_colorWeak;
             scaleSrc = 1.0f;
@@ -371,7 +369,6 @@ public partial class PLSceneWorkbench : PLScene
     }
 
     public virtual void ResizeLink () {
-        bool TRUE = true;
         
         Camera camBillboard = p_mainFrm.p_camBillboard;
  
@@ -401,7 +398,7 @@ public partial class PLSceneWorkbench : PLScene
                 mesh.RecalculateBounds();
                 
                 LineRenderer lineRenderer = shape.GetComponent(typeof(LineRenderer)) as LineRenderer;
-                if (lineRenderer.enabled == TRUE) { lineRenderer.SetWidth(halfX, halfX); }
+                if (lineRenderer.enabled) { lineRenderer.SetWidth(halfX, halfX); }
             }
         }
 
@@ -412,7 +409,6 @@ public partial class PLSceneWorkbench : PLScene
     }
     
     public virtual void UpdateLink () {
-        bool TRUE = true;
         PLParts parts = p_content.p_selectedParts;
         Array listPart = parts.listPart;
         for(int idx0=0; idx0<listPart.length; idx0++) {
@@ -425,7 +421,7 @@ public partial class PLSceneWorkbench : PLScene
                 if (shapePoint1 != null) {
                     shapePoint1.transform.rotation = Quaternion.identity;
                     LineRenderer lineRenderer = shapePoint0.GetComponent(typeof(LineRenderer)) as LineRenderer;
-                    if (lineRenderer.enabled == TRUE) {
+                    if (lineRenderer.enabled) {
                         lineRenderer.SetPosition(0, shapePoint0.transform.position);
                         lineRenderer.SetPosition(1, shapePoint1.transform.position);
                     }
@@ -435,25 +431,24 @@ public partial class PLSceneWorkbench : PLScene
     }
 
     public virtual void UpdateMap () {
-        bool TRUE = true;
 
         Array listRunner = p_content.p_listRunner;
         for(int idxListRunner=0; idxListRunner<listRunner.length; idxListRunner++) {
             PLRunner runner = ((PLRunner)listRunner[idxListRunner]);
             
             if (p_mainFrm.PLButton(runner.objectMap, this.p_touchPoint)) {
-                this.StartNavigationRunner(idxListRunner, TRUE);
+                this.StartNavigationRunner(idxListRunner, true);
                 this.p_status &= ~PL_WORKBENCHSTATUS.VIEWCHANGEABLE_MAP;
                 return;
             }
         }
         PLRunner selectedRunner = p_content.p_selectedRunner;
         if (p_mainFrm.UI_RectOriginToScreen(0, MainFrm.s_deviceHeight - 730, 512, 44).Contains(this.p_touchPoint)) {  // left
-            this.StartNavigationRunner(selectedRunner.index - 1, TRUE);
+            this.StartNavigationRunner(selectedRunner.index - 1, true);
             this.p_status &= ~PL_WORKBENCHSTATUS.VIEWCHANGEABLE_MAP;
         }
         else if (p_mainFrm.UI_RectOriginToScreen(512, MainFrm.s_deviceHeight - 730, 1024, 44).Contains(this.p_touchPoint)) {  // right
-            this.StartNavigationRunner(selectedRunner.index + 1, TRUE);
+            this.StartNavigationRunner(selectedRunner.index + 1, true);
             this.p_status &= ~PL_WORKBENCHSTATUS.VIEWCHANGEABLE_MAP;
         }
     }

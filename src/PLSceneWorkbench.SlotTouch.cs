@@ -137,7 +137,6 @@ public partial class PLSceneWorkbench : PLScene {
 	
 	public virtual IEnumerator UpdateSlotTouchEvent(PLScene.PL_EVENT _event) {
 		PLPart curPart = null;
-		bool _enable = true;
 		int i, j;
 		Camera camRunner = p_mainFrm.p_camRunner;
 		Camera camBillboard = p_mainFrm.p_camBillboard;
@@ -210,7 +209,7 @@ public partial class PLSceneWorkbench : PLScene {
 							var part = (PLPart) listPart[i];
 							for(j = 0 ; j < part.links.length ; j++) {
 								var link = (PLLink) part.links[j];
-								if(link.point1 && link.weak == _enable)
+								if(link.point1 && link.weak)
 									StartCoroutine(ChangeWeakLink(link, false));
 							}
 						}
@@ -290,7 +289,7 @@ public partial class PLSceneWorkbench : PLScene {
 						}
 						for(i = 0 ; i < unassembledListPart.length ; i++) {
 							var part = (PLPart) unassembledListPart[i];
-							if(p_mainFrm.PLButton(part.@object, p_touchPoint, camRunner) && part.enableControl == _enable) {
+							if(p_mainFrm.PLButton(part.@object, p_touchPoint, camRunner) && part.enableControl) {
 								newSelectedPart = part;
 								break;
 							}
@@ -403,7 +402,7 @@ public partial class PLSceneWorkbench : PLScene {
 							tmpListPart.Push(assembledPart);
 						for(i = 0 ; i < unassembledListPart.length ; i++) {
 							curPart = (PLPart) unassembledListPart[i];
-							if(part == curPart || curPart.enableControl != _enable) continue;
+							if(part == curPart || !curPart.enableControl) continue;
 							tmpListPart.Push(curPart);
 						}
 						ProcessPartCollision(part, tmpListPart, tmpListCollidePart,	tmpListBounds, tmpListTransform);
