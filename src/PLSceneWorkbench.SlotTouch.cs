@@ -90,18 +90,15 @@ public partial class PLSceneWorkbench : PLScene {
 	public virtual IEnumerator UpdatLever() {
 		Transform tr = p_objLeverSwitch.transform;
 		{
-			float _ = p_mainFrm.p_camRunnerUI.ScreenToWorldPoint(p_touchPoint).y;
-			Vector3 local_0 = tr.position;
-			float local_1 = _;
-			Vector3 local_2 = local_0; local_2.y = local_1; Vector3 local_3 = local_2;
-			tr.position = local_3;
+			float y = p_mainFrm.p_camRunnerUI.ScreenToWorldPoint(p_touchPoint).y;
+			Vector3 position = tr.position;
+			position.y = y;
+			tr.position = position;
 		}
 		if(tr.localPosition.y > p_leverHigh) {
-			float _ = p_leverHigh;
-			Vector3 _Local_0 = tr.localPosition;
-			float _Local_1 = _;
-			Vector3 _Local_2 = _Local_0; _Local_2.y = _Local_1; Vector3 _Local_3 = _Local_2;
-			tr.localPosition = _Local_3;
+			Vector3 position = tr.localPosition;
+			position.y = p_leverHigh;
+			tr.localPosition = position;
 			p_status &= ~PL_WORKBENCHSTATUS.LEVERENABLE;
 			UpdateHandlingAssembleFactor(1F);
 			StartCoroutine(AssembleFactor());
@@ -109,11 +106,9 @@ public partial class PLSceneWorkbench : PLScene {
 			SetLever(false);
 		}
 		else if(tr.localPosition.y < p_leverLow) {
-			float _ = p_leverLow;
-			Vector3 _Local_0 = tr.localPosition;
-			float _Local_1 = _;
-			Vector3 _Local_2 = _Local_0; _Local_2.y = _Local_1; Vector3 _Local_3 = _Local_2;
-			tr.localPosition = _Local_3;
+			Vector3 position = tr.localPosition;
+			position.y = p_leverLow;
+			tr.localPosition = position;
 		}
 		else UpdateHandlingAssembleFactor((tr.localPosition.y - p_leverLow) / (p_leverHigh - p_leverLow));
 	}
@@ -340,19 +335,15 @@ public partial class PLSceneWorkbench : PLScene {
 							mat.color = s_colorStrong[link.type - 1];
 							if(distance < 1.2F) {
 								{
-									float _ = (1.2F - distance) / 1.2F;
-									Color _Local_0 = mat.color;
-									float _Local_1 = _;
-									Color _Local_2 = _Local_0; _Local_2.a = _Local_1; Color _Local_3 = _Local_2;
-									mat.color = _Local_3;
+									Color color = mat.color;
+									color.a = (1.2F - distance) / 1.2F;
+									mat.color = color;
 								}
 							} else {
 								{
-									int _ = 0;
-									Color _Local_0 = mat.color;
-									float _Local_1 = _;
-									Color _Local_2 = _Local_0; _Local_2.a = _Local_1; Color _Local_3 = _Local_2;
-									mat.color = _Local_3;
+									Color color = mat.color;
+									color.a = 0;
+									mat.color = color;
 								}
 							}
 						}
