@@ -202,11 +202,11 @@ public partial class PLSceneWorkbench : PLScene
                 p_mainFrm.StartAnimationObject(part0.@object, axis, 20, t0, t1, PL_ANICTRLTYPE.DECREASE);
                 axis = -axis;
                 p_mainFrm.StartAnimationObject(part1.@object, axis, 20, t0, t1, PL_ANICTRLTYPE.DECREASE);
-                PL_ANIPARAM param_1 = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH;
+                PL_ANIPARAM aniParam = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH;
                 p_mainFrm.StartAnimationObject(part0.@object, parts.handlingDst0.translate, parts.handlingSrc0.translate, 
-				                               t0, t1, PL_ANICTRLTYPE.TRIGONAL, param_1);
+				                               t0, t1, PL_ANICTRLTYPE.TRIGONAL, aniParam);
                 p_mainFrm.StartAnimationObject(part1.@object, parts.handlingDst1.translate, parts.handlingSrc1.translate, 
-				                               t0, t1, PL_ANICTRLTYPE.TRIGONAL, param_1);
+				                               t0, t1, PL_ANICTRLTYPE.TRIGONAL, aniParam);
                 AnimationLinkLine((float)0, t0 + t1);
                 yield return new WaitForSeconds(t0);
 
@@ -345,11 +345,11 @@ public partial class PLSceneWorkbench : PLScene
 
     public virtual bool DestroyLinkFalse()
     {
-        Array lisLinkForTest = p_content.p_selectedSlot.parts.listAvailableAssemble;
+        Array listAvailableAssemble = p_content.p_selectedSlot.parts.listAvailableAssemble;
         Array listLinkDestroy = new Array();
-        for (int i = 0; i < lisLinkForTest .length ; i ++)
+        for (int i = 0; i < listAvailableAssemble .length ; i ++)
 		{
-			PLAssemble assemble = (PLAssemble)lisLinkForTest[i];
+			PLAssemble assemble = (PLAssemble)listAvailableAssemble[i];
 		
             Array links = assemble.listLink;
             for (int j = 0; j < links .length ; j ++)
@@ -391,23 +391,23 @@ public partial class PLSceneWorkbench : PLScene
             IEnumerator temp_iterator = UnityRuntimeServices.GetEnumerator(tr);
             while (temp_iterator.MoveNext())
             {
-                Transform any = (Transform)temp_iterator.Current;
-                listTransform.Push(any);
-                UnityRuntimeServices.Update(temp_iterator, any);
+                Transform child = (Transform)temp_iterator.Current;
+                listTransform.Push(child);
+                UnityRuntimeServices.Update(temp_iterator, child);
             }
             tr.DetachChildren();
             Vector3 translate = Vector3.zero;
             for (int i = 0; i < listTransform .length ; i ++)
 			{
-				Transform any = (Transform)listTransform[i];
+				Transform child = (Transform)listTransform[i];
 			
-                if (any.renderer == null)
+                if (child.renderer == null)
                 {
-                    translate += any.transform.position;
+                    translate += child.transform.position;
                 }
                 else
                 {
-                    translate += any.renderer.bounds.center;
+                    translate += child.renderer.bounds.center;
                 }
             }
             translate /= listTransform.length;
@@ -415,9 +415,9 @@ public partial class PLSceneWorkbench : PLScene
             tr.rotation = rotate;
             for (int i = 0; i < listTransform .length ; i ++)
 			{
-				Transform any = (Transform)listTransform[i];
+				Transform child = (Transform)listTransform[i];
 			
-                any.parent = tr;
+                child.parent = tr;
             }
         }
         UpdatePartBounds(parts.assembledPart);
@@ -548,10 +548,10 @@ public partial class PLSceneWorkbench : PLScene
             for (int j = 0; j < links.length; j++)
             {
                 PLLink link = (PLLink)links[j];
-                GameObject point0 = link.shape0;
-                GameObject point1 = link.shape1;
-                if (((LineRenderer)point0.GetComponent(typeof(LineRenderer))).enabled == yh 
-				    || point1 && ((LineRenderer)point1.GetComponent(typeof(LineRenderer))).enabled == yh)
+                GameObject shape0 = link.shape0;
+                GameObject shape1 = link.shape1;
+                if (((LineRenderer)shape0.GetComponent(typeof(LineRenderer))).enabled == yh 
+				    || shape1 && ((LineRenderer)shape1.GetComponent(typeof(LineRenderer))).enabled == yh)
                 {
                     continue;
                 }
@@ -563,7 +563,7 @@ public partial class PLSceneWorkbench : PLScene
                 {
                     color = s_colorStrongTrans;
                 }
-                p_mainFrm.StartAnimationObject(point0, Color.clear, color, timeReserved, duration, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.SRCBEGIN);
+                p_mainFrm.StartAnimationObject(shape0, Color.clear, color, timeReserved, duration, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.SRCBEGIN);
             }
         }
     }
@@ -694,10 +694,10 @@ public partial class PLSceneWorkbench : PLScene
 
     public virtual bool ExistPartInParts(PLPart part, PLParts parts)
     {
-        Array listUnassemblePart = parts.listPart;
-        for (int i = 0; i < listUnassemblePart.length; i++)
+        Array listPart = parts.listPart;
+        for (int i = 0; i < listPart.length; i++)
         {
-            if (RuntimeServices.EqualityOperator(part, listUnassemblePart[i]))
+            if (RuntimeServices.EqualityOperator(part, listPart[i]))
             {
                 return true;
             }

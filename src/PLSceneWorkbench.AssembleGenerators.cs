@@ -52,7 +52,7 @@ public partial class PLSceneWorkbench : PLScene
 
 			internal Color colorCamBackground;
 
-			internal bool active;
+			internal bool lastSuccessProcess;
 
 			internal int successCount;
 
@@ -68,7 +68,7 @@ public partial class PLSceneWorkbench : PLScene
 
 			internal PLLink link;
 
-			internal PLLink nextLink;
+			internal PLLink counterLink;
 
 			internal Transform transform0;
 
@@ -137,7 +137,7 @@ public partial class PLSceneWorkbench : PLScene
 				colorCamBackground = camBackground.backgroundColor;
 				self.p_status = self.p_status & ~PL_WORKBENCHSTATUS.VIEWENABLE;
 				camBackground.backgroundColor = Color.white;
-				active = false;
+				lastSuccessProcess = false;
 				successCount = 0;
 				correct = false;
 				listAssemble = parts.listAssemble;
@@ -161,7 +161,7 @@ public partial class PLSceneWorkbench : PLScene
 					correct = instAssemble.correct;
 					if (correct)
 					{
-						active = true;
+						lastSuccessProcess = true;
 						instAssemble.complete = true;
 						delay = 0.3f;
 						object first = links[0];
@@ -262,7 +262,7 @@ public partial class PLSceneWorkbench : PLScene
 						continue;
 					}
 
-					active = false;
+					lastSuccessProcess = false;
 					if (successCount > 0)
 					{
 						self.p_mainFrm.StartAnimationObject(background, background.guiTexture.color, Color.white * 0.3f, 0f, 0.2f, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
@@ -277,10 +277,10 @@ public partial class PLSceneWorkbench : PLScene
 							candidate = RuntimeServices.Coerce(candidate, typeof(PLLink));
 						}
 						link = (PLLink)candidate;
-						nextLink = self.FindLinkByPoint0(link.point1);
-						if (nextLink != null && !nextLink.complete && nextLink.point1 != null && nextLink.point1 != (UnityEngine.Object)nextLink.counter)
+						counterLink = self.FindLinkByPoint0(link.point1);
+						if (counterLink != null && !counterLink.complete && counterLink.point1 != null && counterLink.point1 != (UnityEngine.Object)counterLink.counter)
 						{
-							link = nextLink;
+							link = counterLink;
 							break;
 						}
 						if (!link.complete && link.point1 != null && link.point1 != (UnityEngine.Object)link.counter)
@@ -515,7 +515,7 @@ public partial class PLSceneWorkbench : PLScene
 
 			internal float widthLine;
 
-			internal PLPart plTemp;
+			internal PLPart selectedPart;
 
 			internal PLPart assembled;
 
@@ -525,13 +525,13 @@ public partial class PLSceneWorkbench : PLScene
 
 			internal GameObject shape1;
 
-			internal PLPart plTemp0;
+			internal PLPart part;
 
 			internal PLObjRef src;
 
 			internal PLObjRef dst;
 
-			internal PLPart plTemp1;
+			internal PLPart counterPart;
 
 			internal PLAssemble instAssemble;
 
@@ -604,13 +604,13 @@ public partial class PLSceneWorkbench : PLScene
 				yield return new WaitForSeconds(0.35f);
 
 				lineShape.enabled = false;
-				plTemp = self.p_content.p_selectedPart;
+				selectedPart = self.p_content.p_selectedPart;
 				assembled = self.p_content.p_selectedParts.assembledPart;
 				destColor = default(Color);
 				shape0 = link.shape0;
 				shape1 = link.shape1;
-				plTemp0 = self.FindPartByPoint0_old(link.point0);
-				if (RuntimeServices.EqualityOperator(plTemp0, plTemp) || (self.IsAssembledPart(plTemp0) && RuntimeServices.EqualityOperator(plTemp, assembled)))
+				part = self.FindPartByPoint0_old(link.point0);
+				if (RuntimeServices.EqualityOperator(part, selectedPart) || (self.IsAssembledPart(part) && RuntimeServices.EqualityOperator(selectedPart, assembled)))
 				{
 					destColor = s_colorStrong[link.type - 1];
 				}
@@ -625,8 +625,8 @@ public partial class PLSceneWorkbench : PLScene
 				src = new PLObjRef(shape0.transform.position, Quaternion.identity, shape0.transform.localScale);
 				dst = new PLObjRef(shape0.transform.position, Quaternion.identity, Vector3.one);
 				self.p_mainFrm.StartAnimationObject(shape0, src, dst, 0f, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.NONE);
-				plTemp1 = self.FindPartByPoint0_old(link.point1);
-				if (RuntimeServices.EqualityOperator(plTemp1, plTemp) || (self.IsAssembledPart(plTemp1) && RuntimeServices.EqualityOperator(plTemp, assembled)))
+				counterPart = self.FindPartByPoint0_old(link.point1);
+				if (RuntimeServices.EqualityOperator(counterPart, selectedPart) || (self.IsAssembledPart(counterPart) && RuntimeServices.EqualityOperator(selectedPart, assembled)))
 				{
 					destColor = s_colorStrong[link.type - 1];
 				}

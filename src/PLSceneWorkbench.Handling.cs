@@ -47,7 +47,7 @@ public partial class PLSceneWorkbench : PLScene {
 	{
 		int i = 0;//!< カウント用のインデックス
 		Bounds partBounds;//!< パーツのバウンド
-		Vector3 newBounds;//!< パーツ移動後の位置ベクトル
+		Vector3 newTranslate;//!< パーツ移動後の位置ベクトル
 		Vector3 partTranslate;//!< パーツの位置ベクトル
 		Quaternion partRotation;//!< パーツの姿勢
 
@@ -72,8 +72,8 @@ public partial class PLSceneWorkbench : PLScene {
 				partBounds = part.bounds;
 			}
 			//初期化3: 移動後の部品の位置と移動量を求めておく
-			newBounds = part.@object.transform.position;
-			delta = newBounds - partTranslate;
+			newTranslate = part.@object.transform.position;
+			delta = newTranslate - partTranslate;
 			
 			//一時情報を設定
 			tmpListCollidePart.Push(part);
@@ -87,8 +87,8 @@ public partial class PLSceneWorkbench : PLScene {
 			partTranslate = ref_partTranslate.translate;
 			partRotation = ref_partTranslate.rotate;
 			partBounds = (Bounds)tmpListBounds[tmpListTransform.length-1];//移動前の衝突領域
-			newBounds = part.@object.transform.position;//!< 移動後の部品の中心位置
-			delta = newBounds - partTranslate;//移動量ベクトル
+			newTranslate = part.@object.transform.position;//!< 移動後の部品の中心位置
+			delta = newTranslate - partTranslate;//移動量ベクトル
 		}
 		
 		//衝突対応していないパーツが無ければ処理終了する
@@ -110,8 +110,8 @@ public partial class PLSceneWorkbench : PLScene {
 			translate0 = object0.@object.transform.position;
 			float dx0 = partTranslate.x - translate0.x;//x座標の差(移動前)
 			float dy0 = partTranslate.y - translate0.y;//y座標の差(移動前)
-			float dx1 = newBounds.x - translate0.x;//x座標の差(移動後)
-			float dy1 = newBounds.y - translate0.y;//y座標の差(移動後)
+			float dx1 = newTranslate.x - translate0.x;//x座標の差(移動後)
+			float dy1 = newTranslate.y - translate0.y;//y座標の差(移動後)
 			float distanceSq0 = dx0 * dx0 + dy0 * dy0;
 			float distanceSq1 = dx1 * dx1 + dy1 * dy1;
 			
