@@ -12,7 +12,6 @@ public partial class PLSceneWorkbench : PLScene
     public virtual IEnumerator AssembleFactor()
     {
         PLLink link = default(PLLink);
-        bool yh = true;
         float t0 = default(float);
         float t1 = default(float);
         int i = default(int);
@@ -51,7 +50,7 @@ public partial class PLSceneWorkbench : PLScene
             {
                 continue;
             }
-            if (assemble.correct == yh)
+            if (assemble.correct)
             {
                 successAssemble = true;
             }
@@ -59,7 +58,7 @@ public partial class PLSceneWorkbench : PLScene
             {
                 successAssemble = false;
             }
-            if (successAssemble == yh)
+            if (successAssemble)
             {
                 lastSuccessProcess = true;
                 assemble.complete = true;
@@ -232,7 +231,7 @@ public partial class PLSceneWorkbench : PLScene
             }
         }
         parts.complete = partsComplete;
-        if (parts.complete == yh)
+        if (parts.complete)
         {
             Array listPart = parts.listPart;
             Array listAttached = parts.assembledPart.pointsAttached;
@@ -250,12 +249,12 @@ public partial class PLSceneWorkbench : PLScene
             }
         }
         t1 = 1.6f;
-        if (parts.complete == yh)
+        if (parts.complete)
         {
             parts.handlingDst0.rotate.ToAngleAxis(out angle, out axis);
             p_mainFrm.StartAnimationObject(parts.assembledPart.@object, axis, 20, (float)0, t1, PL_ANICTRLTYPE.DECREASE);
             AnimationLinkLine((float)0, t1);
-            if (p_content.p_goalParts.complete == yh)
+            if (p_content.p_goalParts.complete)
             {
                 p_mainFrm.Play((AudioClip)p_listSoundclip[7]);
 
@@ -269,7 +268,7 @@ public partial class PLSceneWorkbench : PLScene
         p_mainFrm.StartAnimationObject(objBg, objBg.guiTexture.color, Color.white * 0.3f, (float)0, t1 - 0.3f, 
 		                               PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
         ShowPartInAssembling((float)0, t1 - 0.8f, true, true);
-        if (parts.complete == yh)
+        if (parts.complete)
         {
             yield return new WaitForSeconds(t1 - 1f);
         }
@@ -296,7 +295,7 @@ public partial class PLSceneWorkbench : PLScene
 					{
 						link = (PLLink)links[j];
 					
-                        if (link.complete == yh)
+                        if (link.complete)
                         {
                             continue;
                         }
@@ -313,7 +312,7 @@ public partial class PLSceneWorkbench : PLScene
 				{
 					link = (PLLink)links[j];
 				
-                    if (link.complete == yh)
+                    if (link.complete)
                     {
                         continue;
                     }
@@ -325,7 +324,7 @@ public partial class PLSceneWorkbench : PLScene
         }
         camBackground.backgroundColor = bgColor;
         yield return new WaitForSeconds(0.3f);
-        if ((!RuntimeServices.EqualityOperator(parts, p_content.p_goalParts) && parts.complete == yh))
+        if ((!RuntimeServices.EqualityOperator(parts, p_content.p_goalParts) && parts.complete))
         {
             StartCoroutine_Auto(AssembleToSlotByDirect(parts));
         }
@@ -334,7 +333,7 @@ public partial class PLSceneWorkbench : PLScene
             SetLever();
             p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
         }
-        if (p_content.p_goalParts.complete == yh)
+        if (p_content.p_goalParts.complete)
         {
             p_content.p_completeAssemble = true;
             p_content.p_progress = false;
@@ -522,7 +521,6 @@ public partial class PLSceneWorkbench : PLScene
 
     public virtual void ShowPartInAssembling(float timeReserved, float duration, bool show, bool exceptPoint)
     {
-        bool yh = true;
         float alpha = 0;
         Color color = default(Color);
         PLParts parts = p_content.p_selectedSlot.parts;
@@ -531,7 +529,7 @@ public partial class PLSceneWorkbench : PLScene
         {
             PLPart part = (PLPart)listPart[i];
             GameObject gameObject = part.@object;
-            if (show == yh)
+            if (show)
             {
                 alpha = 1;
             }
@@ -540,7 +538,7 @@ public partial class PLSceneWorkbench : PLScene
                 alpha = 0.2f;
             }
             ShowPartInAssemblingIterative(gameObject, timeReserved, duration, alpha);
-            if (exceptPoint == yh)
+            if (exceptPoint)
             {
                 continue;
             }
@@ -550,12 +548,12 @@ public partial class PLSceneWorkbench : PLScene
                 PLLink link = (PLLink)links[j];
                 GameObject shape0 = link.shape0;
                 GameObject shape1 = link.shape1;
-                if (((LineRenderer)shape0.GetComponent(typeof(LineRenderer))).enabled == yh 
-				    || shape1 && ((LineRenderer)shape1.GetComponent(typeof(LineRenderer))).enabled == yh)
+                if (((LineRenderer)shape0.GetComponent(typeof(LineRenderer))).enabled 
+				    || shape1 && ((LineRenderer)shape1.GetComponent(typeof(LineRenderer))).enabled)
                 {
                     continue;
                 }
-                if (show == yh)
+                if (show)
                 {
                     color = s_colorStrong[link.type - 1];
                 }
@@ -570,9 +568,8 @@ public partial class PLSceneWorkbench : PLScene
 
     public virtual void ShowPartInAssemblingIterative(GameObject @object, float timeReserved, float duration, float alpha)
     {
-        bool yh = true;
         Renderer renderer = @object.renderer;
-        if (IsPartObject(@object) == yh && renderer != null)
+        if (IsPartObject(@object) && renderer != null)
         {
             Color color = renderer.material.color;
             Color dst = new Color(color.r, color.g, color.b, alpha);

@@ -665,13 +665,11 @@ public partial class PLSceneWorkbench : PLScene {
 	 */
 	public virtual void GetAssembleTransform(GameObject point0, GameObject point1, PLObjRef refDst0, PLObjRef refDst1)
 	{
-		GameObject point0a = point0;
-		GameObject point1a = point1;
-		Transform t0 = point0a.transform;
-		Transform t1 = point1a.transform;
+		Transform t0 = point0.transform;
+		Transform t1 = point1.transform;
 		
-		PLPart part0 = FindPartByPoint0(point0a);
-		PLPart part1 = FindPartByPoint0(point1a);
+		PLPart part0 = FindPartByPoint0(point0);
+		PLPart part1 = FindPartByPoint0(point1);
 		
 		Transform tp0 = part0.@object.transform;
 		Transform tp1 = part1.@object.transform;
