@@ -70,18 +70,18 @@ public partial class PLSceneWorkbench : PLScene
                 part1 = FindPartByPoint0(link.point1);
                 if (countAssembling > 0)
                 {
-                    p_mainFrm.StartAnimationObject(bg, bg.guiTexture.color, Color.white * 0.3f, (float)0, 0.2f, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
-                    ShowPartInAssembling((float)0, 0.1f, true, true);
+                    p_mainFrm.StartAnimationObject(bg, bg.guiTexture.color, Color.white * 0.3f, 0, 0.2f, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
+                    ShowPartInAssembling(0, 0.1f, true, true);
                     yield return new WaitForSeconds(0.2f);
                 }
                 if (countAssembling > 0)
                 {
                     GetAssembleTransform(point0, point1, parts.handlingDst0, parts.handlingDst1);
-                    p_mainFrm.StartAnimationObject(part0.@object, null, parts.handlingDst0, (float)0, t0, 
+                    p_mainFrm.StartAnimationObject(part0.@object, null, parts.handlingDst0, 0, t0, 
 					                               PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.SRCBEGIN);
-                    p_mainFrm.StartAnimationObject(part1.@object, null, parts.handlingDst1, (float)0, t0, 
+                    p_mainFrm.StartAnimationObject(part1.@object, null, parts.handlingDst1, 0, t0, 
 					                               PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.SRCBEGIN);
-                    AnimationLinkLine((float)0, t0);
+                    AnimationLinkLine(0, t0);
 
                     StartCoroutine_Auto(p_mainFrm.Play((AudioClip)p_listSoundclip[6], t0));
                 }
@@ -89,8 +89,8 @@ public partial class PLSceneWorkbench : PLScene
                 {
 					p_mainFrm.Play((AudioClip)p_listSoundclip[6]);
                 }
-                p_mainFrm.StartAnimationObject(bg, bg.guiTexture.color, new Color(1, 1, 1, (float)0) * 0.3f, t0 - 0.1f, 0.1f, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
-                ShowPartInAssembling((float)0, t0, false, false);
+                p_mainFrm.StartAnimationObject(bg, bg.guiTexture.color, new Color(1, 1, 1, 0) * 0.3f, t0 - 0.1f, 0.1f, PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
+                ShowPartInAssembling(0, t0, false, false);
                 yield return new WaitForSeconds(t0 + 0.1f);
                 UpdateCompleteAssemble(assemble);
                 if ((!RuntimeServices.EqualityOperator(part0, assembledPart) && !RuntimeServices.EqualityOperator(part1, assembledPart)))
@@ -151,9 +151,9 @@ public partial class PLSceneWorkbench : PLScene
                 lastSuccessProcess = false;
                 if (countAssembling > 0)
                 {
-                    p_mainFrm.StartAnimationObject(bg, bg.guiTexture.color, Color.white * 0.3f, (float)0, 0.2f, 
+                    p_mainFrm.StartAnimationObject(bg, bg.guiTexture.color, Color.white * 0.3f, 0, 0.2f, 
 					                               PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
-                    ShowPartInAssembling((float)0, 0.1f, true, true);
+                    ShowPartInAssembling(0, 0.1f, true, true);
                     yield return new WaitForSeconds(0.2f);
                 }
                 for (j = 0; j < links.length; j++)
@@ -192,9 +192,9 @@ public partial class PLSceneWorkbench : PLScene
                     parts.handlingSrc1 = new PLObjRef(tr_part1.position, tr_part1.rotation);
                     GetAssembleTransform(point0, point1, parts.handlingDst0, parts.handlingDst1);
                     PL_ANIPARAM param = PL_ANIPARAM.EXCEPTCOLORPOINTATTACH | PL_ANIPARAM.SRCBEGIN;
-                    p_mainFrm.StartAnimationObject(part0.@object, null, parts.handlingDst0, (float)0, t0, 
+                    p_mainFrm.StartAnimationObject(part0.@object, null, parts.handlingDst0, 0, t0, 
 					                               PL_ANICTRLTYPE.TRIGONALHALF, param);
-                    p_mainFrm.StartAnimationObject(part1.@object, null, parts.handlingDst1, (float)0, t0, 
+                    p_mainFrm.StartAnimationObject(part1.@object, null, parts.handlingDst1, 0, t0, 
 					                               PL_ANICTRLTYPE.TRIGONALHALF, param);
                 }
                 tr_part0.rotation.ToAngleAxis(out angle, out axis);
@@ -206,7 +206,7 @@ public partial class PLSceneWorkbench : PLScene
 				                               t0, t1, PL_ANICTRLTYPE.TRIGONAL, aniParam);
                 p_mainFrm.StartAnimationObject(part1.@object, parts.handlingDst1.translate, parts.handlingSrc1.translate, 
 				                               t0, t1, PL_ANICTRLTYPE.TRIGONAL, aniParam);
-                AnimationLinkLine((float)0, t0 + t1);
+                AnimationLinkLine(0, t0 + t1);
                 yield return new WaitForSeconds(t0);
 
                 p_mainFrm.Play((AudioClip)p_listSoundclip[5]);
@@ -252,8 +252,8 @@ public partial class PLSceneWorkbench : PLScene
         if (parts.complete)
         {
             parts.handlingDst0.rotate.ToAngleAxis(out angle, out axis);
-            p_mainFrm.StartAnimationObject(parts.assembledPart.@object, axis, 20, (float)0, t1, PL_ANICTRLTYPE.DECREASE);
-            AnimationLinkLine((float)0, t1);
+            p_mainFrm.StartAnimationObject(parts.assembledPart.@object, axis, 20, 0, t1, PL_ANICTRLTYPE.DECREASE);
+            AnimationLinkLine(0, t1);
             if (p_content.p_goalParts.complete)
             {
                 p_mainFrm.Play((AudioClip)p_listSoundclip[7]);
@@ -265,9 +265,9 @@ public partial class PLSceneWorkbench : PLScene
             }
         }
         GameObject objBg = p_mainFrm.p_objBackground;
-        p_mainFrm.StartAnimationObject(objBg, objBg.guiTexture.color, Color.white * 0.3f, (float)0, t1 - 0.3f, 
+        p_mainFrm.StartAnimationObject(objBg, objBg.guiTexture.color, Color.white * 0.3f, 0, t1 - 0.3f, 
 		                               PL_ANICTRLTYPE.LINEAR, PL_ANIPARAM.GUITEXTURE);
-        ShowPartInAssembling((float)0, t1 - 0.8f, true, true);
+        ShowPartInAssembling(0, t1 - 0.8f, true, true);
         if (parts.complete)
         {
             yield return new WaitForSeconds(t1 - 1f);
@@ -300,7 +300,7 @@ public partial class PLSceneWorkbench : PLScene
                             continue;
                         }
                         dst = s_colorStrong[link.type - 1];
-                        p_mainFrm.StartAnimationObject(link.shape0, src, dst, (float)0, 0.3f, PL_ANICTRLTYPE.TRIGONAL, 
+                        p_mainFrm.StartAnimationObject(link.shape0, src, dst, 0, 0.3f, PL_ANICTRLTYPE.TRIGONAL, 
 						                               PL_ANIPARAM.NONE);
                     }
                 }
@@ -317,7 +317,7 @@ public partial class PLSceneWorkbench : PLScene
                         continue;
                     }
                     dst = s_colorStrong[link.type - 1];
-                    p_mainFrm.StartAnimationObject(link.shape0, src, dst, (float)0, 0.3f, PL_ANICTRLTYPE.TRIGONAL, 
+                    p_mainFrm.StartAnimationObject(link.shape0, src, dst, 0, 0.3f, PL_ANICTRLTYPE.TRIGONAL, 
 					                               PL_ANIPARAM.NONE);
                 }
             }

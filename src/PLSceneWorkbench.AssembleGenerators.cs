@@ -183,8 +183,8 @@ public partial class PLSceneWorkbench : PLScene
 						if (successCount > 0)
 						{
 							self.GetAssembleTransform(point0, point1, parts.handlingDst0, parts.handlingDst1);
-							self.p_mainFrm.StartAnimationObject(part0.@object, (PLObjRef)null, parts.handlingDst0, 0f, delay, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.SRCBEGIN);
-							self.p_mainFrm.StartAnimationObject(part1.@object, (PLObjRef)null, parts.handlingDst1, 0f, delay, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.SRCBEGIN);
+							self.p_mainFrm.StartAnimationObject(part0.@object, null, parts.handlingDst0, 0f, delay, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.SRCBEGIN);
+							self.p_mainFrm.StartAnimationObject(part1.@object, null, parts.handlingDst1, 0f, delay, PL_ANICTRLTYPE.TRIGONALHALF, PL_ANIPARAM.SRCBEGIN);
 							self.AnimationLinkLine(0f, delay);
 							object clip = self.p_listSoundclip[6];
 							if (!(clip is AudioClip))
@@ -278,12 +278,12 @@ public partial class PLSceneWorkbench : PLScene
 						}
 						link = (PLLink)candidate;
 						counterLink = self.FindLinkByPoint0(link.point1);
-						if (counterLink != null && !counterLink.complete && counterLink.point1 != null && counterLink.point1 != (UnityEngine.Object)counterLink.counter)
+						if (counterLink != null && !counterLink.complete && counterLink.point1 != null && counterLink.point1 != counterLink.counter)
 						{
 							link = counterLink;
 							break;
 						}
-						if (!link.complete && link.point1 != null && link.point1 != (UnityEngine.Object)link.counter)
+						if (!link.complete && link.point1 != null && link.point1 != link.counter)
 						{
 							break;
 						}
@@ -309,8 +309,8 @@ public partial class PLSceneWorkbench : PLScene
 						parts.handlingSrc1 = new PLObjRef(transform1.position, transform1.rotation);
 						self.GetAssembleTransform(point0, point1, parts.handlingDst0, parts.handlingDst1);
 						aniParam = PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.EXCEPTCOLORPOINTATTACH;
-						self.p_mainFrm.StartAnimationObject(part0.@object, (PLObjRef)null, parts.handlingDst0, 0f, delay, PL_ANICTRLTYPE.TRIGONALHALF, aniParam);
-						self.p_mainFrm.StartAnimationObject(part1.@object, (PLObjRef)null, parts.handlingDst1, 0f, delay, PL_ANICTRLTYPE.TRIGONALHALF, aniParam);
+						self.p_mainFrm.StartAnimationObject(part0.@object, null, parts.handlingDst0, 0f, delay, PL_ANICTRLTYPE.TRIGONALHALF, aniParam);
+						self.p_mainFrm.StartAnimationObject(part1.@object, null, parts.handlingDst1, 0f, delay, PL_ANICTRLTYPE.TRIGONALHALF, aniParam);
 					}
 					transform0.rotation.ToAngleAxis(out angle, out axis);
 					self.p_mainFrm.StartAnimationObject(part0.@object, axis, 20f, delay, duration, PL_ANICTRLTYPE.DECREASE);

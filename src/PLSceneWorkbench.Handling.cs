@@ -653,7 +653,7 @@ public partial class PLSceneWorkbench : PLScene {
 		//取り回し終了時の位置を設定
 		parts.handlingDst0 = new PLObjRef();
 		parts.handlingDst1  = new PLObjRef();
-		GetAssembleTransform(point0, point1, parts.handlingDst0 as PLObjRef, parts.handlingDst1 as PLObjRef);
+		GetAssembleTransform(point0, point1, parts.handlingDst0, parts.handlingDst1);
 
 		p_levelRatio = 0;//アニメーション用の係数を初期化
 	}
@@ -717,10 +717,10 @@ public partial class PLSceneWorkbench : PLScene {
 		
 		//取り回しが行われているパーツを取得してハンドリング用の位置情報を取得する
 		PLParts parts = p_mainFrm.p_content.p_selectedParts;
-		PLObjRef src0 = parts.handlingSrc0 as PLObjRef;
-		PLObjRef src1 = parts.handlingSrc1 as PLObjRef;
-		PLObjRef dst0 = parts.handlingDst0 as PLObjRef;
-		PLObjRef dst1 = parts.handlingDst1 as PLObjRef;
+		PLObjRef src0 = parts.handlingSrc0;
+		PLObjRef src1 = parts.handlingSrc1;
+		PLObjRef dst0 = parts.handlingDst0;
+		PLObjRef dst1 = parts.handlingDst1;
 		
 		//更新対象となるオブジェクトを取得する
 		GameObject handlingObj0 = parts.handlingPart0.@object;
