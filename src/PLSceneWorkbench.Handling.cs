@@ -814,7 +814,7 @@ public partial class PLSceneWorkbench : PLScene {
 	/**
 	 * 特定の手順の最後の一覧のインデックスを検索する
 	 */
-	public virtual int FindLastIncompleteIndexInOrder(Array listAssemble, int inOrder)
+	public virtual int FindLastIndexInOrder(Array listAssemble, int inOrder)
 	{
 		int first_index = FindFirstIndexInOrder(listAssemble, inOrder);
 		if(first_index == -1)
