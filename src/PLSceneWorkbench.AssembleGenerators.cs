@@ -8,7 +8,7 @@ public partial class PLSceneWorkbench : PLScene
 	{
 		public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator()
 		{
-			return new AssembleEnumerator(qd);
+			return new AssembleEnumerator(self);
 		}
 
 		[System.Serializable]

@@ -479,7 +479,7 @@ public partial class PLSceneWorkbench : PLScene {
 	}
 	[System.Serializable]
 	internal sealed partial class AssembleGenerator : Boo.Lang.GenericGenerator<WaitForSeconds> {
-		internal PLSceneWorkbench qd;
-		public AssembleGenerator(PLSceneWorkbench self_) => qd = self_;
+		internal PLSceneWorkbench self;
+		public AssembleGenerator(PLSceneWorkbench self_) => self = self_;
 	}
 }
