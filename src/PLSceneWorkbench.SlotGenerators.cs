@@ -4,20 +4,20 @@ using UnityEngine;
 
 public partial class PLSceneWorkbench : PLScene
 {
-    internal sealed partial class cn : Boo.Lang.GenericGenerator<WaitForSeconds>
+    internal sealed partial class AddSubpartsByDirectGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
     {
-        internal sealed partial class co : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
+        internal sealed partial class AddSubpartsByDirectEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
         {
-            internal UnityScript.Lang.Array wg;
-            internal PLSlot wh;
-            internal int wi;
-            internal PLPart wj;
-            internal float wk;
-            internal float wl;
-            internal float wm;
-            internal Vector3 wn;
-            internal PLParts wo;
-            internal PLSceneWorkbench wp;
+            internal UnityScript.Lang.Array listSlot;
+            internal PLSlot slot;
+            internal int index;
+            internal PLPart part;
+            internal float waitTime;
+            internal float minWaitTime;
+            internal float positionZ;
+            internal Vector3 position;
+            internal PLParts parts;
+            internal PLSceneWorkbench self_;
 
             public override bool MoveNext()
             {
@@ -28,47 +28,47 @@ public partial class PLSceneWorkbench : PLScene
 
                     case 2:
                     case 3:
-                        this.wp.ArrangeListSlotDirect();
-                        this.wp.StartCoroutine_Auto(this.wp.MoveSlotAutoSet(this.wg.length - 1, true, true));
-                        this.wp.StartCoroutine_Auto(this.wp.GoAssemble(false, false));
-                        this.wk = 0.9f;
-                        this.wl = (this.wp.p_content.p_listSlot.length * 0.08f) + 0.2f + 0.1f;
-                        if (this.wk < this.wl)
+                        this.self_.ArrangeListSlotDirect();
+                        this.self_.StartCoroutine_Auto(this.self_.MoveSlotAutoSet(this.listSlot.length - 1, true, true));
+                        this.self_.StartCoroutine_Auto(this.self_.GoAssemble(false, false));
+                        this.waitTime = 0.9f;
+                        this.minWaitTime = (this.self_.p_content.p_listSlot.length * 0.08f) + 0.2f + 0.1f;
+                        if (this.waitTime < this.minWaitTime)
                         {
-                            this.wk = this.wl;
+                            this.waitTime = this.minWaitTime;
                         }
-                        return Yield(4, new WaitForSeconds(this.wk));
+                        return Yield(4, new WaitForSeconds(this.waitTime));
 
                     case 4:
-                        this.wp.p_status |= PL_WORKBENCHSTATUS.VIEWRUNNER;
-                        this.wp.p_status &= ~PL_WORKBENCHSTATUS.VIEWSLOT;
+                        this.self_.p_status |= PL_WORKBENCHSTATUS.VIEWRUNNER;
+                        this.self_.p_status &= ~PL_WORKBENCHSTATUS.VIEWSLOT;
                         YieldDefault(1);
                         return false;
                 }
 
-                this.wg = this.wp.p_content.p_listSlot;
-                this.wh = this.wo.slot;
-                for (this.wi = 0; this.wi < this.wg.length; this.wi++)
+                this.listSlot = this.self_.p_content.p_listSlot;
+                this.slot = this.parts.slot;
+                for (this.index = 0; this.index < this.listSlot.length; this.index++)
                 {
-                    if (RuntimeServices.EqualityOperator(this.wg[this.wi], this.wh))
+                    if (RuntimeServices.EqualityOperator(this.listSlot[this.index], this.slot))
                     {
-                        this.wh.Destroy(false);
-                        this.wg.RemoveAt(this.wi);
+                        this.slot.Destroy(false);
+                        this.listSlot.RemoveAt(this.index);
                         break;
                     }
                 }
-                this.wo.slot = null;
-                this.wp.p_content.p_selectedSlot = null;
-                this.wj = this.wo.assembledPart;
-                this.wm = this.wj.@object.transform.position.z - 5f;
-                this.wn = this.wj.@object.transform.position;
-                this.wn.z = this.wm;
-                this.wj.@object.transform.position = this.wn;
-                if (this.wp.p_mainFrm.p_camRunner.orthographicSize == s_camOrthoSizeMax)
+                this.parts.slot = null;
+                this.self_.p_content.p_selectedSlot = null;
+                this.part = this.parts.assembledPart;
+                this.positionZ = this.part.@object.transform.position.z - 5f;
+                this.position = this.part.@object.transform.position;
+                this.position.z = this.positionZ;
+                this.part.@object.transform.position = this.position;
+                if (this.self_.p_mainFrm.p_camRunner.orthographicSize == s_camOrthoSizeMax)
                 {
                     return Yield(3, new WaitForSeconds(0.1f));
                 }
-                this.wp.StartCoroutine_Auto(this.wp.ZoomCamera(0f));
+                this.self_.StartCoroutine_Auto(this.self_.ZoomCamera(0f));
                 return Yield(2, new WaitForSeconds(0.4f));
             }
         }
