@@ -70,10 +70,10 @@ public partial class PLSceneWorkbench : PLScene {
 		StartCoroutine(GoAssemble(false, false));
 		p_status |= PL_WORKBENCHSTATUS.VIEWRUNNER;
 		p_status &= ~PL_WORKBENCHSTATUS.VIEWSLOT;
-		var t = 0.9f;
+		var waitTime = 0.9f;
 		var timeSlotArrange = p_content.p_listSlot.length * 0.08f + 0.2f + 0.1f;
-		if(t < timeSlotArrange)	t = timeSlotArrange;
-		yield return new WaitForSeconds(t);
+		if(waitTime < timeSlotArrange)	waitTime = timeSlotArrange;
+		yield return new WaitForSeconds(waitTime);
 
 		/* attach part into runner */
 		availableRunner.AddSubparts(parts);
@@ -186,9 +186,9 @@ public partial class PLSceneWorkbench : PLScene {
 
 		/* find direct target runner */
 		GameObject gobTarget = null;
-		foreach(Transform obj in runner.transform) {
-			if(p_mainFrm.IsContainsInObject(posWorld, obj.gameObject)) {
-				gobTarget = obj.gameObject;
+		foreach(Transform child in runner.transform) {
+			if(p_mainFrm.IsContainsInObject(posWorld, child.gameObject)) {
+				gobTarget = child.gameObject;
 				break;
 			}
 		}
@@ -237,9 +237,9 @@ public partial class PLSceneWorkbench : PLScene {
 
 		/* find direct target runner */
 		GameObject gobTarget = null;
-		foreach(Transform obj in runner.transform) {
-			if(p_mainFrm.IsContainsInObject(posWorld, obj.gameObject)) {
-				gobTarget = obj.gameObject;
+		foreach(Transform child in runner.transform) {
+			if(p_mainFrm.IsContainsInObject(posWorld, child.gameObject)) {
+				gobTarget = child.gameObject;
 				break;
 			}
 		}
@@ -293,8 +293,8 @@ public partial class PLSceneWorkbench : PLScene {
 		var focusFlag = true;
 		var color0 = new Color();
 		var color1 = new Color();
-		var colorR0 = new Color();
-		var colorR1 = new Color();
+		var colorResult = new Color();
+		var specularResult = new Color();
 		var spacular0 = new Color();
 		var spacular1 = new Color();
 		const PL_ANIPARAM mask = PL_ANIPARAM.SRCBEGIN
@@ -315,19 +315,19 @@ public partial class PLSceneWorkbench : PLScene {
 					spacular1 = PLRunner.SPECULAR_COMMON;
 				}
 				if(p_content.p_selectedRunner == part.runner) {
-					colorR0 = color1;
-					colorR1 = spacular1;
+					colorResult = color1;
+					specularResult = spacular1;
 				} else {
-					colorR0 = PLRunner.COLOR_UNFOCUSEDRUNNER;
-					colorR1 = PLRunner.SPECULAR_UNFOCUSEDRUNNER;
+					colorResult = PLRunner.COLOR_UNFOCUSEDRUNNER;
+					specularResult = PLRunner.SPECULAR_UNFOCUSEDRUNNER;
 				}
 				if(duration > 0) {
-					p_mainFrm.StartAnimationObject(part.@object, color0, colorR0, 0, duration, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, mask);
-					p_mainFrm.StartAnimationObject(part.@object, spacular0, colorR1, 0, duration, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, mask|PL_ANIPARAM.SPECULAR);
+					p_mainFrm.StartAnimationObject(part.@object, color0, colorResult, 0, duration, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, mask);
+					p_mainFrm.StartAnimationObject(part.@object, spacular0, specularResult, 0, duration, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, mask|PL_ANIPARAM.SPECULAR);
 				} else {
 					var mat = part.@object.renderer.material;
-					mat.color = colorR0;
-					mat.SetColor("_SpecColor", colorR1);
+					mat.color = colorResult;
+					mat.SetColor("_SpecColor", specularResult);
 				}
 			}
 		}
@@ -336,10 +336,10 @@ public partial class PLSceneWorkbench : PLScene {
 		if(slot != null && slot.shape) {
 			var matCursor = p_objSlotCursor.renderer.material;
 			if(focus == focusFlag) {
-				var pos = p_objSlotCursor.transform;
-				var slotpos = slot.shape.transform;
-				pos.position = slotpos.position;
-				pos.parent = slotpos;					/* attach to target parent in order to tracking */
+				var trCursor = p_objSlotCursor.transform;
+				var trSlot = slot.shape.transform;
+				trCursor.position = trSlot.position;
+				trCursor.parent = trSlot;					/* attach to target parent in order to tracking */
 				if(duration > 0) {
 					p_mainFrm.StartAnimationObject(p_objSlotCursor, 0f, 1f, 0f, duration, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, PL_ANIPARAM.ALPHAONLY);
 				} else {

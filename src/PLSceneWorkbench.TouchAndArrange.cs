@@ -12,7 +12,7 @@ public partial class PLSceneWorkbench : PLScene {
 		PLPart part;
 		PLParts assembledParts;
 		Rect rect;
-		int tp;
+		int i;
 		if (p_touchCount > 1 && @event != PL_EVENT.RELEASE)
 			yield break;
 
@@ -22,8 +22,8 @@ public partial class PLSceneWorkbench : PLScene {
 				rect = p_mainFrm.UI_RectOriginToScreen(0, 0, 1024, 140);
 				if ((p_status & PL_WORKBENCHSTATUS.DETACHFACTOR) == 0 &&
 					rect.Contains(p_touchPoint)) {
-						for (tp = 0; tp < p_listSlot.length; tp++) {
-							slot = (PLSlot)p_listSlot[tp];
+						for (i = 0; i < p_listSlot.length; i++) {
+							slot = (PLSlot)p_listSlot[i];
 							parts = slot.parts;
 							if (p_mainFrm.PLButton(slot.shape, p_touchPoint)) {
 								p_status &= ~PL_WORKBENCHSTATUS.SELECTPARTS;
@@ -176,10 +176,10 @@ public partial class PLSceneWorkbench : PLScene {
 		// AddSubparts 가 끝나기를 기다린다.
 		yield return new WaitForSeconds(1f);
 
-		int tp;
+		int i;
 		var listSlot = p_content.p_listSlot;
-		for (tp = 0; tp < listSlot.length; tp++) {
-			var slot = (PLSlot)listSlot[tp];
+		for (i = 0; i < listSlot.length; i++) {
+			var slot = (PLSlot)listSlot[i];
 			if (slot.parts == selectedParts) {
 				p_content.p_selectedSlot = slot;
 				p_content.p_selectedParts = selectedParts;
@@ -187,7 +187,7 @@ public partial class PLSceneWorkbench : PLScene {
 			}
 		}
 		// 할당된 새로운 Slot이 없다면 임시로 그 공간만큼 추가.
-		if (tp == listSlot.length)
+		if (i == listSlot.length)
 			StartCoroutine_Auto(OpenInterimSlot(selectedParts, true));
 
 		yield return new WaitForSeconds(0.3f);
@@ -217,35 +217,35 @@ public partial class PLSceneWorkbench : PLScene {
 		if (invalidTouch == true)
 			p_status &= ~PL_WORKBENCHSTATUS.VIEWENABLE;
 
-		int tp;
+		int i;
 		PLSlot firstslot = (PLSlot)listSlot[0];
 		PLSlot lastslot = (PLSlot)listSlot[listSlot.length - 1];
 
 		Vector3 target = firstslot.posDefault;
 		float movex = 0;
 		if (listSlot.length > MAXSLOT_INSCREEN) {
-			var slot1 = (PLSlot)listSlot[MAXSLOT_INSCREEN];
-			var slot2 = (PLSlot)listSlot[MAXSLOT_INSCREEN - 1];
-			Vector3 limit = slot1.posDefault;
-			limit.x = (limit.x + slot2.posDefault.x) / 2;
+			var sevenSlot = (PLSlot)listSlot[MAXSLOT_INSCREEN];
+			var sixSlot = (PLSlot)listSlot[MAXSLOT_INSCREEN - 1];
+			Vector3 limit = sevenSlot.posDefault;
+			limit.x = (limit.x + sixSlot.posDefault.x) / 2;
 			if (moveToSlotIndex >= listSlot.length - 1)
 				movex = limit.x - lastslot.shape.transform.localPosition.x;
 			else if (moveToSlotIndex < 0) {
-				int n1 = FindNearestSlot(limit);
-				var slot = listSlot[n1] as PLSlot;
-				int n2 = FindNearestSlot(target);
-				var slotr = listSlot[n2] as PLSlot;
-				if (n1 == listSlot.length - 1)
-					movex = limit.x - slot.shape.transform.localPosition.x;
-				else if (n2 == 0)
-					movex = target.x - slotr.shape.transform.localPosition.x;
+				int topSlotIndex = FindNearestSlot(limit);
+				var topSlot = listSlot[topSlotIndex] as PLSlot;
+				int btmSlotIndex = FindNearestSlot(target);
+				var btmSlot = listSlot[btmSlotIndex] as PLSlot;
+				if (topSlotIndex == listSlot.length - 1)
+					movex = limit.x - topSlot.shape.transform.localPosition.x;
+				else if (btmSlotIndex == 0)
+					movex = target.x - btmSlot.shape.transform.localPosition.x;
 				else {
-					float movex1 = slot.shape.transform.localPosition.x - limit.x;
-					float movex2 = slotr.shape.transform.localPosition.x - target.x;
-					if (Mathf.Abs(movex1) < Mathf.Abs(movex2))
-						movex = movex1;
+					float movexTop = topSlot.shape.transform.localPosition.x - limit.x;
+					float movexBtm = btmSlot.shape.transform.localPosition.x - target.x;
+					if (Mathf.Abs(movexTop) < Mathf.Abs(movexBtm))
+						movex = movexTop;
 					else
-						movex = movex2;
+						movex = movexBtm;
 				}
 			}
 			else {
@@ -266,8 +266,8 @@ public partial class PLSceneWorkbench : PLScene {
 		else
 			movex = target.x - firstslot.shape.transform.localPosition.x;
 
-		for (tp = 0; tp < listSlot.length; tp++) {
-			var slot = (PLSlot)listSlot[tp];
+		for (i = 0; i < listSlot.length; i++) {
+			var slot = (PLSlot)listSlot[i];
 			var obj = slot.shape;
 			target = obj.transform.localPosition;
 			target.x += movex;
@@ -339,11 +339,11 @@ public partial class PLSceneWorkbench : PLScene {
 
 		if (slot.countOfFactor > 0)
 			resetInterimSlot = true;
-		int tq;
-		for (tq = 0; tq < listSlot.length; tq++) {
-			if (listSlot[tq] == slot) {
+		int i;
+		for (i = 0; i < listSlot.length; i++) {
+			if (listSlot[i] == slot) {
 				slot.Destroy(false);
-				listSlot.RemoveAt(tq);
+				listSlot.RemoveAt(i);
 				break;
 			}
 		}
