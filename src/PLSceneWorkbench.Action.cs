@@ -165,7 +165,7 @@ public partial class PLSceneWorkbench : PLScene {
 				var localPos = tr.localPosition;
 				var destPos = localPos;
 				destPos.x = posx;
-				p_mainFrm.StartAnimationObject(shape, destPos, destPos, (float)leads, 0.2f, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, PL_ANIPARAM.SRCBEGIN|PL_ANIPARAM.LOCALPOS);
+				p_mainFrm.StartAnimationObject(shape, destPos, destPos, leads, 0.2f, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, PL_ANIPARAM.SRCBEGIN|PL_ANIPARAM.LOCALPOS);
 				if(leads == 0) {
 					second = 0.2f;
 				} else {
