@@ -290,7 +290,6 @@ public partial class PLSceneWorkbench : PLScene {
 	}
 
 	public virtual void ShowParts(PLParts parts, bool focus, float duration) {
-		var focusFlag = true;
 		var color0 = new Color();
 		var color1 = new Color();
 		var colorResult = new Color();
@@ -300,7 +299,7 @@ public partial class PLSceneWorkbench : PLScene {
 		const PL_ANIPARAM mask = PL_ANIPARAM.SRCBEGIN
 			| PL_ANIPARAM.EXCEPTCOLORPOINTATTACH
 		;
-		if(focus == focusFlag) {
+		if(focus) {
 			color1 = PLRunner.COLOR_SELECTFACTOR;
 			spacular1 = PLRunner.SPECULAR_SELECTFACTOR;
 		}
@@ -335,7 +334,7 @@ public partial class PLSceneWorkbench : PLScene {
 		/* show */
 		if(slot != null && slot.shape) {
 			var matCursor = p_objSlotCursor.renderer.material;
-			if(focus == focusFlag) {
+			if(focus) {
 				var trCursor = p_objSlotCursor.transform;
 				var trSlot = slot.shape.transform;
 				trCursor.position = trSlot.position;
@@ -343,9 +342,8 @@ public partial class PLSceneWorkbench : PLScene {
 				if(duration > 0) {
 					p_mainFrm.StartAnimationObject(p_objSlotCursor, 0f, 1f, 0f, duration, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, PL_ANIPARAM.ALPHAONLY);
 				} else {
-					var a = 1;
 					var color = matCursor.color;
-					color.a = a;
+					color.a = 1;
 					matCursor.color = color;
 				}
 				StartCoroutine(MoveSlotAutoSet(slot.index, true, false));
@@ -353,9 +351,8 @@ public partial class PLSceneWorkbench : PLScene {
 				if(duration > 0) {
 					p_mainFrm.StartAnimationObject(p_objSlotCursor, matCursor.color.a, 0f, 0f, duration, PL_ANICTRLTYPE.TRIGONAL/*Trigonal*/, PL_ANIPARAM.ALPHAONLY);
 				} else {
-					var a = 0;
 					var color = p_objSlotCursor.renderer.material.color;
-					color.a = a;
+					color.a = 0;
 					p_objSlotCursor.renderer.material.color = color;
 				}
 			}
@@ -363,7 +360,6 @@ public partial class PLSceneWorkbench : PLScene {
 	}
 
 	public virtual void StartNavigationRunner(int toRunnerIndex, bool fast) {
-		var flgTrue = true;
 		var camRunner = p_mainFrm.p_camRunner;
 		var posRunner = camRunner.transform.position;
 		var listRunner = p_content.p_listRunner;
@@ -420,7 +416,7 @@ public partial class PLSceneWorkbench : PLScene {
 		var listPart = parts.listPart;
 		for(var sub=0;sub<listPart.length;sub++) {
 			var part = (PLPart)listPart[sub];
-			if(part.detached == flgTrue)	continue;
+			if(part.detached)	continue;
 			runner = part.runner;
 			if(runner == null)	continue;
 			var ratio = runner.ratioColor0;

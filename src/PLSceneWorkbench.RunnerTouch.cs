@@ -382,7 +382,6 @@ public partial class PLSceneWorkbench : PLScene
 	
 	public virtual void MoveRunner()
 	{
-		bool g = true;
 		Camera cam = p_mainFrm.p_camRunner;
 		
 		Vector3 campos = cam.transform.position;
@@ -434,7 +433,7 @@ public partial class PLSceneWorkbench : PLScene
 		for( int i = 0; i < listPart.length; i++ )
 		{
 			PLPart part = (PLPart)listPart[i];
-			if( part.detached == g )
+			if( part.detached )
 			{
 				continue;
 			}
@@ -546,13 +545,12 @@ public partial class PLSceneWorkbench : PLScene
 	
 	public virtual void MovePart( PLPart part, bool inRunnerMode )
 	{
-		bool g = true;
 		Camera cam = p_mainFrm.p_camRunner;
 		GameObject o = part.@object;
 		Vector3 op = o.transform.position;
 		
 		Vector3 tp;
-		if( inRunnerMode == g )
+		if( inRunnerMode )
 		{	tp = cam.ScreenToWorldPoint( new Vector3( p_touchPoint.x, p_touchPoint.y, 0 ) );	}
 		else
 		{
@@ -662,8 +660,7 @@ public partial class PLSceneWorkbench : PLScene
 		
 		PLPart part = parts.assembledPart;
 		
-		float dzt = 0.0f;
-		float dz = dzt = part.@object.transform.position.z - 5.0f;
+		float dz = part.@object.transform.position.z - 5.0f;
 		
 		Vector3 dp = part.@object.transform.position;
 		dp.z = dz;
