@@ -7,7 +7,6 @@ public partial class PLSceneWorkbench : PLScene
 {
 	public virtual IEnumerator UpdateRunnerTouchEvent( PL_EVENT @event )
 	{
-		bool g = true;
 		Array listSlot = p_content.p_listSlot;
 		PLParts selectedParts = p_content.p_selectedParts;
 		PLPart detachedPart = p_content.p_detachedPart;
@@ -76,7 +75,7 @@ public partial class PLSceneWorkbench : PLScene
 				{
 					if( (p_status & PL_WORKBENCHSTATUS.DETACHEDMOVING) != 0 )
 						MovePart( detachedPart, true );
-					else if( detachedPart != null && PartDetach(detachedPart) == g )
+					else if( detachedPart != null && PartDetach(detachedPart) )
 						p_status |= PL_WORKBENCHSTATUS.DETACHEDMOVING;
 				}
 				else if( (p_status & PL_WORKBENCHSTATUS.MOVERUNNERS) != 0 )
@@ -151,7 +150,7 @@ public partial class PLSceneWorkbench : PLScene
 						if( slot != null && slot.interim == false )
 						{
 							p_status &= ~ PL_WORKBENCHSTATUS.VIEWENABLE;
-							if( selectedSlot != null && selectedSlot.interim == g && selectedSlot.parts != null && selectedSlot.parts.listPart!=null )
+							if( selectedSlot != null && selectedSlot.interim && selectedSlot.parts != null && selectedSlot.parts.listPart!=null )
 							{
 								if( selectedSlot.countOfFactor == 0 )
 									DismissedSlot( selectedSlot );
@@ -299,8 +298,7 @@ public partial class PLSceneWorkbench : PLScene
 		if( listSlot.length == 0)
 			yield break;
 		
-		bool g = true;
-		if( invalidTouch == g )
+		if( invalidTouch )
 			p_status &= ~ PL_WORKBENCHSTATUS.VIEWENABLE;
 		
 		int listLength = listSlot.length;
@@ -351,7 +349,7 @@ public partial class PLSceneWorkbench : PLScene
 					delta = zeroPosition.x - movePosition.x;
 				else if( topPosition.x < movePosition.x )
 					delta = topPosition.x - movePosition.x;
-				else if( invalidTouch == g )
+				else if( invalidTouch )
 				{	p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;	yield break;	}
 			}
 		}
@@ -367,13 +365,13 @@ public partial class PLSceneWorkbench : PLScene
 			GameObject shape = slot.shape;
 			Vector3 pos = shape.transform.localPosition;
 			pos.x += delta;
-			if( immediately == g )
+			if( immediately )
 				shape.transform.localPosition = pos;
 			else
 				p_mainFrm.StartAnimationObject( shape, pos, pos, 0, 0.2f, PL_ANICTRLTYPE.TRIGONAL, PL_ANIPARAM.SRCBEGIN | PL_ANIPARAM.LOCALPOS );
 		}
 		
-		if( invalidTouch == g )
+		if( invalidTouch )
 		{
 			yield return new WaitForSeconds( 0.3f );
 			p_status |= PL_WORKBENCHSTATUS.VIEWENABLE;
