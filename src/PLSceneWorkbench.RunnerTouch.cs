@@ -613,7 +613,6 @@ public partial class PLSceneWorkbench : PLScene
 	
 	public virtual IEnumerator DismissedSlot( PLSlot slot, bool arrange )
 	{
-		bool g = true;
 		
 		Array listSlot = p_content.p_listSlot;
 		
@@ -634,7 +633,7 @@ public partial class PLSceneWorkbench : PLScene
 		float elapse = ArrangeListSlot();
 		yield return new WaitForSeconds( elapse );
 		
-		if( arrange == g )
+		if( arrange )
 		{
 			StartCoroutine( MoveSlotAutoSet( listSlot.length - 1, false, false ) );
 			yield return new WaitForSeconds( 0.5f );
