@@ -154,7 +154,7 @@ public class PLSceneCollection : PLScene
         float z = camera.transform.position.z + 5f;
 
         p_objCollectionBar
-        = p_mainFrm.CreatePlane("CollectionBar", new Rect(0 , 0 , 1024 , 102),
+        = p_mainFrm.CreatePlane("CollectionBar", new Rect(0 , 0 , MainFrm.s_deviceWidth , 102),
            texCollectionBar, camera, "UI", 100);
         Vector3 pos;
         pos = p_objCollectionBar.transform.position;

@@ -501,7 +501,7 @@ public class PLSceneShowroom : PLScene {
 					}
 				
 					// Check tab boundary
-					rectTab = p_mainFrm.UI_RectOriginToScreenByRatioX(0, MainFrm.s_deviceHeight-769, 1024, 98);
+					rectTab = p_mainFrm.UI_RectOriginToScreenByRatioX(0, MainFrm.s_deviceHeight-769, MainFrm.s_deviceWidth, 98);
 					if(rectTab.Contains(p_touchPoint)) {
 						if(SelectTab(p_touchPoint) == false) {
 							SelectAttribute(p_touchPoint);

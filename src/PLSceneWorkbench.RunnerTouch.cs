@@ -43,7 +43,7 @@ public partial class PLSceneWorkbench : PLScene
 						}
 					}
 				}
-				rcObj = p_mainFrm.UI_RectOriginToScreen( 0f, MainFrm.s_deviceHeight-655f, 1024, 582 );
+				rcObj = p_mainFrm.UI_RectOriginToScreen( 0f, MainFrm.s_deviceHeight-655f, MainFrm.s_deviceWidth, 582 );
 				if( selectedRunner != null && rcObj.Contains(p_touchPoint) )
 				{
 					if( selectedParts != null )

@@ -19,7 +19,7 @@ public partial class PLSceneWorkbench : PLScene {
 		switch (@event) {
 			case PL_EVENT.TOUCH:
 				// Slot 선택 검사
-				rect = p_mainFrm.UI_RectOriginToScreen(0, 0, 1024, 140);
+				rect = p_mainFrm.UI_RectOriginToScreen(0, 0, MainFrm.s_deviceWidth, 140);
 				if ((p_status & PL_WORKBENCHSTATUS.DETACHFACTOR) == 0 &&
 					rect.Contains(p_touchPoint)) {
 						for (i = 0; i < p_listSlot.length; i++) {
@@ -39,7 +39,7 @@ public partial class PLSceneWorkbench : PLScene {
 				rect = p_mainFrm.UI_RectOriginToScreen(
 						0,
 						MainFrm.s_deviceHeight - 655,
-						1024,
+						MainFrm.s_deviceWidth,
 						582);
 				if (p_selectedRunner != null && rect.Contains(p_touchPoint)) {
 					if (p_selectedParts != null) {
